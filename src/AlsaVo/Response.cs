@@ -1,0 +1,138 @@
+using System;
+using UnityEngine.Networking;
+using UnityEngine;
+
+namespace AlsaVo
+{
+    /// <summary>
+    /// On an HTTP or network failure only resultText is set, to not_connected_network. error and
+    /// json stay null.
+    /// </summary>
+    public sealed class Response
+    {
+        public readonly Error error;
+        public readonly long statusCode;
+
+        public readonly string resultText;
+        public readonly JsonBase json;
+
+        public Response(UnityWebRequest www, bool isJsonBase = true)
+        {
+            statusCode = www.responseCode;
+
+            if (www.isHttpError || www.isNetworkError)
+            {
+                resultText = Request.Const.not_connected_network;
+                return;
+            }
+
+            // A JSON body must parse and have isError false. Because isError defaults to true, a
+            // body without that field counts as an error.
+            if (isJsonBase)
+            {
+                json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                if (json != null && !json.isError)
+                {
+                    resultText = www.downloadHandler.text;
+                }
+                else
+                {
+                    // Creating an Error also logs it and, in play mode, shows the error dialog.
+                    error = new Error(www);
+                }
+            }
+            else
+            {
+                resultText = www.downloadHandler.text;
+            }
+        }
+
+
+        public override string ToString()
+        {
+            if (error != null)
+            {
+                return error.ToString();
+            }
+
+            return resultText;
+        }
+    }
+
+
+    /// <summary>
+    /// Classified from the request. An HTTP error whose body parses as JsonBase becomes ServerError
+    /// and carries the server's message.
+    /// </summary>
+    public sealed class Error
+    {
+        public enum Type
+        {
+            HttpError,
+            NetworkError,
+            ServerError,
+            UnknownError
+        }
+
+        public readonly string message;
+        public readonly Type type = Type.UnknownError;
+
+        public Error(UnityWebRequest www)
+        {
+            Debug.Log(www.downloadHandler.text);
+            if (www.isHttpError)
+            {
+                type = Type.HttpError;
+                message = www.error;
+
+                var json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                if (json != null)
+                {
+                    type = Type.ServerError;
+                    message = json.message;
+                }
+            }
+            else if (www.isNetworkError)
+            {
+                type = Type.NetworkError;
+                message = www.error;
+            }
+            else
+            {
+                type = Type.UnknownError;
+                message = "unknown";
+            }
+
+            Debug.LogError("--- failed response");
+            Debug.LogError(ToString());
+
+            if (Application.isPlaying)
+            {
+                CommonError.Instance.Show("ERROR", message);
+            }
+        }
+
+
+        /// <summary>
+        /// For example "[ServerError]" followed by the message.
+        /// </summary>
+        public override string ToString()
+        {
+            return "[" + type.ToString() + "]" + message;
+        }
+    }
+
+
+
+    [Serializable]
+    public class JsonBase
+    {
+        [HideInInspector] public string message;
+        [HideInInspector] public string languageTag;
+        [HideInInspector] public string languageId;
+        /// <summary>
+        /// Defaults to true, so a missing field reads as an error.
+        /// </summary>
+        [HideInInspector] public bool isError = true;
+    }
+}

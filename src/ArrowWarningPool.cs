@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Pool of warning arrows. All behaviour comes from GenericObjectPool.
+/// </summary>
+public class ArrowWarningPool : GenericObjectPool<WarningArrow>
+{
+}

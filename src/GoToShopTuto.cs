@@ -1,0 +1,26 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GoToShopTuto : FingerGuide
+{
+
+    protected override void OnEnable()
+    {
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(IeWaitForTouchingJoystick());
+        }
+    }
+
+    protected override void OnDisable()
+    {
+    }
+
+    private IEnumerator IeWaitForTouchingJoystick()
+    {
+        // Despite the name, this waits for the shop to open.
+        yield return new WaitUntil(() => { return ShopManager.Instance.IsShopActive; });
+        TutorialManager.Instance.StopAndMoveNextIndex();
+    }
+}

@@ -1,0 +1,72 @@
+using System.Collections;
+using UnityEngine;
+
+public class SkidMarkMaker : GenericObjectPool<SkidMark>
+{
+    /// <summary>
+    /// Hides Component.transform; OnValidate fills it with this object's Transform when empty.
+    /// </summary>
+    [SerializeField] private Transform transform;
+
+    [SerializeField] private float delayToMake = 1f;
+    [SerializeField] private float distanceToMake = 0.1f;
+
+    private float moveDistance = 0f;
+    private float MoveDistance
+    {
+        get { return moveDistance; }
+        // One mark per set at most, with the remainder carried over. With distanceToMake 0.1, a
+        // 0.25 step makes one mark and leaves 0.15, so the next step makes another.
+        set { moveDistance = value;
+            if (moveDistance > distanceToMake)
+            {
+                moveDistance -= distanceToMake;
+                CreateSkidMark();
+            }
+        }
+    }
+
+    private void OnValidate()
+    {
+        if (transform == null)
+            transform = GetComponent<Transform>();
+    }
+    void Start()
+    {
+        // StopAllCoroutines first so repeated starts never run two loops. Marks are made only when
+        // IsNeedToShowDamageEffect is true.
+        EventManager.Instance.AddListener(EVENT_TYPE.INGAME_START, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines();
+            if (DamageUiManager.Instance.IsNeedToShowDamageEffect)
+                StartCoroutine(IeMakeSkidMark());
+
+        })));
+        EventManager.Instance.AddListener(EVENT_TYPE.STAGE_LOSE, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines(); })));
+        EventManager.Instance.AddListener(EVENT_TYPE.STAGE_WIN, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines(); })));
+    }
+
+    /// <summary>
+    /// The first frame after starting adds the distance from lastPos: Vector3.zero at first, later
+    /// the position where the last loop stopped.
+    /// </summary>
+    Vector3 lastPos = Vector3.zero;
+    IEnumerator IeMakeSkidMark()
+    {
+        while (true)
+        {
+            MoveDistance += (transform.position - lastPos).magnitude;
+            lastPos = transform.position;
+            yield return null;
+        }
+    }
+
+    public void CreateSkidMark()
+    {
+        // Every mark gets a fixed two-second lifetime.
+        Pop().Init(transform, 2f);
+    }
+
+    public void SetPosition(Vector3 position)
+    {
+        transform.localPosition = position;
+    }
+}
