@@ -1,0 +1,21 @@
+// The start: does the host's part of Unity. It registers the game server stand-in, loads the first
+// scene, runs frames until the saved planet scene's lobby has loaded its data, prints what it shows
+// and exits 0.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Scenes.Install();
+            SceneManager.LoadSceneNow(Scenes.First);
+            Engine.RunUntil(Scenes.LobbyLoaded, 2f);
+            Console.WriteLine(Scenes.Describe());
+            return 0;
+        }
+    }
+}
