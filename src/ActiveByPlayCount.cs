@@ -17,12 +17,12 @@ public class ActiveByPlayCount : AutoActiveWithCondition
     {
         base.OnItit();
         // Re-checked on every return to the lobby, once the fade reports the Lobby state.
-        EventManager.Instance.AddListener(EventType.GetToLobby, new EventData(this.gameObject, (component) => StartCoroutine(IeWaitForGetToLobby())));
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject, (component) => StartCoroutine(IeWaitForGetToLobby())));
     }
 
     private IEnumerator IeWaitForGetToLobby()
     {
-        yield return new WaitUntil(() => FadeInOutManager.Instance.CurrentActiveIndex == (int)StateContainer.StateEnum.Lobby);
+        yield return new WaitUntil(() => FadeInOutManager.Instance.CurrentActiveIndex == ConstValue.FadeMainCanvasIndex);
         SetActiveByCondition();
     }
 

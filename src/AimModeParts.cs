@@ -33,7 +33,7 @@ public class AimModeParts : MonoBehaviour {
     private void Start() {
         transform = GetComponent<Transform>();
         firstPos = transform.localPosition;
-        EventManager.Instance.AddListener(EventTriggerType.AIM_BUTTON_DOWN, new EventData(gameObject, arg0 => {
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, arg0 => {
             SetPosition(aimPos, 1, .5f);
         }));
 
@@ -41,8 +41,8 @@ public class AimModeParts : MonoBehaviour {
             SetPosition(firstPos);
         });
 
-        EventManager.Instance.AddListener(EventTriggerType.GAME_INIT, setFirstData);
-        EventManager.Instance.AddListener(EventTriggerType.GAME_STOP, setFirstData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, setFirstData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, setFirstData);
     }
 
     public void SetPosition(Vector3 pos) {

@@ -7,6 +7,17 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : MonoBehaviour {
 
+	/// <summary>
+	/// Sfx indexes the goods effects play: the coin and dia sounds CoinViewManager passes (19, 17) and
+	/// the count tick (1).
+	/// </summary>
+	public enum TSfxSource
+	{
+		GOOD_GIVE = 1,
+		GEM_GET = 17,
+		ITEM_GET = 19
+	}
+
 	private static AudioManager instance;
 
 	[SerializeField]

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using GooglePlayGames;
+using PelranoScripts.UI;
 
 public class AutoActiveWithSocialLogin : MonoBehaviour
 {

@@ -164,7 +164,7 @@ public class BaseDron : MonoBehaviour
     void Start()
     {
         // Event 1 starts the game behaviour. Events 2 and 3 both end it.
-        EventManager.Instance.AddListener(1, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (poster) =>
         {
             EventListenGameStart();
         }));
@@ -175,8 +175,8 @@ public class BaseDron : MonoBehaviour
         });
 
 
-        EventManager.Instance.AddListener(2, gameEndEvent);
-        EventManager.Instance.AddListener(3, gameEndEvent);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, gameEndEvent);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, gameEndEvent);
     }
 
     protected virtual void EventListenGameStart()

@@ -126,7 +126,7 @@ public class BaseUnit : MonoBehaviour, IPoolableObj
 
     protected virtual void Start()
     {
-        EventManager.Instance.AddListener(EventType.GameEnd, new EventData(gameObject, (poster) => { GameEnd(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (poster) => { GameEnd(); }));
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ public class BombItem : IngameItem
     /// </summary>
     protected override void OnTriggered()
     {
-        EventManager.Instance.EventPost(EventKind.OnBombItem, this);
+        EventManager.Instance.EventPost(ConstValue.EventAllEnemyWillKill, this);
         base.OnTriggered();
     }
 }

@@ -23,8 +23,8 @@ public class BuffList : MonoBehaviour, IPoolableObj
              Push();
          });
 
-        EventManager.Instance.AddListener(EventKind.onGameSceneEnd, eventData);
-        EventManager.Instance.AddListener(EventKind.onRestartGame, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, eventData);
     }
 
     /// <summary>

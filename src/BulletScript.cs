@@ -86,8 +86,8 @@ public class BaseBullet : MonoBehaviour, IPoolableObj
 
     protected virtual void Start()
     {
-        // A SpeedUpClearTowerItem event clears every bullet without die or timeout actions.
-        EventManager.Instance.AddListener(EventKind.SpeedUpClearTowerItem, new EventData(gameObject, delegate (Component poster) 
+        // A push-bullet event clears every bullet without die or timeout actions.
+        EventManager.Instance.AddListener(ConstValue.EventPushBullet, new EventData(gameObject, delegate (Component poster) 
         {
             this.PushBullet(EBulletState.Etc);
         }));

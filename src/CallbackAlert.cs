@@ -139,7 +139,7 @@ public class CallbackAlert: BaseAlert
             GoodsView goodsview = priceBtn.GetComponent<GoodsView>();
             callBackBtn.gameObject.SetActive(false);
             priceBtn.gameObject.SetActive(true);
-            goodsview.SetView(price, BuyType.Dia);
+            goodsview.SetView(price, BuyType.Dia, false);
             goodsview.SetText(msg);
 
             return priceBtn;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ChangeTankImgWhenSpin : ChangeTankImgWhenSplit {
     /// <summary>
-    /// Uses the aim button instead of player death as the trigger for swapping the tank sprite.
+    /// Uses the game start (the aim pose) instead of the split as the trigger for the sprite swap.
     /// </summary>
-    protected override int ListeningEvent => EventTriggerType.AIM_BUTTON_DOWN;
+    protected override int ListeningEvent => ConstValue.EventInGameStart;
 }

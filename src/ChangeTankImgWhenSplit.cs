@@ -28,7 +28,7 @@ public class ChangeTankImgWhenSplit : MonoBehaviour {
     /// <summary>
     /// Subclasses override this to change the trigger event.
     /// </summary>
-    protected virtual int ListeningEvent => EventTriggerType.PLAYER_DIE;
+    protected virtual int ListeningEvent => ConstValue.EventNeedSplit;
 
     protected virtual void OnEnable() {
         if(isNeedInitSprite) {

@@ -21,8 +21,8 @@ public class CoinCalculator : MonoBehaviour
 
     private void Start()
     {
-        EventManager.Instance.AddListener(E_EventType.StartGame, new EventData(gameObject, (UnityEngine.Component poster) => { EventGameStart(); }));
-        EventManager.Instance.AddListener(E_EventType.EndGame, new EventData(gameObject, (UnityEngine.Component poster) => { EventGameEnd(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (UnityEngine.Component poster) => { EventGameStart(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (UnityEngine.Component poster) => { EventGameEnd(); }));
     }
 
     private bool isCheckBestScoreChange = false;

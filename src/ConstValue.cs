@@ -59,6 +59,10 @@ public class ConstValue
 	public const int EventAutoSet = 34;
     public const int EventTrash = 35;
     public const int EventNameChange = 36;
+	public const int EventTankDamaged = 37;
+	public const int EventBossPatternSpawn = 38;
+	public const int EventNextStage = 39;
+	public const int EventRankBackBtn = 40;
     #endregion // event message
 
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
-using Security;
-using DynamicCSV;
-using DynamicCSV.Sample;
 using System.Collections.Generic;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Weapon, drone and tank item data whose per-player state (level, promotion, obtain counts) lives

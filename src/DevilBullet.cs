@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.Tank;
 
 /// <summary>
 /// Bullet that triggers its linked bullet on each enemy it touches and slows that enemy. Colliders

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Tutorial step that advances once the player has tried the lottery at least once.

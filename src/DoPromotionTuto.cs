@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 public class DoPromotionTuto : FingerGuide
 {

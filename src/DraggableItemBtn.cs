@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 /// <summary>
 /// List button that starts dragging its weapon after a press delay. Scrolling stays disabled while
@@ -59,7 +60,8 @@ public class DraggableItemBtn : MonoBehaviour
         {
             item = GetComponentInChildren<Item>();
         }
-        new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventItemEquip, new EventData(this.gameObject, (poster) => EventListenItemEquip(poster.GetComponent<TankSlot>().currentItem)));
+        EventManager.Instance.AddListener(ConstValue.EventItemUnequip, new EventData(this.gameObject, (poster) =>
         {
             var slot = poster.GetComponent<TankSlot>();
             if (slot == null)
@@ -67,10 +69,10 @@ public class DraggableItemBtn : MonoBehaviour
                 return;
             }
             EventListenItemUnEquip(slot.currentItem);
-        });
+        }));
 
-        // The scroll view is enabled again when ON_DRAGDELEGATE is posted.
-        EventManager.Instance.AddListener(EventType.ON_DRAGDELEGATE, new EventData(this.gameObject, (arg0) => 
+        // The scroll view disabled at drag start is enabled again when the drag ends.
+        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(this.gameObject, (arg0) => 
         {
             scrollRect.enabled = true;
         }));

@@ -54,7 +54,7 @@ public class DraggingItem : MonoBehaviour , IPoolableObj
             CurrentDraingItem.EndDrag();
         }
         CurrentDraingItem = this;
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnTouchDownItem, this);
+        EventManager.Instance.EventPost(ConstValue.EventMainDragStart, this);
         isDragging = true;
         IsAlreadyInSlot = false;
         draggedFrom = dragFrom;
@@ -64,7 +64,7 @@ public class DraggingItem : MonoBehaviour , IPoolableObj
         // Stop any earlier follow loop so two loops never move this item or call EndDrag twice.
         StopAllCoroutines();
         StartCoroutine(IeStartDrag());
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnUnDisableInfoText, this);
+        EventManager.Instance.EventPost(ConstValue.EventDragableItemOn, this);
     }
     private void Update()
     {
@@ -93,9 +93,9 @@ public class DraggingItem : MonoBehaviour , IPoolableObj
 
         // The events are posted before itemData and draggedFrom are cleared, and Push runs last.
         CurrentDraingItem = null;
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnStopItemDrag, this);
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnDisableInfoText, this);
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnGetBackItem, this);
+        EventManager.Instance.EventPost(ConstValue.EventMainDragEnd, this);
+        EventManager.Instance.EventPost(ConstValue.EventDragableItemOff, this);
+        EventManager.Instance.EventPost(ConstValue.EventDragableItemDestoryedForSure, this);
         StopAllCoroutines();
         itemData = null;
         draggedFrom = null;
@@ -121,7 +121,7 @@ public class DraggingItem : MonoBehaviour , IPoolableObj
             currentSlot.UnEquipItem(false);
         }
             infoText.gameObject.SetActive(false);
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnDisableInfoText, this);
+        EventManager.Instance.EventPost(ConstValue.EventDragableItemOff, this);
         IsAlreadyInSlot = true;
         for (int i = 0; i < itemSrs.Length; i++)
         {
@@ -135,7 +135,7 @@ public class DraggingItem : MonoBehaviour , IPoolableObj
             return;
 
         infoText.gameObject.SetActive(true);
-        EventManager.Instance.EventPost(Const.EventName.TriggerOnUnDisableInfoText, this);
+        EventManager.Instance.EventPost(ConstValue.EventDragableItemOn, this);
         IsAlreadyInSlot = false;
         // This loops over the item's sprite count, so itemSrs must have at least that many
         // renderers.

@@ -13,12 +13,12 @@ public class EnemyPatternSpawner : MonoBehaviour
 
         waitForWarningMark = new WaitForSeconds(waitForWarning);
 
-        EventManager.Instance.AddListener(2, new EventData(this.gameObject, (Component poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject, (Component poster) =>
         {
             StopAllCoroutines();
         }));
 
-        EventManager.Instance.AddListener(3, new EventData(this.gameObject, (Component poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(this.gameObject, (Component poster) =>
         {
             StopAllCoroutines();
         }));

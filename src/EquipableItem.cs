@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using System;
-using DynamicCSV;
 
 /// <summary>
 /// Equipped weapon instance on a tank slot: it shoots on a timer, swings main guns, and unequips
@@ -78,13 +77,13 @@ public class EquipableItem : Item, IPoolableObj {
         transform = GetComponent<Transform>();
     }
     /// <summary>
-    /// Listeners registered on start: GameStart restarts firing and resets damage, GameEnd reports
-    /// this game's damage, and DestroyAll only stops and cleans up.
+    /// Listeners registered on start: the start restarts firing and resets damage, the end reports
+    /// this game's damage, and the forced end only stops and cleans up.
     /// </summary>
     void Start() {
 
         //게임 시작
-        EventManager.Instance.AddListener(EventType.GameStart, new EventData(this.gameObject,
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(this.gameObject,
         (poster) => {
             StopAllCoroutines();
             StartAttack();
@@ -93,7 +92,7 @@ public class EquipableItem : Item, IPoolableObj {
             TotalDamageFromCurrentGame = 0;
         }));
         //게임 종료=타이머가 종료되면~
-        EventManager.Instance.AddListener(EventType.GameEnd, new EventData(this.gameObject,
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject,
         (poster) => {
             StopAllCoroutines();
            
@@ -101,7 +100,7 @@ public class EquipableItem : Item, IPoolableObj {
             PushChildeEffect();
             GunDamageCalculator.Instance.PushGunDmgList(GetItemData(), TotalDamageFromCurrentGame);
         }));
-        EventManager.Instance.AddListener(EventType.DestroyAll, new EventData(this.gameObject,
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(this.gameObject,
        (poster) => {
            StopAllCoroutines();
            ResetRotation();
@@ -144,14 +143,14 @@ public class EquipableItem : Item, IPoolableObj {
         }
     }
 
-    public void SetSrAlpa(float alpa = 0) {
+    public void SetSrAlpa(float alpa = 1) {
         for (int i = 0; i < GetCountOfSprites(); i++) {
             var tempColor = spriteRenderes[i].color;
             tempColor.a = alpa;
             spriteRenderes[i].color = tempColor;
         }
     }
-    public void SetSrSortingLayerId(int sortingID) {
+    public void SetSrSortingLayerId(int sortingID = 0) {
         for (int i = 0; i < GetCountOfSprites(); i++) {
             spriteRenderes[i].sortingLayerID = sortingID;
         }

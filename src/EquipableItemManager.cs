@@ -28,17 +28,17 @@ public class EquipableItemManager : MonoBehaviour
     }
     private void Start()
     {
-        EventManager.Instance.AddListener(1, new EventData(this.gameObject, (Component poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(this.gameObject, (Component poster) =>
         {
             EventListen();
         }));
 
-        EventManager.Instance.AddListener(2, new EventData(this.gameObject, (Component poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject, (Component poster) =>
         {
             EventListen();
         }));
 
-        EventManager.Instance.AddListener(3, new EventData(this.gameObject, (Component poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(this.gameObject, (Component poster) =>
         {
             EventListen();
         }));
@@ -46,6 +46,6 @@ public class EquipableItemManager : MonoBehaviour
 
     private void EventListen()
     {
-        EventManager.Instance.EventPost(16, this);
+        EventManager.Instance.EventPost(ConstValue.EventPushBullet, this);
     }
 }

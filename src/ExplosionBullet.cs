@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
+using PelranoScripts.Tank;
 
 public class ExplosionBullet : ThrouableBullet
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Base tutorial finger: listens for an event key while enabled and stops the current tutorial when

@@ -5,6 +5,7 @@ using System.Runtime;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Singleton for the game-over screen: score, best-score count-up, kill text, coin rewards and the
@@ -62,7 +63,7 @@ public class GameOverUIManager : MonoBehaviour
         ResetCountOfShowRewqrdZombie();
         // On event 1 the reward lock is cleared and the animator re-enabled, so each new game-over
         // can pay out once.
-        EventManager.Instance.AddListener(1, new EventData(gameObject, delegate (Component poster)
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, delegate (Component poster)
         {
             isAlreadyTakeReward = false;
             SetAnimActive(true);
@@ -237,7 +238,7 @@ public class GameOverUIManager : MonoBehaviour
     {
         // Forces a garbage collection before the scene fade back to the battle field.
         System.GC.Collect();
-        FadeInOutManager.Instance.FadeFromTo(FadeInstanceIndex.GAME_OVER_FIELD_INDEX_4, FadeInstanceIndex.BAT_FIELD_INDEX_2, delegate
+        FadeInOutManager.Instance.FadeFromTo(ConstValue.FadeGameOverCanvasIndex, ConstValue.FadeMainCanvasIndex, delegate
         {
             CameraController.Instance.ZoomIn();
             TankManager.Instance.SetTankActive(true);
@@ -249,7 +250,7 @@ public class GameOverUIManager : MonoBehaviour
 
     public void OnClickPlayBtn()
     {
-        FadeInOutManager.Instance.FadeFromTo(FadeInstanceIndex.GAME_OVER_FIELD_INDEX_4, FadeInstanceIndex.BAT_FIELD_INDEX_2, null, 0);
+        FadeInOutManager.Instance.FadeFromTo(ConstValue.FadeGameOverCanvasIndex, ConstValue.FadeMainCanvasIndex, null, 0);
         TankManager.Instance.SetTankActive(true);
         OtherButtonManager.Instance.OnClickBattleBtn();
     }

@@ -31,8 +31,8 @@ public class GunDamageCalculator : MonoBehaviour
     {
         InitList();
 
-        // Each stage start clears totals and reads how many slots will report damage.
-        EventManager.Instance.AddListener(EventType.StageStart, new EventData(gameObject, (t) =>
+        // Each game start clears totals and reads how many slots will report damage.
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (t) =>
         {
             TotalDamage = 0;
             allEquipedCount = TankManager.Instance.GetEquipedAllSlotCount();

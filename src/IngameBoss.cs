@@ -41,7 +41,7 @@ public class IngameBoss : IngameEnemy
             {
                 isDeadAlready = true;
 
-                EventManager.Instance.EventPost(EventType.DestroyZombieCoin, this);
+                EventManager.Instance.EventPost(ConstValue.EventBossDestory, this);
 
                 DestroySelf(true);
             }

@@ -66,7 +66,7 @@ public class IngameEnemy : BaseUnit
             if (!isDeadAlready && current_hp <= 0)
             {
                 isDeadAlready = true;
-                EventManager.Instance.EventPost(EventManager.EVENT_TYPE.ENEMY_DIED, this);
+                EventManager.Instance.EventPost(ConstValue.EventEnemyDestory, this);
                 DestroySelf(true);
             }
         }
@@ -120,7 +120,7 @@ public class IngameEnemy : BaseUnit
         if (isMad == false)
         {
             isMad = true;
-            // The isMad guard stops the multiplier from compounding when BOSS_APPEAR is posted
+            // The isMad guard stops the multiplier from compounding when the mad time is posted
             // again; Init resets it to 1.
             madSpeed *= madSpeedMul;
             sr.color = Color.red;
@@ -166,14 +166,14 @@ public class IngameEnemy : BaseUnit
         // slowed value.
         firstMoveSpeed = move_speed;
         EventData eventData = new EventData(gameObject, (_) => { GameEnd(); });
-        EventManager.Instance.AddListener(EventManager.EVENT_TYPE.GAME_OVER, eventData);
-        EventManager.Instance.AddListener(EventManager.EVENT_TYPE.BOSS_COMPLETED, eventData);
-        EventManager.Instance.AddListener(EventManager.EVENT_TYPE.BOSS_CHALLENGE_FAILED, new EventData(gameObject, (_) => { BossDestroy(); }));
-        EventManager.Instance.AddListener(EventManager.EVENT_TYPE.BOSS_CHALLENGE_RETRY, new EventData(gameObject, (_) => { BossDestroy(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventBossDestory, new EventData(gameObject, (_) => { BossDestroy(); }));
+        EventManager.Instance.AddListener(ConstValue.EventAllEnemyWillKill, new EventData(gameObject, (_) => { BossDestroy(); }));
         // A boss must not enrage at its own appearance.
         if (!(this is IngameBoss))
         {
-            EventManager.Instance.AddListener(EventManager.EVENT_TYPE.BOSS_APPEAR, new EventData(gameObject, (_) => { Mad(); }));
+            EventManager.Instance.AddListener(ConstValue.EventMagicMadTime, new EventData(gameObject, (_) => { Mad(); }));
         }
     }
     public void BossDestroy()
@@ -188,7 +188,7 @@ public class IngameEnemy : BaseUnit
     {
         ShowDieEffect();
         AudioManager.Instance.PlaySfxByIndex(8);
-        EventManager.Instance.EventPost(EventManager.EVENT_TYPE.ENEMY_ALDREADY_DEAD, this);
+        EventManager.Instance.EventPost(ConstValue.EventEnemyPushed, this);
         base.DestroySelf();
     }
     protected virtual void ShowDieEffect()

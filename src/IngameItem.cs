@@ -49,8 +49,8 @@ public class IngameItem : MonoBehaviour, IPoolableObj
     private void Start()
     {
         EventData poolData = new EventData(gameObject, arg0 => Push());
-        EventManager.Instance.AddListener(EventType.INGAME_GAME_END, poolData);
-        EventManager.Instance.AddListener(EventType.INGAME_PAUSE, poolData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, poolData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, poolData);
     }
     public virtual void Init(Vector3 pos)
     {

@@ -23,7 +23,7 @@ public class IngameMadEnemy : IngameEnemy
             if (!isDeadAlready && current_hp <= 0)
             {
                 isDeadAlready = true;
-                EventManager.Instance.EventPost(EventType.EnemyDie, this);
+                EventManager.Instance.EventPost(ConstValue.EventEnemyDestory, this);
                 DestroySelf(true);
             }
         }

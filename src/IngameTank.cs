@@ -42,17 +42,19 @@ public class IngameTank : BaseUnit
                 {
                     if (isDeadAlready == false)
                     {
-                        EventManager.Instance.EventPost(EventManager.EVENT_TYPE.TANK_DAMAGED, this);
+                        EventManager.Instance.EventPost(ConstValue.EventTankDamaged, this);
                     }
                 }
             }
+            // While split parts remain, the next part splits off and refills the HP (an extra life).
+            if(Current_Hp <= 0) EventManager.Instance.EventPost(ConstValue.EventNeedSplit, this);
             if(Current_Hp <= 0)
             {
                 // Set before the events so handlers see the tank as dead and later Damaged calls
                 // do nothing.
                 isDeadAlready = true;
-                EventManager.Instance.EventPost(EventManager.EVENT_TYPE.GAME_OVER, this);
-                EventManager.Instance.EventPost(EventManager.EVENT_TYPE.TANK_DEATH, this);
+                EventManager.Instance.EventPost(ConstValue.EventInGameEnd, this);
+                EventManager.Instance.EventPost(ConstValue.EventTankDestory, this);
             }
         }
     }
@@ -84,7 +86,7 @@ public class IngameTank : BaseUnit
 
     protected override void Start()
     {
-        EventManager.Instance.AddListener(EventManager.EVENT_TYPE.GAME_START, new EventData(gameObject, (_) => { StartIngame(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (_) => { StartIngame(); }));
     }
 
     public void StartIngame()

@@ -1,4 +1,3 @@
-using Lobby.Localized;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using AlsaVo;
-using Lobby.Localized;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,5 +1,4 @@
 using AlsaVo;
-using GDLibrary;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -63,7 +62,7 @@ public class ItemBtnInShop : MonoBehaviour
     protected void Start()
     {
         // Redraws whenever the shop posts a refresh, keyed to this button's GameObject.
-        EventManager.Instance.AddListener(EventType.RefreshShop, new EventData(this.gameObject, (arg0) => {
+        EventManager.Instance.AddListener(ConstValue.EventWeaponBtnNeedToUpdate, new EventData(this.gameObject, (arg0) => {
             this.UpdateUI();
         }));
         UpdateTitleText();

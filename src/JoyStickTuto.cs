@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using PelranoScripts.UI;
 
 public class JoyStickTuto : FingerGuide
 {

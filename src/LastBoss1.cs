@@ -159,6 +159,6 @@ public class LastBoss1 : LastIngameBoss
             MonsterSpawnManager.Instance.MakeLineWave(Random.Range(0,4), Random.Range(3, 8), Random.Range(5, 10));
             return;
         }
-        EventManager.Instance.EventPost(EventType.EmergenceFromBossPos, this);
+        EventManager.Instance.EventPost(ConstValue.EventBossPatternSpawn, this);
     }
 }

@@ -56,13 +56,13 @@ public class LastBoss4 : LastIngameBoss
 
             if (current_hp <= 0f)
             {
-                // isDeadAlready keeps ENEMY_KILLED from being posted twice when more damage lands
+                // isDeadAlready keeps the boss death from being posted twice when more damage lands
                 // after death. Healing above 0 clears it.
                 if (!isDeadAlready)
                 {
                     isDeadAlready = true;
 
-                    EventManager.Instance.EventPost(EventId.ENEMY_KILLED, this);
+                    EventManager.Instance.EventPost(ConstValue.EventBossDestory, this);
 
                     DestroySelf(true);
                 }

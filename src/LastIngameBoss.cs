@@ -239,9 +239,9 @@ public class LastIngameBoss : IngameBoss
             if(TankManager.Instance.BestAreaIndex <= TankManager.Instance.CurrentPlanetIndex)
                 TankManager.Instance.BestAreaIndex++;
 
-            EventManager.Instance.EventPost(EventType.LastBossKill, this);
-            EventManager.Instance.EventPost(EventType.PostResultGame, this);
-            EventManager.Instance.EventPost(EventType.NextStage, this);
+            EventManager.Instance.EventPost(ConstValue.EventLastBossKilled, this);
+            EventManager.Instance.EventPost(ConstValue.EventInGameEnd, this);
+            EventManager.Instance.EventPost(ConstValue.EventNextStage, this);
         }
 
         if (gameObject.activeInHierarchy)

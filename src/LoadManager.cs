@@ -1,4 +1,3 @@
-using GDLibrary;
 
 using System.Collections;
 using System.Collections.Generic;

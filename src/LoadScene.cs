@@ -1,4 +1,3 @@
-using GDLibrary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 /// <summary>

@@ -1,6 +1,6 @@
-using GDLibrary;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 public class LotteryBtn : MonoBehaviour
 {

@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Configs;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 public class LotteryManager : MonoBehaviour {
     private static LotteryManager instance;
@@ -144,7 +144,7 @@ public class LotteryManager : MonoBehaviour {
         }
     }
     public void PostClickOther(){
-        EventManager.Instance.EventPost(EventType.ClickedOtherThanWhitelist);
+        EventManager.Instance.EventPost(ConstValue.EventClickOther);
     }
     private void PlayBtnsIntro () {
         StartCoroutine (IeBtnItroAnimPlay ());
@@ -259,7 +259,7 @@ public class LotteryManager : MonoBehaviour {
     /// used when it has keys, otherwise the opened items are used, and nothing is counted.
     /// </summary>
     private IEnumerator IeOpenRestOfSlot (LotterySlot rewardSlot) {
-        EventManager.Instance.EventPost (EventType.LotterySlotSelected, rewardSlot);
+        EventManager.Instance.EventPost (ConstValue.EventLotteryRewardPicked, rewardSlot);
         WaitForSecondsRealtime waitForOpenNextRestSlot = new WaitForSecondsRealtime (0.1f);
         yield return waitForOpenNextRestSlot;
         for (int i = 0; i < lotterySlots.Count; i++) {

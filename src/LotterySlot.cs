@@ -24,7 +24,7 @@ public class LotterySlot : MonoBehaviour {
     /// switch to the reward panel.
     /// </summary>
     private void Start () {
-        EventManager.Instance.AddListener (EventType.LotterySlotSelected, 
+        EventManager.Instance.AddListener (ConstValue.EventLotteryRewardPicked, 
             new EventData (gameObject, 
                 (poster) => {
                     LotterySlot selected = poster.GetComponent<LotterySlot> ();

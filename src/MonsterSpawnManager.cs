@@ -143,29 +143,29 @@ public class MonsterSpawnManager : MonoBehaviour
         MaxStageIndex = PlayerDataSaveManager.Instance.stageData.GetStageCount;        
 
         // Both death events route to EnemyDestroy; only the first adds to the kill count.
-        EventManager.Instance.AddListener(EventType.ENEMY_DEAD_BUT_SCORE, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventEnemyDestory, new EventData(gameObject, (poster) =>
         {
             EnemyDestroy(poster, true);
         }));
-        EventManager.Instance.AddListener(EventType.ENEMY_DEAD_WITHOUt_SCORE, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventEnemyPushed, new EventData(gameObject, (poster) =>
         {
             EnemyDestroy(poster, false);
         }));
-        EventManager.Instance.AddListener(EventType.BOSS_DEAD, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventBossDestory, new EventData(gameObject, (poster) =>
         {
             EventListenBossDestory();
         }));
 
-        EventManager.Instance.AddListener(EventType.INGAME_GAME_START, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (poster) =>
         {
             StartIngame();
         }));
-        // Pause and fail both end the run and reset the wave state.
-        EventManager.Instance.AddListener(EventType.INGAME_PAUSE, new EventData(gameObject, (poster) =>
+        // The normal and the forced end (quit from pause) both reset the wave state.
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(gameObject, (poster) =>
         {
             EndIngame();
         }));
-        EventManager.Instance.AddListener(EventType.INGAME_GAME_FAIL, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (poster) =>
         {
             EndIngame();
         }));
@@ -361,6 +361,7 @@ public class MonsterSpawnManager : MonoBehaviour
         yield return null;
         AudioManager.Instance.PlaySfxByIndex(23);
         MakeBoss();
+        EventManager.Instance.EventPost(ConstValue.EventMagicMadTime, this);
     }
     #endregion
     #region 적 관리

@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using AlsaVo;
-using AlsaVo.Extension;
-using HyperCasualFramework;
 using Random = UnityEngine.Random;
 
 public class MuteControl : MonoBehaviour

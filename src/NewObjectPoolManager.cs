@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Scene-level access point to every object pool. Each getter pops an object that the caller

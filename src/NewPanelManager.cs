@@ -17,7 +17,7 @@ public class NewPanelManager : MonoBehaviour
         backPanelCg = blackBackPanel.GetComponent<CanvasGroup>();
 
         // Shows the panel at 0.8 alpha, then hides it again once no item is being dragged.
-        EventManager.Instance.AddListener(EventManager.BACK_PANEL_ON, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventMainDragStart, new EventData(this.gameObject, (poster) =>
         {
             blackBackPanel.enabled = true;
             SetBackAlpha(0.8f);
@@ -25,12 +25,12 @@ public class NewPanelManager : MonoBehaviour
         }));
 
         // Only restores full alpha. It does not enable the panel.
-        EventManager.Instance.AddListener(EventManager.BACK_PANEL_OFF_COMPLETE, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventDragableItemDestoryedForSure, new EventData(this.gameObject, (poster) =>
         {
             SetBackAlpha(1f);
         }));
 
-        EventManager.Instance.AddListener(EventManager.BACK_PANEL_OFF, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(this.gameObject, (poster) =>
         {
             blackBackPanel.enabled = false;
         }));
@@ -38,7 +38,7 @@ public class NewPanelManager : MonoBehaviour
 
     public void PostClickEvent()
     {
-        EventManager.Instance.EventPost(EventManager.MAIN_CLICK);
+        EventManager.Instance.EventPost(ConstValue.EventClickOther);
     }
 
     Coroutine waitForDragOffCor;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 public class NewTabBtn : MonoBehaviour
 {
@@ -62,7 +63,7 @@ public class NewTabBtn : MonoBehaviour
 
         button.onClick.AddListener(TabSelect);
         // Every tab hears each selection. Tabs other than the poster show their unselected panel.
-        EventManager.Instance.AddListener(EventManager.TAB_SELECTED, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventTabClick, new EventData(gameObject, (poster) =>
         {
             if (!poster.Equals(this))
             {
@@ -82,7 +83,7 @@ public class NewTabBtn : MonoBehaviour
     private void TabSelect()
     {
         unselectedPanelObj.SetActive(false);
-        EventManager.Instance.EventPost(EventManager.TAB_SELECTED, this);
+        EventManager.Instance.EventPost(ConstValue.EventTabClick, this);
     }
 
     private void TabUnselect()

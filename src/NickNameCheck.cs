@@ -61,7 +61,7 @@ public class NickNameCheck : MonoBehaviour {
                 case 0:
                     checkData.nickName = nickName;
                     PlayerDataSaveManager.Instance.Save(false, true, null);
-                    EventManager.Instance.EventPost(EventTriggerType.CHANGE_NICKNAME);
+                    EventManager.Instance.EventPost(ConstValue.EventNameChange);
                     break;
 
                 case 1:
@@ -101,7 +101,7 @@ public class NickNameCheck : MonoBehaviour {
                     checkData.nickName = nickName;
                     TankManager.Instance.SpendDia(changeDiaCost, false, false);
                     PlayerDataSaveManager.Instance.Save(false, true, null);
-                    EventManager.Instance.EventPost(EventTriggerType.CHANGE_NICKNAME);
+                    EventManager.Instance.EventPost(ConstValue.EventNameChange);
                     break;
 
                 case 1:

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.UI;
 /// <summary>
 /// Scene singleton that holds the object pools and pool groups.
 /// </summary>

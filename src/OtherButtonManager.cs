@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using AlsaVo;
+using PelranoScripts.UI;
 
 public class OtherButtonManager : MonoBehaviour
 {
@@ -54,7 +55,7 @@ public class OtherButtonManager : MonoBehaviour
         mainBtns.Add(planetBtn);
         mainBtns.Add(rankBtn);
 
-        EventManager.Instance.AddListener(EventManager.COIN_CHANGE, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventCoinChanged, new EventData(gameObject, (poster) =>
         {
             EventListenCoinChange();
         }));
@@ -89,7 +90,7 @@ public class OtherButtonManager : MonoBehaviour
 
     private void PostOnClick()
     {
-        EventManager.Instance.EventPost(EventManager.MAIN_CLICK);
+        EventManager.Instance.EventPost(ConstValue.EventClickOther);
     }
 
     public void OnClickCafeBtn()
@@ -172,8 +173,8 @@ public class OtherButtonManager : MonoBehaviour
             return;
         }
 
-        // Ends any world drag before the tank's items are trashed.
-        EventManager.Instance.EventPost(EventManager.WORLD_DRAG_OFF);
+        // Tells the trash listeners (e.g. the tutorial) before the tank's items are trashed.
+        EventManager.Instance.EventPost(ConstValue.EventTrash);
 
         PostOnClick();
 
@@ -189,7 +190,7 @@ public class OtherButtonManager : MonoBehaviour
 
         PostOnClick();
 
-        EventManager.Instance.EventPost(EventManager.AUTO_SET);
+        EventManager.Instance.EventPost(ConstValue.EventAutoSet);
 
         TankManager.Instance.AutoSetIntoEmptySlot();
     }
@@ -340,15 +341,15 @@ public class OtherButtonManager : MonoBehaviour
         AudioManager.Instance.PlaySfxByIndex(12);
         // Forces a collection before the fade so gameplay starts with a cleared heap.
         System.GC.Collect();
-        FadeInOutManager.Instance.FadeFromTo(FadeInOutManager.CheckerPanelObj, FadeInOutManager.Checker, () =>
+        FadeInOutManager.Instance.FadeFromTo(ConstValue.FadeMainCanvasIndex, ConstValue.FadeInGameCanvasIndex, () =>
         {
             CameraController.Instance.ZoomOut(() =>
             {
                 // This block runs only after both the fade and the zoom-out complete. Saving is
                 // the last step.
-                TankManager.Instance.InitVisiableArea(arrangeAfterInit: false);
+                TankManager.Instance.InitVisiableArea(isSimulation: false);
                 TutorialManager.Instance.StopAndMoveNextIndex();
-                EventManager.Instance.EventPost(EventManager.PLAY_START, this);
+                EventManager.Instance.EventPost(ConstValue.EventInGameStart, this);
                 PlayerDataSaveManager.Instance.Save(false, true, null);
             });
         }, 0f);

@@ -12,7 +12,7 @@ public class ParaoMaker : MonoBehaviour
     private GameObject[] bossImgs;
 
     private void Start() {
-        EventManager.Instance.AddListener(EventTriggerType.AIM_BUTTON_DOWN, new EventData(gameObject, arg0 => {
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, arg0 => {
             // Moves to the top centre of the view, 10 units in front of the camera.
             transform.position = CameraController.Instance.targetCamera.ViewportToWorldPoint(new Vector3(.5f, .8f, 10));
             SetActiveStoneImg(true);

@@ -170,7 +170,7 @@ public class PlanetManager : MonoBehaviour
         int nextIndex = (targetStageIndex >= 0) ? targetStageIndex : TankManager.Instance.CurrentPlanetIndex;
         TankManager.Instance.CurrentPlanetIndex = nextIndex;
         // Saved before the scene load, so the chosen planet survives the switch.
-        PlayerDataSaveManager.Instance.Save(saveFromManager: true);
+        PlayerDataSaveManager.Instance.Save(isNeedCheckNewPlayer: true);
         if (targetStageIndex >= 0)
         {
             Init.CurrentLoadScene = planetDatas[swiperWrapper.CurrentIndex].SceneName;

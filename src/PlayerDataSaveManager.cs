@@ -2,12 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using AlsaVo;
-using AlsaVo.Data;
 using UnityEngine.SceneManagement;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using DataTables;
+using PelranoScripts.UI;
 
 public class PlayerDataSaveManager : MonoBehaviour
 {

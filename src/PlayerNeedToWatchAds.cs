@@ -34,7 +34,7 @@ public class PlayerNeedToWatchAds : MonoBehaviour
         set
         {
             PlayerDataSaveManager.Instance.PlayerData.IsCleanAds = value;
-            PlayerDataSaveManager.Instance.Save(saveFromManager: true);
+            PlayerDataSaveManager.Instance.Save(isNeedCheckNewPlayer: true);
         }
     }
     public bool IsPlayerCoinDouble
@@ -46,7 +46,7 @@ public class PlayerNeedToWatchAds : MonoBehaviour
         set
         {
             PlayerDataSaveManager.Instance.PlayerData.IsCoinDouble = value;
-            PlayerDataSaveManager.Instance.Save(saveFromManager: true);
+            PlayerDataSaveManager.Instance.Save(isNeedCheckNewPlayer: true);
         }
     }
 
@@ -74,7 +74,7 @@ public class PlayerNeedToWatchAds : MonoBehaviour
 
     private void Start()
     {
-        EventManager.Instance.AddListener((int)EVENT_TYPE.GAME_OVER, new EventData(gameObject, (Component arg0) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (Component arg0) =>
         {
             PlayerNeedToWatchAdsPlease();
         }));

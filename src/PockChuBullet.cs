@@ -1,4 +1,5 @@
 using UnityEngine;
+using PelranoScripts.Tank;
 
 /// <summary>
 /// Bullet that grows each time it triggers, e.g. 0.25 per hit gives scale 3.5 at the cap of 10

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Singleton that shows the item popup in three modes: lobby weapon button, shop, and preview.
@@ -76,8 +77,8 @@ public class PopUpManager : MonoBehaviour
 				SetActivePopup(false);
 		});
 
-		EventManager.Instance.AddListener(EventType.ON_LOBBY_PANEL_CHANGE, eventData);
-		EventManager.Instance.AddListener(EventType.ON_SHOP_PANEL_OPEN, eventData);
+		EventManager.Instance.AddListener(ConstValue.EventClickOther, eventData);
+		EventManager.Instance.AddListener(ConstValue.EventClickOther, eventData);
 
 
 		mainCamera = Camera.main;
@@ -312,7 +313,7 @@ public class PopUpManager : MonoBehaviour
 				popUpView.UpdateViewerForShop(dataItem, GetTitleColorByIndex(dataItem, 1));
 
 				// 현재 사용하고 있는 무기 표시 갱신을 위해
-				EventManager.Instance.EventPost(EventType.SHOP_ITEM_UPDATE);
+				EventManager.Instance.EventPost(ConstValue.EventWeaponBtnNeedToUpdate);
 			}
 		}
 	}

@@ -39,7 +39,7 @@ public class RandomAdsReward : MonoBehaviour
     void Init()
     {
         CurrentSecond = startSecond;
-        btnText.text = string.Format(Language.Instance.Get("ConstValue", "watchAdsGetDia0"), showAdsSpent);
+        btnText.text = string.Format(AlsaVo.Language.Instance.Get("ConstValue", "watchAdsGetDia0"), showAdsSpent);
     }
     void SpendSecond()
     {
@@ -61,7 +61,7 @@ public class RandomAdsReward : MonoBehaviour
         // The hash is taken in Awake; a mismatch here goes to BanCheck instead of playing the ad.
         if (showAdsSpent.GetHashCode() != hash)
         {
-            BanCheck.Instance.Ban((int)BanType.RandomAdsReward, isEditCheat: true);
+            BanCheck.Instance.Ban((int)BanType.RandomAdsReward, isSave: true);
             return;
         }
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.UI;
 
 /// <summary>
 /// Singleton that fills the rank screen rows from the rank data and keeps claim state in sync.
@@ -27,7 +28,7 @@ public class RankGroupManager : MonoBehaviour
     IEnumerator Start()
     {
         // Registered before the save wait so a claim made early still refreshes the rows.
-        EventManager.Instance.AddListener((int)EVENT_TYPE.UPDATE_REWARD, new EventData(gameObject, (Component arg0) =>
+        EventManager.Instance.AddListener(ConstValue.EventQuestRewardUpdate, new EventData(gameObject, (Component arg0) =>
         {
             UpdateRankDatas();
         }));

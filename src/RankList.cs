@@ -105,6 +105,6 @@ public class RankList : MonoBehaviour
         RankListData.rewardItem.RewardProcess(true);
         UpdateUI();
         // Posted so the rank manager refreshes every row after a claim.
-        EventManager.Instance.EventPost((int)EVENT_TYPE.UPDATE_REWARD, this);
+        EventManager.Instance.EventPost(ConstValue.EventQuestRewardUpdate, this);
     }
 }

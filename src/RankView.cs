@@ -34,14 +34,14 @@ public class RankView : MonoBehaviour
     {
 
 
-        // One listener refreshes the UI on both rank load and rank change.
+        // One listener refreshes the UI on both a nickname change and a rank data change.
         EventData eventData = new EventData(gameObject,
             (e) =>
             {
                 UpdateUI();
             });
-        EventManager.Instance.AddListener(EventKey.RankLoaded, eventData);
-        EventManager.Instance.AddListener(EventKey.RankDataChanged, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventNameChange, eventData);
+        EventManager.Instance.AddListener(ConstValue.EventQuestRewardUpdate, eventData);
 
         yield return new WaitUntil(() => PlayerDataSaveManager.Instance.IsLoadAll);
         // Waits half a second of real time after save data loads, even while the game is paused.

@@ -61,7 +61,7 @@ public class RankingViewManager : MonoBehaviour
         {
             GoTo(CurrentIndex - 1);
 
-            EventManager.Instance.EventPost(EventKey.BackBtnClicked);
+            EventManager.Instance.EventPost(ConstValue.EventRankBackBtn);
             StopAttck();
         }
     }

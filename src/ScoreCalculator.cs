@@ -56,8 +56,8 @@ public class ScoreCalculator : MonoBehaviour
         set
         {
             PlayerDataSaveManager.Instance.PlayerData.BestScore = Math.Min(value, double.MaxValue);
-            // Every assignment posts BEST_SCORE_UPDATE, even when the value is unchanged.
-            EventManager.Instance.EventPost(EventType.BEST_SCORE_UPDATE, this);
+            // Every assignment posts the rank reward update, even when the value is unchanged.
+            EventManager.Instance.EventPost(ConstValue.EventQuestRewardUpdate, this);
         }
     }
 
@@ -73,7 +73,7 @@ public class ScoreCalculator : MonoBehaviour
 
     void Start()
     {
-        EventManager.Instance.AddListener(EventType.GAME_START, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(this.gameObject, (poster) =>
         {
             // Score and kill counts reset at the start of each game.
             startValue = 0;
@@ -82,18 +82,18 @@ public class ScoreCalculator : MonoBehaviour
             CurrentBossKillCount = 0;
         }));
 
-        // Game over and game success run the same end-of-game handling.
-        EventManager.Instance.AddListener(EventType.GAME_OVER, new EventData(this.gameObject, (poster) =>
+        // The normal and the forced end run the same end-of-game handling.
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject, (poster) =>
        {
            EventListenGameOver();
        }));
 
-        EventManager.Instance.AddListener(EventType.GAME_SUCCESS, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(this.gameObject, (poster) =>
         {
             EventListenGameOver();
         }));
 
-        EventManager.Instance.AddListener(EventType.ON_ZOMBIE_DEAD, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventEnemyDestory, new EventData(this.gameObject, (poster) =>
         {
             CurrentScore += MonsterSpawnManager.Instance.CurrentZombiePlusScore;
             CurrentZombieKillCount++;
@@ -101,7 +101,7 @@ public class ScoreCalculator : MonoBehaviour
             UpdateScorePanel();
         }));
 
-        EventManager.Instance.AddListener(EventType.ON_BOSS_ZOMBIE_DEAD, new EventData(this.gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventBossDestory, new EventData(this.gameObject, (poster) =>
         {
             CurrentScore += MonsterSpawnManager.Instance.CurrentBossPlusScore;
             CurrentBossKillCount++;

@@ -19,10 +19,10 @@ public class ScrollHasDragItem : MonoBehaviour
     void Start()
     {
         // The listeners are never removed here; they are keyed to this gameObject.
-        EventManager.Instance.AddListener(EventId.ITEM_ITEM_ATTACKING, new EventData(gameObject, (poster) => {
+        EventManager.Instance.AddListener(ConstValue.EventMainDragStart, new EventData(gameObject, (poster) => {
             scrollRect.vertical = false;
         }));
-        EventManager.Instance.AddListener(EventId.ITEM_ITEM_STOP_ATTACKING, new EventData(gameObject, (poster) => {
+        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(gameObject, (poster) => {
             scrollRect.vertical = true;
         }));
     }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuavoNorSpace.CodelessUI;
-using QuavoNorSpace;
 using AlsaVo;
 
 public class SecondSpawnManager : MonsterSpawnManager

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 public partial class ShopManager : MonoBehaviour
 {
     #region Singleton
@@ -81,7 +82,7 @@ public partial class ShopManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// The category grid. OnShopBtnChange is posted only when the grid is shown.
+    /// The category grid. The click-other event is posted only when the grid is shown.
     /// </summary>
     private bool ShopBtnGroupActive
     {
@@ -91,7 +92,7 @@ public partial class ShopManager : MonoBehaviour
             UpdateAlertInBtnUI();
             if (value)
             {
-                EventManager.Instance.EventPost(Const.EventName.OnShopBtnChange, this);
+                EventManager.Instance.EventPost(ConstValue.EventClickOther, this);
                 shopBtnGroupAnim.Play(shopBtnintro);
             }
             else

@@ -84,7 +84,7 @@ public class SimultaionTank : MonoBehaviour
         }
         // The event is posted before data is assigned, so listeners still read the previous item's
         // data here.
-        EventManager.Instance.EventPost(16, this);
+        EventManager.Instance.EventPost(ConstValue.EventPushBullet, this);
         this.data = data;
         item.SetItemData(data);
         item.SetSimulationAttak(true);

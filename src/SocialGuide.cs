@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuavoNorSpace.CodelessUI;
 
 
 public class SocialGuide : MonoBehaviour

@@ -26,7 +26,7 @@ public class Spinner : MonoBehaviour {
 
     private void Start() {
         firstRot = spinTrs.localRotation.eulerAngles;
-        EventManager.Instance.AddListener(EventTriggerType.AIM_BUTTON_DOWN, new EventData(gameObject, arg0 => {
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, arg0 => {
             isSpinning = true;
             StartSpin();
         }));
@@ -35,8 +35,8 @@ public class Spinner : MonoBehaviour {
             InitSpin();
         });
 
-        EventManager.Instance.AddListener(EventTriggerType.GAME_INIT, initData);
-        EventManager.Instance.AddListener(EventTriggerType.GAME_STOP, initData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, initData);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, initData);
     }
 
     private void InitSpin() {

@@ -64,9 +64,9 @@ public class SplitableTankParts : MonoBehaviour
             }
         });
 
-        EventManager.Instance.AddListener(EventTriggerType.GAME_INIT, initEvent);
-        EventManager.Instance.AddListener(EventTriggerType.GAME_STOP, initEvent);
-        EventManager.Instance.AddListener(EventTriggerType.PLAYER_DIE, tankHitEvent);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, initEvent);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, initEvent);
+        EventManager.Instance.AddListener(ConstValue.EventNeedSplit, tankHitEvent);
     }
 
     private IEnumerator IeUpCount() {

@@ -1,4 +1,3 @@
-using QuavoNorSpace;
 using UnityEngine;
 using UnityEngine.UI;
 

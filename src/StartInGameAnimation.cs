@@ -1,7 +1,6 @@
-using QuavoNorSpace;
-using QuavoNorSpace.CodelessUI;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.UI;
 
 public class StartInGameAnimation : MonoBehaviour
 {

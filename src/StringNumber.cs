@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Short number display: English steps by 1000 (k, m, b…), other languages by 10000 (만, 억…).
 /// </summary>
-public class StringNumber
+public static class StringNumber
 {
     private static readonly string[] numTailsEng = new string[]{"", "k", "m", "b", "t", "p", "e", "z",
             "a", "c", "d", "e", "f", "g", "h"};
@@ -32,7 +32,7 @@ public class StringNumber
         }
     }
 
-    public static float ToFloat(double value, out int dividedCnt)
+    public static float ToFloat(this double value, out int dividedCnt)
     {
         int dividedCount = 0;
 
@@ -74,7 +74,7 @@ public class StringNumber
 
         return StringNumberFormat(resultNum, dividedCnt, needFloat);
     }
-    public static string ToStringInt(double value, bool needFloat = true)
+    public static string ToStringInt(this double value, bool needFloat = true)
     {
         int dividedCnt;
         float resultNum;

@@ -45,11 +45,11 @@ public class SupplierManager : MonoBehaviour
     {
         boxes = new List<SupplyBox>();
         // Boxes appear one second after the game starts, through the coroutine.
-        EventManager.Instance.AddListener(EVENT_TYPE.GAME_START, new EventData(gameObject, (arg0) => StartCoroutine(IeGameStart())));
-        // One listener object serves both finish and game-over, so either clears every box.
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (arg0) => StartCoroutine(IeGameStart())));
+        // One listener object serves both the normal and the forced end, so either clears every box.
         EventData ed = new EventData(gameObject, (arg0) => EventGameEnd());
-        EventManager.Instance.AddListener(EVENT_TYPE.GAME_FINISH, ed);
-        EventManager.Instance.AddListener(EVENT_TYPE.GAME_OVER, ed);
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, ed);
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, ed);
     }
 
     private void EventGameStart()
@@ -86,12 +86,12 @@ public class SupplierManager : MonoBehaviour
     {
         yield return null;
 
-        // Posts lose then finish only while a game is running; the finish from game end clears
+        // Posts death then end only while a game is running; the finish from game end clears
         // remaining boxes without posting twice.
         if (boxes.Count < 1 && TankManager.Instance.isOnGame)
         {
-            EventManager.Instance.EventPost(EVENT_TYPE.GAME_LOSE, this);
-            EventManager.Instance.EventPost(EVENT_TYPE.GAME_FINISH, this);
+            EventManager.Instance.EventPost(ConstValue.EventTankDestory, this);
+            EventManager.Instance.EventPost(ConstValue.EventInGameEnd, this);
         }
     }
 

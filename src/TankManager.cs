@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using AlsaVo;
 using UnityEngine;
 using UnityEngine.UI;
+using PelranoScripts.Tank;
+using PelranoScripts.UI;
 
 
 public class TankManager : MonoBehaviour
@@ -414,7 +416,7 @@ public class TankManager : MonoBehaviour
             PlayerDataSaveManager.Instance.Save(false);
         }
 
-        EventManager.Instance.EventPost((int)EventType.ActiveQuest, this);
+        EventManager.Instance.EventPost(ConstValue.EventCoinChanged, this);
 
         // The display updates one real-time second later, so the reward effect plays before the
         // number changes, even at timeScale 0.
@@ -484,7 +486,7 @@ public class TankManager : MonoBehaviour
             PlayerDataSaveManager.Instance.Save(isOnlyLocalSave);
         }
 
-        EventManager.Instance.EventPost((int)EventType.ActiveQuest, this);
+        EventManager.Instance.EventPost(ConstValue.EventCoinChanged, this);
 
         yield return waitForAddGoods;
 
@@ -516,7 +518,7 @@ public class TankManager : MonoBehaviour
         {
             Dia -= price;
             CoinViewManager.Instance.UpdateDiaViews(Dia);
-            EventManager.Instance.EventPost((int)EventType.ActiveQuest, this);
+            EventManager.Instance.EventPost(ConstValue.EventCoinChanged, this);
 
             if (isNeedSave)
             {
@@ -546,7 +548,7 @@ public class TankManager : MonoBehaviour
         {
             Coin -= price;
             CoinViewManager.Instance.UpdateCoinViews(Coin);
-            EventManager.Instance.EventPost((int)EventType.ActiveQuest, this);
+            EventManager.Instance.EventPost(ConstValue.EventCoinChanged, this);
 
             if (isNeedSave)
             {
@@ -585,26 +587,26 @@ public class TankManager : MonoBehaviour
     {
         Application.targetFrameRate = 60;
 
-        EventManager.Instance.AddListener((int)EventType.StartGame, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (poster) =>
         {
             EventListenInGameStart();
         }));
 
-        EventManager.Instance.AddListener((int)EventType.GameEnd, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (poster) =>
         {
             EventListenInGameEnd();
         }));
 
-        EventManager.Instance.AddListener((int)EventType.ClearGame, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(gameObject, (poster) =>
         {
             EventListenInGameEnd();
         }));
 
-        EventManager.Instance.AddListener((int)EventType.PlayerDied, new EventData(gameObject, (poster) =>
+        EventManager.Instance.AddListener(ConstValue.EventTankDestory, new EventData(gameObject, (poster) =>
         {
             anim.Play(deadAnim);
 
-            tank.ShowEffect(10, 0, transform, useRatio: true);
+            tank.ShowEffect(10, 0, transform, setDirAsHead: true);
         }));
     }
 

@@ -43,8 +43,8 @@ public class TankSlot : MonoBehaviour
     {
         // EventListenDragItemOn runs before isDragging is set, so it sees the value from before
         // this pickup.
-        EventManager.Instance.AddListener(EVENT_TYPE.PICKUP_ITEM, new EventData(gameObject, (UnityAction<Component>)(poster => { EventListenDragItemOn(poster); isDragging = true; })));
-        EventManager.Instance.AddListener(EVENT_TYPE.PUT_ON, new EventData(gameObject, (UnityAction<Component>)(poster =>
+        EventManager.Instance.AddListener(ConstValue.EventDragableItemOn, new EventData(gameObject, (UnityAction<Component>)(poster => { EventListenDragItemOn(poster); isDragging = true; })));
+        EventManager.Instance.AddListener(ConstValue.EventDragableItemOff, new EventData(gameObject, (UnityAction<Component>)(poster =>
         {
             DraggingItem dragItem = poster.GetComponent<DraggingItem>();
 
@@ -54,7 +54,7 @@ public class TankSlot : MonoBehaviour
                 SetGuideSrAlpa(0.35f);
             if (item != null) item.SetSrAlpa(1f);
         })));
-        EventManager.Instance.AddListener(EVENT_TYPE.END_DRAG, new EventData(gameObject, (UnityAction<Component>)(poster =>
+        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(gameObject, (UnityAction<Component>)(poster =>
         {
             isDragging = false;
             // Clearing pastEquipedItem ends the swap window; a later trigger exit can no longer
@@ -91,7 +91,7 @@ public class TankSlot : MonoBehaviour
         if (poster.GetComponent<DraggingItem>().GetItemData().itemType.Equals(slotType))
         {
             SetGuideSrAlpa(1f);
-            // Cancel any pending collider switch-off from the previous END_DRAG so the new drag
+            // Cancel any pending collider switch-off from the previous drag end so the new drag
             // keeps its drop target.
             if(delayFunctionCor != null)
                 StopCoroutine(delayFunctionCor);
@@ -233,7 +233,7 @@ public class TankSlot : MonoBehaviour
 
         item.SetSrAlpa(1f);
 
-        // Lift the item's sorting layer during a drag; END_DRAG resets it with
+        // Lift the item's sorting layer during a drag; the drag end resets it with
         // SetSrSortingLayerId().
         if (isDragging)
             item.SetSrSortingLayerId(908802359);
@@ -255,7 +255,7 @@ public class TankSlot : MonoBehaviour
             // itemIndex.
             itemData.LinkedPlayerData.slotDatas[TankManager.Instance.currentUsedTankIndex].weaponIndex[index] = itemData.itemIndex;
 
-            EventManager.Instance.EventPost(EVENT_TYPE.EQUIP_ITEM, this);
+            EventManager.Instance.EventPost(ConstValue.EventItemEquip, this);
             if (isSave)
             {
                 PlayerDataSaveManager.Instance.Save(false, true);
@@ -283,7 +283,7 @@ public class TankSlot : MonoBehaviour
         if(!RankingManager.Instance)
         {
             PlayerDataSaveManager.Instance.PlayerData.slotDatas[TankManager.Instance.currentUsedTankIndex].weaponIndex[index] = -1;
-            EventManager.Instance.EventPost(EVENT_TYPE.UNEQUIP_ITEM, this);
+            EventManager.Instance.EventPost(ConstValue.EventItemUnequip, this);
 
             // During a drag the emptied slot becomes a visible drop target again.
             if (isDragging)

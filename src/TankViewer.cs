@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.Tank;
 
 /// <summary>
 /// Shows the chosen tank with its saved weapons equipped and attacking.

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PelranoScripts.UI;
 
 /// <summary>
 /// 특정 튜토리얼인덱스 순서가 될 때 이 튜토가 실행되는 방식

@@ -1,5 +1,3 @@
-using AlsaVo.Extension;
-using HyperCasualFramework;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

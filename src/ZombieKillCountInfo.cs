@@ -11,6 +11,6 @@ public class ZombieKillCountInfo : InfoList
         {
             playerData = PlayerDataSaveManager.Instance.PlayerData;
         }
-        return AlsaVo.StringNumber.ToStringInt(playerData.ZombieKillCount);
+        return StringNumber.ToStringInt(playerData.ZombieKillCount);
     }
 }

@@ -1,6 +1,5 @@
 namespace PelranoScripts.Tank
 {
-    using PelranoScripts.Tank.DraggingObj;
     using PelranoScripts.UI;
     using UnityEngine;
 
@@ -51,7 +50,7 @@ namespace PelranoScripts.Tank
             // equipped.
             draggingItem.EndDrag();
             AudioManager.Instance.PlaySfxByIndex(15);
-            EventManager.Instance.EventPost(26, this);
+            EventManager.Instance.EventPost(ConstValue.EventChangedMountingTank, this);
         }
         /// <summary>
         /// Left empty on purpose, so leaving the slot never unequips the body.

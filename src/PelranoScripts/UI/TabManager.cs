@@ -40,7 +40,7 @@ namespace PelranoScripts.UI
         {
             // Tab-click handler: the poster must carry a NewTabBtn, and tabIndex indexes
             // tabTransforms directly.
-            EventManager.Instance.AddListener(19, new EventData(gameObject, (poster) => {
+            EventManager.Instance.AddListener(ConstValue.EventTabClick, new EventData(gameObject, (poster) => {
 
                 NewTabBtn tab = poster.GetComponent<NewTabBtn>();
                 int i = tab.tabIndex;
@@ -51,7 +51,7 @@ namespace PelranoScripts.UI
                 tabTransforms[i].transform.SetAsLastSibling();
                 currentClickedTab = tab;
                 // Posted after the tab change so listeners see the new currentClickedTab.
-                EventManager.Instance.EventPost(22);
+                EventManager.Instance.EventPost(ConstValue.EventClickOther);
                 return;
             }));
 
@@ -67,7 +67,7 @@ namespace PelranoScripts.UI
             // Find returns null when no tab has this filter type; that null is then posted as the
             // event's sender.
             NewTabBtn selectedTab = tabTransforms.Find(tab => tab.filterType.Equals(type));
-            EventManager.Instance.EventPost(19, selectedTab);
+            EventManager.Instance.EventPost(ConstValue.EventTabClick, selectedTab);
         }
     }
 }

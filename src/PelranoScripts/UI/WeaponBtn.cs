@@ -3,7 +3,6 @@ namespace PelranoScripts.UI
     using System.Collections;
     using System.Collections.Generic;
     using PelranoScripts.Tank;
-    using PelranoScripts.Tank.DraggingObj;
     using UnityEngine;
     using UnityEngine.UI;
 
@@ -68,12 +67,12 @@ namespace PelranoScripts.UI
             });
             // One shared handler refreshes the counts for several events, including tab changes
             // and tank equips.
-            EventManager.Instance.AddListener(14, eventData);
-            EventManager.Instance.AddListener(7, eventData);
-            EventManager.Instance.AddListener(8, eventData);
-            EventManager.Instance.AddListener(19, eventData);
-            EventManager.Instance.AddListener(26, eventData);
-            EventManager.Instance.AddListener(21,
+            EventManager.Instance.AddListener(ConstValue.EventCoinChanged, eventData);
+            EventManager.Instance.AddListener(ConstValue.EventItemEquip, eventData);
+            EventManager.Instance.AddListener(ConstValue.EventItemUnequip, eventData);
+            EventManager.Instance.AddListener(ConstValue.EventTabClick, eventData);
+            EventManager.Instance.AddListener(ConstValue.EventChangedMountingTank, eventData);
+            EventManager.Instance.AddListener(ConstValue.EventNewWeaponBtnSelect,
             new EventData(gameObject, (poster) =>
             {
                 // A click event reaches every button; only the button that posted it reacts. If
@@ -95,7 +94,7 @@ namespace PelranoScripts.UI
                 }
                 return;
             }));
-            EventManager.Instance.AddListener(13, new EventData(gameObject, (poster) =>
+            EventManager.Instance.AddListener(ConstValue.EventDragableItemDestoryedForSure, new EventData(gameObject, (poster) =>
             {
                 DraggingItem draggingItem = poster.GetComponent<DraggingItem>();
                 if (draggingItem == null)
@@ -112,7 +111,7 @@ namespace PelranoScripts.UI
                 return;
             }));
 
-            EventManager.Instance.AddListener(22, new EventData(gameObject, (poster) =>
+            EventManager.Instance.AddListener(ConstValue.EventClickOther, new EventData(gameObject, (poster) =>
             {
                 if (poster == null)
                 {
@@ -139,7 +138,7 @@ namespace PelranoScripts.UI
                     return;
                 }
             }
-            EventManager.Instance.EventPost(21, this);
+            EventManager.Instance.EventPost(ConstValue.EventNewWeaponBtnSelect, this);
         }
         public bool IsMaxLevel()
         {

@@ -34,8 +34,8 @@ namespace PelranoScripts.UI
             yield return new WaitUntil(() => PlayerDataSaveManager.Instance.IsLoadAll);
 
             CreateWeaponBtns();
-            EventManager.Instance.EventPost(14, this);
-            EventManager.Instance.AddListener(19,
+            EventManager.Instance.EventPost(ConstValue.EventCoinChanged, this);
+            EventManager.Instance.AddListener(ConstValue.EventTabClick,
                 new EventData(gameObject, (poster) => {
                     NewTabBtn tab = poster.GetComponent<NewTabBtn>();
                     for (int i = 0; i < weaponBtns.Count; i++)

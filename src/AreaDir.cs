@@ -1,0 +1,10 @@
+/// <summary>
+/// The screen edge an UnmoveableArea marks.
+/// </summary>
+public enum AreaDir
+{
+    Top,
+    Bot,
+    Left,
+    Right
+}

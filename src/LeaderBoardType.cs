@@ -1,0 +1,7 @@
+/// <summary>
+/// Index into User's leaderboard ids, which hold one entry.
+/// </summary>
+public enum LeaderBoardType
+{
+    WORLD_WAR = 0
+}
