@@ -13,9 +13,9 @@ namespace Player
         {
             Scenes.Install();
             SceneManager.LoadSceneNow(Scenes.First);
-            Engine.RunUntil(Scenes.LobbyLoaded, 2f);
+            bool loaded = Engine.RunUntil(Scenes.LobbyLoaded, 120f);
             Console.WriteLine(Scenes.Describe());
-            return 0;
+            return loaded ? 0 : 1;
         }
     }
 }
