@@ -57,7 +57,11 @@ namespace Game.Tests
             Debug.ClearEntries();
             foreach (KeyValuePair<FieldInfo, object> field in statics)
             {
-                if (field.Value is IList list)
+                if (field.Value is Array array)
+                {
+                    field.Key.SetValue(null, array.Clone());
+                }
+                else if (field.Value is IList list)
                 {
                     list.Clear();
                 }
@@ -86,7 +90,8 @@ namespace Game.Tests
                 {
                     if (!f.IsLiteral && !f.IsInitOnly)
                     {
-                        list.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+                        object value = f.GetValue(null);
+                        list.Add(new KeyValuePair<FieldInfo, object>(f, value is Array array ? array.Clone() : value));
                     }
                 }
             }
