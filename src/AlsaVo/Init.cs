@@ -133,6 +133,33 @@ namespace AlsaVo
             // Also clears the flag when a connection exists.
             HasBeenUnconnected = !IsConnectedInternet;
 
+            Auth();
+        }
+
+        /// <summary>
+        /// Joins or logs in, then checks the project every minute. The sign-in runs after the
+        /// answer, which replaces User.data. Offline the game plays on its local save and nothing
+        /// is sent.
+        /// </summary>
+        private void Auth()
+        {
+            if (HasBeenUnconnected)
+            {
+                SignIn();
+                return;
+            }
+            User.Auth((suc) =>
+            {
+                if (suc)
+                {
+                    InvokeRepeating("CheckProjectRepeating", 0f, 60f);
+                }
+                SignIn();
+            });
+        }
+
+        private void SignIn()
+        {
             if (IsUserAgreeGpgsLogin)
             {
                 // Both flags are set whatever the sync result, so a failed sign-in still proceeds.
