@@ -45,6 +45,7 @@ namespace AlsaVo
 
         public void Close()
         {
+            Time.timeScale = 1f;
             canvas.enabled = false;
         }
 

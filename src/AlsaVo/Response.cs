@@ -5,8 +5,8 @@ using UnityEngine;
 namespace AlsaVo
 {
     /// <summary>
-    /// On an HTTP or network failure only resultText is set, to not_connected_network. error and
-    /// json stay null.
+    /// On an HTTP or network failure resultText is not_connected_network and error says which
+    /// failure it was; json stays null.
     /// </summary>
     public sealed class Response
     {
@@ -23,6 +23,7 @@ namespace AlsaVo
             if (www.isHttpError || www.isNetworkError)
             {
                 resultText = Request.Const.not_connected_network;
+                error = new Error(www);
                 return;
             }
 
