@@ -153,6 +153,7 @@ public class PlayerDataSaveManager : MonoBehaviour
                 if (AlsaVo.Init.LocalUserId <= 0
                      && checkCount < 2)
                 {
+                    checkCount++;
                     NewPlayerByNowData();
                     return;
                 }
@@ -603,7 +604,7 @@ public class PlayerSaveData
 
     [SerializeField]
     int rouletteTryCount = 0;
-    int? rouletteTryCountHash = 0;
+    int? rouletteTryCountHash;
 
     [SerializeField]
     int bestStageIndex;
