@@ -10,10 +10,6 @@ namespace Player
         partial void BuildSettings()
         {
             Kit.Share(Kit.Add<SettingManager>("SettingManager", MainCanvas));
-            Kit.Share(Kit.Add<Mail>("Mail", MainCanvas));
-            Kit.Share(Kit.Add<NickNameCheck>("NickNameCheck", MainCanvas));
-            MenuManager menu = Kit.Share(Kit.Add<MenuManager>("MenuManager", MainCanvas));
-            GameData.Fill(menu);
         }
     }
 }

@@ -50,6 +50,7 @@ namespace Player
         partial void BuildBattle();
         partial void BuildProgress();
         partial void BuildSettings();
+        partial void BuildAccount();
         partial void AfterWire();
 
         public void Build()
@@ -61,6 +62,7 @@ namespace Player
             BuildBattle();
             BuildProgress();
             BuildSettings();
+            BuildAccount();
             Kit.Wire();
             AfterWire();
         }
