@@ -1,0 +1,130 @@
+// Settings, telemetry, remote assets, the SDK demo scene and the Joystick Pack controls (jobs 28-30, 32, 33).
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using AlsaVo;
+using GameBackend;
+using Player;
+using Player.Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ServicesTests
+    {
+        private static readonly string[] settingsKinds = { "SettingManager", "MuteControl", "SoundControl", "AudioManager", "PlayBgm",
+            "LocalUserIdView", "InternetGuide", "JoyStickControl", "BaseOnOffControl", "VersionCheck" };
+
+        /// <summary>A named player past the tutorial (it keeps the lobby's buttons shut), on a restarted app.</summary>
+        private static Planet PastTutorial()
+        {
+            Harness.FreshStart();
+            PlayerDataSaveManager.Instance.PlayerData.tutorialIndex = 13;
+            PlayerDataSaveManager.Instance.PlayerData.nickName = "Tester";
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            return Harness.Restart();
+        }
+
+        private static List<AudioSource> Sources(int group)
+        {
+            return Inspector.Get<Dictionary<int, List<AudioSource>>>(AudioManager.Instance, "audioAssDic")[group];
+        }
+
+        private static void TapToStart()
+        {
+            Harness.Click(Inspector.Get<GameObject>(Object.FindObjectOfType<DataLoadingPanel>(), "tapToStartObj").GetComponent<Button>());
+        }
+
+        private static CallbackAlert OpenCallbackAlert()
+        {
+            return Object.FindObjectsOfType<CallbackAlert>().FirstOrDefault(a => a.IsAlertOn);
+        }
+
+        private static void NoExceptionsIn(params string[] kinds)
+        {
+            List<string> mine = Harness.Exceptions().FindAll(e => kinds.Any(k => e.Contains(" " + k + ".")));
+            Assert.True(mine.Count == 0, string.Join("\n----\n", mine));
+        }
+
+        [Fact]
+        public void SettingsKeepMuteJoystickAndDamageChoicesAcrossARestart()
+        {
+            Planet planet = PastTutorial();
+            TapToStart();
+            Assert.True(Sources(0)[0].isPlaying);
+            planet.Buttons.OnClickSetting();
+            Assert.True(SettingManager.Instance.IsSettingPanelOn);
+            Assert.Equal(Init.LocalUserId.ToString(), Inspector.Get<Text>(Object.FindObjectOfType<LocalUserIdView>(), "viewText").text);
+            Assert.Equal(Application.version, Inspector.Get<Text>(Object.FindObjectOfType<VersionCheck>(), "versionText").text);
+
+            Harness.Click(planet.SettingButtons["Bgm"]);
+            Harness.Click(planet.SettingButtons["Joystick"]);
+            Harness.Click(planet.SettingButtons["DamageNumber"]);
+            Harness.Run(0.2f);
+            Assert.All(Sources(0), s => Assert.True(s.mute));
+            Assert.All(Sources(1), s => Assert.False(s.mute));
+            Assert.True(JoyStickControl.IsFix);
+            Assert.False(DamageUiManager.Instance.IsNeedToShowDamageNumber);
+            Assert.True(DamageUiManager.Instance.IsNeedToShowDamageEffect);
+
+            Harness.Restart();
+            TapToStart();
+            Harness.Run(0.2f);
+            Assert.All(Sources(0), s => Assert.True(s.mute));
+            Assert.Equal(0, Sources(0)[0].PlayCount);
+            Assert.True(JoyStickControl.IsFix);
+            Assert.False(DamageUiManager.Instance.IsNeedToShowDamageNumber);
+            NoExceptionsIn(settingsKinds);
+        }
+
+        [Fact]
+        public void SettingsOpenTheLinksTheLanguagePanelTheRenameAndTheInternetGuide()
+        {
+            Planet planet = PastTutorial();
+            planet.Buttons.OnClickSetting();
+            Harness.Click(planet.SettingButtons["CompanyPolicy"]);
+            Harness.Click(planet.SettingButtons["UserDataPolicy"]);
+            Harness.Click(planet.SettingButtons["Community"]);
+            Assert.Equal(new[] { "https://www.publisher.example/terms-of-service", "https://www.publisher.example/privacy-policy",
+                "https://community.example/game-page/" }, Application.OpenedUrls);
+
+            CanvasGroup[] panels = Inspector.Get<CanvasGroup[]>(SettingManager.Instance, "controllingCgs");
+            Harness.Click(planet.SettingButtons["Language"]);
+            Assert.Equal(new[] { 0f, 1f }, panels.Select(p => p.alpha));
+            Harness.Click(planet.SettingButtons["Back"]);
+            Assert.Equal(new[] { 1f, 0f }, panels.Select(p => p.alpha));
+            Assert.True(SettingManager.Instance.IsSettingPanelOn);
+
+            Harness.Click(planet.SettingButtons["ChangeName"]);
+            CallbackAlert rename = OpenCallbackAlert();
+            Assert.NotNull(rename);
+            Assert.True(Inspector.Get<InputFieldPanelWrap>(rename, "inputFieldPanel").gameObject.activeSelf);
+            Harness.Run(1f);
+            Harness.Click(Inspector.Get<Button>(rename, "closeBtn"));
+            Harness.Run(1f);
+            Assert.Null(OpenCallbackAlert());
+
+            HostSettings.internetReachability = NetworkReachability.NotReachable;
+            Harness.Click(planet.SettingButtons["InternetGuide"]);
+            CallbackAlert guide = OpenCallbackAlert();
+            Assert.Equal(Language.Instance.Get("socialGuide", "internetGuide"), Inspector.Get<Text>(Inspector.Get<MessagePanelWrap>(guide, "messagePanel"), "messageText").text);
+            Harness.Run(1f);
+            Harness.Click(Inspector.Get<Button>(guide, "callBackBtn"));
+            Assert.Equal(ConstValue.NeedInternetConnection, Inspector.Get<Text>(MessageManager.Instance, "messageText").text);
+            Assert.True(Init.HasBeenUnconnected);
+
+            HostSettings.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Harness.Run(1f);
+            Harness.Click(planet.SettingButtons["InternetGuide"]);
+            Harness.Run(1f);
+            Harness.Click(Inspector.Get<Button>(OpenCallbackAlert(), "callBackBtn"));
+            Assert.False(Init.HasBeenUnconnected);
+            Assert.True(Harness.RunUntil(() => Scenes.CurrentPlanet != planet && Scenes.LobbyLoaded()));
+            NoExceptionsIn(settingsKinds);
+        }
+    }
+}
