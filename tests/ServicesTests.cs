@@ -126,5 +126,55 @@ namespace Game.Tests
             Assert.True(Harness.RunUntil(() => Scenes.CurrentPlanet != planet && Scenes.LobbyLoaded()));
             NoExceptionsIn(settingsKinds);
         }
+
+        [Fact]
+        public void AChangedTableSendsTheLogToKinesisAndTheTutorialEndIsAnAnalyticsEvent()
+        {
+            Harness.FreshStart();
+            Amazon.Kinesis.KinesisStandIn.Records.Clear();
+            Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
+            DataEditor.Instance.dataStage.stage_datas[0].boss_Hp = 1;
+            DataEditor.Instance.ValidCheck();
+            Harness.Run(0.5f);
+            byte[] record = Assert.Single(Amazon.Kinesis.KinesisStandIn.Records["YOUR_KINESIS_STREAM_NAME"]);
+            Newtonsoft.Json.Linq.JObject log = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(record));
+            Assert.Equal(11516839, (int)log["code"]);
+            Assert.Equal("DataEditor.ValidCheck", (string)log["tag"]);
+            Assert.Equal((int)Kinesis.LogType.error, (int)log["level"]);
+            Assert.Equal(Init.LocalUserId, (int)log["local_user_id"]);
+            Assert.Equal("UnityClinet6", (string)log["name"]);
+            Assert.Contains(Debug.Entries, e => e.message.StartsWith("Successfully put record with sequence number"));
+
+            for (int i = 0; i < 3; i++)
+            {
+                PelranoScripts.UI.TutorialManager.Instance.StopCurrentTuto();
+            }
+            Assert.Equal("madtank_tutorial_complete", Assert.Single(Firebase.Analytics.FirebaseAnalytics.LoggedEvents).name);
+        }
+
+        [System.Serializable]
+        public class UserDocument
+        {
+            public string device_id;
+            public int coin;
+        }
+
+        [Fact]
+        public void DynamoDBHelperPutsAndLoadsTheDevicesUserDocument()
+        {
+            Harness.FreshStart();
+            DynamoDBHelper helper = new GameObject("DynamoDBHelper").AddComponent<DynamoDBHelper>();
+            UserDocument loaded = new UserDocument();
+            helper.GetUserDataAsync<UserDocument>(d => loaded = d);
+            Harness.Run(0.1f);
+            Assert.Contains(Debug.Entries, e => e.message == "Need LoadTableAsync");
+
+            bool put = false;
+            helper.LoadTableAsync(() => helper.UpdateAsync(new UserDocument { device_id = SystemInfo.deviceUniqueIdentifier, coin = 70 }, () => put = true));
+            Assert.True(Harness.RunUntil(() => put, 1f));
+            Assert.Equal("70", Amazon.DynamoDBv2.DynamoDBStandIn.Tables["MadtankUser"][SystemInfo.deviceUniqueIdentifier]["coin"].ToString());
+            helper.GetUserDataAsync<UserDocument>(d => loaded = d);
+            Assert.True(Harness.RunUntil(() => loaded != null && loaded.coin == 70, 1f));
+        }
     }
 }

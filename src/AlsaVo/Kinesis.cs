@@ -152,6 +152,8 @@ namespace AlsaVo
                 log.name = GetName;
                 log.time = GetNowIsoString();
                 writer.Write(JsonUtility.ToJson(log));
+                writer.Flush();
+                mStream.Position = 0;
 
                 var client = Client;
 
@@ -186,6 +188,8 @@ namespace AlsaVo
             {
                 Debug.Log(jsonLog);
                 writer.Write(jsonLog);
+                writer.Flush();
+                mStream.Position = 0;
 
                 var client = Client;
 
