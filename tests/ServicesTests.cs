@@ -176,5 +176,39 @@ namespace Game.Tests
             helper.GetUserDataAsync<UserDocument>(d => loaded = d);
             Assert.True(Harness.RunUntil(() => loaded != null && loaded.coin == 70, 1f));
         }
+
+        [Fact]
+        public void BundlesDownloadThenPlayTakesItsStageTableAndPrefabsFromThem()
+        {
+            Harness.FreshStart();
+            Scenes.BundleLoader();
+            Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "Play" && DataManager.Instance != null, 5f));
+            Assert.Equal(new[] { "text:stagedata.txt", "prefabs:zombie.prefab" },
+                AssetBundleManager.Instance.bundleDatas.SelectMany(b => b.data.Select(d => b.bundleName + ":" + d)));
+            Assert.Equal(5, DataManager.Instance.GetStageCount());
+            Assert.Equal(1360, DataManager.Instance.GetStageData(4).boss_Hp);
+            PrefabFromBundle enemies = Object.FindObjectOfType<PrefabFromBundle>();
+            GameObject zombie = Assert.Single(enemies.prefabs);
+            Assert.True(zombie.activeSelf);
+            Assert.Same(enemies.transform, zombie.transform.parent);
+
+            DataManager.Instance.ValidCheck();
+            Assert.False(CommonError.IsErrorShow);
+            DataManager.Instance.GetStageData(2).boss_Dmg = 1;
+            DataManager.Instance.ValidCheck();
+            Assert.True(CommonError.IsErrorShow);
+        }
+
+        [Fact]
+        public void WithoutBundlesTheStageTableComesFromResourcesAndPassesItsCheck()
+        {
+            Harness.FreshStart();
+            new GameObject("DataManager").AddComponent<DataManager>();
+            Harness.Run(0.1f);
+            Assert.Equal(90, DataManager.Instance.GetStageCount());
+            DataManager.Instance.ValidCheck();
+            Assert.False(CommonError.IsErrorShow);
+            Assert.DoesNotContain(Debug.Entries, e => e.message == "Parsing Error");
+        }
     }
 }
