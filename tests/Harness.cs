@@ -57,7 +57,7 @@ namespace Game.Tests
             Debug.ClearEntries();
             foreach (KeyValuePair<FieldInfo, object> field in statics)
             {
-                if (field.Value is IList list)
+                if (field.Value is IList list && !(list is Array))
                 {
                     list.Clear();
                 }

@@ -210,5 +210,78 @@ namespace Game.Tests
             Assert.False(CommonError.IsErrorShow);
             Assert.DoesNotContain(Debug.Entries, e => e.message == "Parsing Error");
         }
+
+        /// <summary>The SDK's sample scene after the boot, signed in to the AlsaVo backend.</summary>
+        private static AlsaVoDemo Demo()
+        {
+            Harness.FreshStart();
+            if (User.duoUserId == -1)
+            {
+                bool signedIn = false;
+                User.Auth(ok => signedIn = ok);
+                Assert.True(Harness.RunUntil(() => signedIn, 5f));
+            }
+            SceneManager.LoadScene("AlsaVoDemo");
+            Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<AlsaVoDemo>() != null && Object.FindObjectOfType<AlsaVoDemo>().textConfig.text.Length > 0, 5f));
+            return Object.FindObjectOfType<AlsaVoDemo>();
+        }
+
+        private static void ClickDemo(string button)
+        {
+            Harness.Click(Object.FindObjectsOfType<Button>().First(b => b.name == button + "Btn"));
+        }
+
+        [Fact]
+        public void DemoSceneShowsStaticDataSyncsPlayGamesRenamesFollowsMailAndBlocks()
+        {
+            AlsaVoDemo demo = Demo();
+            string served = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.StaticDataRoot, "6", "Config", "1.json"));
+            Assert.Equal(served, demo.textConfig.text);
+            Assert.Equal(4000f, demo.config.monsters[1].hpByLevel[2]);
+            Assert.Equal("duo_user_id : " + User.duoUserId + " / " + User.data.nickname, demo.textDuoUserId.text);
+            Assert.Equal(User.data.google_play_game_uid != null, demo.toggleSyncGooglePlayGame.isOn);
+            if (demo.toggleSyncGooglePlayGame.isOn)
+            {
+                ClickDemo("SyncGooglePlayGame");
+                Assert.False(demo.toggleSyncGooglePlayGame.isOn);
+            }
+            ClickDemo("SyncGooglePlayGame");
+            Assert.True(demo.toggleSyncGooglePlayGame.isOn);
+            Assert.Equal(Social.localUser.id, User.data.google_play_game_uid);
+
+            GameServer.AddMail(User.duoUserId, "gift", "dias", 10);
+            Init.Instance.Invoke("CheckProjectRepeating", 0f);
+            Assert.True(Harness.RunUntil(() => demo.textMailCount.text == "1", 2f));
+
+            demo.inputNickname.text = "DemoName";
+            ClickDemo("ChangeNickname");
+            Assert.True(Harness.RunUntil(() => !CommonLoading.Instance.GetComponent<Canvas>().enabled, 2f));
+            Assert.Equal("DemoName", GameServer.FindDuoUser(User.duoUserId).Nickname);
+            Assert.EndsWith(" / DemoName", demo.textDuoUserId.text);
+
+            ClickDemo("Block");
+            Assert.True(Harness.RunUntil(() => CommonError.IsErrorShow, 2f));
+            Assert.Contains(User.duoUserId, GameServer.Data.BlockedDuoUserIds);
+            Assert.Contains("ManipulateData", GameServer.FindDuoUser(User.duoUserId).BlockCodes);
+        }
+
+        [Fact]
+        public void DemoLanguageChangeIsSavedOnTheServerAndReloadsAndTheSameLanguageClosesTheCover()
+        {
+            AlsaVoDemo demo = Demo();
+            Canvas cover = CommonLoading.Instance.GetComponent<Canvas>();
+            Assert.Equal("Korean", demo.dropdownLanguage.captionText.text);
+            ClickDemo("ChangeLanguage");
+            Harness.Run(0.5f);
+            Assert.False(cover.enabled);
+
+            demo.dropdownLanguage.value = 0;
+            ClickDemo("ChangeLanguage");
+            Assert.True(Harness.RunUntil(Scenes.LobbyLoaded, 10f));
+            Assert.False(cover.enabled);
+            Assert.Equal("English", GameServer.FindDuoUser(User.duoUserId).Language);
+            Assert.Equal("English", User.language);
+            Assert.Equal("Test user", Language.Instance.Get("words", "testUser"));
+        }
     }
 }

@@ -23,6 +23,7 @@ namespace Player
             { "UnmatchedToken", () => BuildNotice("UnmatchedToken", null) },
             { "Reload", () => BuildNotice("Reload", (kit, go) => kit.Add<ReloadText>(go)) },
             { "Play", BuildPlay },
+            { "AlsaVoDemo", BuildDemo },
         };
         private static bool installed;
 

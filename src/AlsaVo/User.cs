@@ -552,7 +552,10 @@ namespace AlsaVo
         public static void SetLanguage(SystemLanguage language, UnityAction callback)
         {
             if (language.ToString() == User.language)
+            {
+                callback();
                 return;
+            }
 
             var _dic = new Dictionary<string, string>()
                     {
