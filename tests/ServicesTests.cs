@@ -116,6 +116,11 @@ namespace Game.Tests
             Harness.Click(Inspector.Get<Button>(guide, "callBackBtn"));
             Assert.Equal(ConstValue.NeedInternetConnection, Inspector.Get<Text>(MessageManager.Instance, "messageText").text);
             Assert.True(Init.HasBeenUnconnected);
+            Inspector.Get<Text>(MessageManager.Instance, "messageText").text = string.Empty;
+            Harness.Run(1f);
+            Harness.Click(planet.SettingButtons["ChangeName"]);
+            Assert.Equal(ConstValue.NeedInternetConnection, Inspector.Get<Text>(MessageManager.Instance, "messageText").text);
+            Assert.Null(OpenCallbackAlert());
 
             HostSettings.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Harness.Run(1f);
@@ -133,8 +138,17 @@ namespace Game.Tests
             Harness.FreshStart();
             Amazon.Kinesis.KinesisStandIn.Records.Clear();
             Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
-            DataEditor.Instance.dataStage.stage_datas[0].boss_Hp = 1;
-            DataEditor.Instance.ValidCheck();
+            Stage stage = DataEditor.Instance.dataStage.stage_datas[0];
+            double bossHp = stage.boss_Hp;
+            stage.boss_Hp = 1;
+            try
+            {
+                DataEditor.Instance.ValidCheck();
+            }
+            finally
+            {
+                stage.boss_Hp = bossHp;
+            }
             Harness.Run(0.5f);
             byte[] record = Assert.Single(Amazon.Kinesis.KinesisStandIn.Records["YOUR_KINESIS_STREAM_NAME"]);
             Newtonsoft.Json.Linq.JObject log = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(record));
@@ -191,6 +205,10 @@ namespace Game.Tests
             GameObject zombie = Assert.Single(enemies.prefabs);
             Assert.True(zombie.activeSelf);
             Assert.Same(enemies.transform, zombie.transform.parent);
+            zombie.SetActive(false);
+            Assert.Same(zombie, AssetBundleManager.Instance.CreateManagedObjByName("Zombie", "prefabs", null));
+            Assert.True(zombie.activeSelf);
+            Assert.NotSame(zombie, AssetBundleManager.Instance.CreateManagedObjByName("Zombie", "prefabs", null));
 
             DataManager.Instance.ValidCheck();
             Assert.False(CommonError.IsErrorShow);
@@ -282,6 +300,87 @@ namespace Game.Tests
             Assert.Equal("English", GameServer.FindDuoUser(User.duoUserId).Language);
             Assert.Equal("English", User.language);
             Assert.Equal("Test user", Language.Instance.Get("words", "testUser"));
+        }
+
+        /// <summary>A joystick on an overlay canvas (background 200 wide at screen point 300,300) driving both example players.</summary>
+        private static T JoystickWithPlayers<T>(out Player2DExample player2D, out Player3DExample player3D) where T : Joystick
+        {
+            T joystick = null;
+            Player2DExample p2 = null;
+            Player3DExample p3 = null;
+            Engine.Build(() =>
+            {
+                GameObject canvas = new GameObject("Canvas");
+                canvas.AddComponent<Canvas>();
+                joystick = new GameObject("Joystick").AddComponent<T>();
+                joystick.transform.SetParent(canvas.transform, false);
+                joystick.background = new GameObject("Background").AddComponent<RectTransform>();
+                joystick.background.SetParent(joystick.transform, false);
+                joystick.background.sizeDelta = new Vector2(200f, 200f);
+                joystick.background.position = new Vector3(300f, 300f, 0f);
+                joystick.handle = new GameObject("Handle").AddComponent<RectTransform>();
+                joystick.handle.SetParent(joystick.background, false);
+                p2 = new GameObject("Player2D").AddComponent<Player2DExample>();
+                p2.joystick = joystick;
+                p3 = new GameObject("Player3D").AddComponent<Player3DExample>();
+                p3.joystick = joystick;
+            });
+            player2D = p2;
+            player3D = p3;
+            return joystick;
+        }
+
+        private static UnityEngine.EventSystems.PointerEventData Pointer(float x, float y)
+        {
+            return new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y) };
+        }
+
+        [Fact]
+        public void FixedJoystickDrivesTheExamplePlayersWhileHeld()
+        {
+            Harness.FreshStart();
+            FixedJoystick joystick = JoystickWithPlayers<FixedJoystick>(out Player2DExample p2, out Player3DExample p3);
+            Harness.Run(0.1f);
+            joystick.OnPointerDown(Pointer(350f, 300f));
+            Assert.Equal(0.5f, joystick.Horizontal, 3);
+            Assert.Equal(new Vector2(50f, 0f), joystick.handle.anchoredPosition);
+            Harness.Run(1f);
+            Assert.InRange(p2.transform.position.x, 3.8f, 4.2f);
+            Assert.InRange(p3.transform.position.x, 3.8f, 4.2f);
+
+            joystick.OnDrag(Pointer(300f, 600f));
+            Assert.Equal(1f, joystick.Vertical, 3);
+            Harness.Run(0.5f);
+            Assert.InRange(p2.transform.position.y, 3.8f, 4.2f);
+            Assert.InRange(p3.transform.position.z, 3.8f, 4.2f);
+            Assert.Equal(0f, p3.transform.position.y, 3);
+
+            joystick.OnPointerUp(Pointer(300f, 600f));
+            Vector3 stopped = p2.transform.position;
+            Harness.Run(0.5f);
+            Assert.Equal(stopped, p2.transform.position);
+            Assert.Equal(Vector2.zero, joystick.handle.anchoredPosition);
+        }
+
+        [Fact]
+        public void FloatingJoystickAppearsWhereTouchedAndHidesOnRelease()
+        {
+            Harness.FreshStart();
+            FloatingJoystick joystick = JoystickWithPlayers<FloatingJoystick>(out Player2DExample p2, out Player3DExample p3);
+            Harness.Run(0.1f);
+            Assert.False(joystick.background.gameObject.activeSelf);
+            joystick.OnPointerDown(Pointer(700f, 900f));
+            Assert.True(joystick.background.gameObject.activeSelf);
+            Assert.Equal(new Vector3(700f, 900f, 0f), joystick.background.position);
+            Assert.Equal(0f, joystick.Horizontal);
+            joystick.OnDrag(Pointer(700f, 850f));
+            Assert.Equal(-0.5f, joystick.Vertical, 3);
+            Harness.Run(1f);
+            Assert.InRange(p2.transform.position.y, -4.2f, -3.8f);
+            Assert.InRange(p3.transform.position.z, -4.2f, -3.8f);
+            joystick.OnPointerUp(Pointer(700f, 850f));
+            Assert.False(joystick.background.gameObject.activeSelf);
+            Assert.Equal(0f, joystick.Vertical);
         }
     }
 }

@@ -18,9 +18,10 @@ namespace UnityEngine
             return instanceId;
         }
 
+        /// <summary>A component made with new rather than AddComponent has no object behind it: null, as in Unity.</summary>
         private static bool IsDead(Object o)
         {
-            return ReferenceEquals(o, null) || o.isDestroyed;
+            return ReferenceEquals(o, null) || o.isDestroyed || (o is Component c && c.owner is null);
         }
 
         public static bool operator ==(Object a, Object b)
