@@ -34,9 +34,14 @@ namespace Game.Tests
             return Inspector.Get<Dictionary<int, List<AudioSource>>>(AudioManager.Instance, "audioAssDic")[group];
         }
 
-        private static void TapToStart()
+        /// <summary>Taps the loading panel's tap-to-start; returns its title music source as it was before the tap.</summary>
+        private static AudioSource TapToStart()
         {
-            Harness.Click(Inspector.Get<GameObject>(Object.FindObjectOfType<DataLoadingPanel>(), "tapToStartObj").GetComponent<Button>());
+            GameObject tap = Inspector.Get<GameObject>(Object.FindObjectOfType<DataLoadingPanel>(), "tapToStartObj");
+            AudioSource title = tap.GetComponent<AudioSource>();
+            Assert.Equal(title.mute, !title.isPlaying);
+            Harness.Click(tap.GetComponent<Button>());
+            return title;
         }
 
         private static CallbackAlert OpenCallbackAlert()
@@ -54,7 +59,7 @@ namespace Game.Tests
         public void SettingsKeepMuteJoystickAndDamageChoicesAcrossARestart()
         {
             Planet planet = PastTutorial();
-            TapToStart();
+            Assert.False(TapToStart().mute);
             Assert.True(Sources(0)[0].isPlaying);
             planet.Buttons.OnClickSetting();
             Assert.True(SettingManager.Instance.IsSettingPanelOn);
@@ -72,7 +77,7 @@ namespace Game.Tests
             Assert.True(DamageUiManager.Instance.IsNeedToShowDamageEffect);
 
             Harness.Restart();
-            TapToStart();
+            Assert.True(TapToStart().mute);
             Harness.Run(0.2f);
             Assert.All(Sources(0), s => Assert.True(s.mute));
             Assert.Equal(0, Sources(0)[0].PlayCount);
