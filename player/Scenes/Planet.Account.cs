@@ -19,7 +19,6 @@ namespace Player
         {
             BuildMail();
             NickNameCheck = Kit.Share(Kit.Add<NickNameCheck>("NickNameCheck", MainCanvas));
-            InputAlertParts();
 
             MenuManager menu = Kit.Share(Kit.Add<MenuManager>("MenuManager", MainCanvas));
             GameObject notes = SceneKit.Obj("UpdateLists", menu.transform);
@@ -59,24 +58,5 @@ namespace Player
             MailButton.onClick.AddListener(Mail.Open);
         }
 
-        /// <summary>The callback alert's message, name input and dia price parts, when the alert builder left them empty.</summary>
-        private void InputAlertParts()
-        {
-            foreach (CallbackAlert alert in MainCanvas.GetComponentsInChildren<CallbackAlert>(true))
-            {
-                if (Inspector.Get(alert, "inputFieldPanel") != null)
-                {
-                    continue;
-                }
-                MessagePanelWrap message = Kit.Add<MessagePanelWrap>("MessagePanel", alert.transform);
-                InputFieldPanelWrap input = Kit.Add<InputFieldPanelWrap>("InputFieldPanel", alert.transform);
-                InputField field = SceneKit.Obj("InputField", input.transform).AddComponent<InputField>();
-                field.placeholder = SceneKit.Obj("Placeholder", field.transform).AddComponent<Text>();
-                input.Set("inputField", field);
-                GoodsView price = Kit.Add<GoodsView>("PriceBtn", alert.transform);
-                price.goodsSprites = new[] { new Sprite { name = "coin" }, new Sprite { name = "dia" }, new Sprite { name = "ads" } };
-                alert.Set("messagePanel", message).Set("inputFieldPanel", input).Set("priceBtn", Kit.Add<Button>(price.gameObject));
-            }
-        }
     }
 }
