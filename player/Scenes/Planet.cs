@@ -65,14 +65,23 @@ namespace Player
             AfterWire();
         }
 
-        /// <summary>A canvas of the scene, faded in and out by FadeInOutManager through its index.</summary>
-        private Transform FadeCanvas(string name, int index, FadeInOutManager fades, AllCanvasManager all)
+        /// <summary>
+        /// A canvas of the scene, faded in and out by FadeInOutManager through its index; its own AllCanvasManager
+        /// controls its canvas and group. A canvas that is not shown stays active, faded out, as FadeInOutManager finds
+        /// only active ones.
+        /// </summary>
+        private Transform FadeCanvas(string name, int index, bool shown)
         {
             GameObject go = SceneKit.Obj(name);
             Canvas canvas = go.AddComponent<Canvas>();
             CanvasGroup group = go.AddComponent<CanvasGroup>();
+            AllCanvasManager all = Kit.Add<AllCanvasManager>(go);
+            all.Set("controllingCanvas", new[] { canvas }).Set("controllingCanvasGroup", new[] { group });
             CanvasFadeInOut fade = Kit.Add<CanvasFadeInOut>(go);
             fade.Set("allCanvasManager", all).Set("canvasIndex", index).Set("fadeInTime", 0.5f).Set("fadeOutTime", 0.5f);
+            canvas.enabled = shown;
+            group.alpha = shown ? 1f : 0f;
+            group.blocksRaycasts = shown;
             return go.transform;
         }
 
@@ -91,21 +100,10 @@ namespace Player
             cameraController.Set("targetCamera", MainCamera).Set("zoomInTime", 0.3f).Set("zoomInSize", 10f)
                 .Set("zoomOutTime", 0.3f).Set("zoomOutSize", 14f).Set("firstPos", cameraObj.transform.position);
 
-            AllCanvasManager allCanvas = Kit.Share(Kit.Add<AllCanvasManager>("AllCanvasManager", Managers));
-            FadeInOutManager fades = Kit.Share(Kit.Add<FadeInOutManager>("FadeInOutManager", Managers));
-            MainCanvas = FadeCanvas("MainCanvas", ConstValue.FadeMainCanvasIndex, fades, allCanvas);
-            InGameCanvas = FadeCanvas("InGameCanvas", ConstValue.FadeInGameCanvasIndex, fades, allCanvas);
-            GameOverCanvas = FadeCanvas("GameOverCanvas", ConstValue.FadeGameOverCanvasIndex, fades, allCanvas);
-            fades.Set("fadeInOutCavasGroup", new[]
-            {
-                FadeCanvas("FadeCanvas0", 0, fades, allCanvas).GetComponent<CanvasFadeInOut>(),
-                FadeCanvas("FadeCanvas1", 1, fades, allCanvas).GetComponent<CanvasFadeInOut>(),
-                MainCanvas.GetComponent<CanvasFadeInOut>(),
-                InGameCanvas.GetComponent<CanvasFadeInOut>(),
-                GameOverCanvas.GetComponent<CanvasFadeInOut>(),
-            });
-            InGameCanvas.gameObject.SetActive(false);
-            GameOverCanvas.gameObject.SetActive(false);
+            Kit.Share(Kit.Add<FadeInOutManager>("FadeInOutManager", Managers));
+            MainCanvas = FadeCanvas("MainCanvas", ConstValue.FadeMainCanvasIndex, true);
+            InGameCanvas = FadeCanvas("InGameCanvas", ConstValue.FadeInGameCanvasIndex, false);
+            GameOverCanvas = FadeCanvas("GameOverCanvas", ConstValue.FadeGameOverCanvasIndex, false);
 
             Kit.Share(Kit.Add<AudioManager>("AudioManager", Managers)).Set("bgmClips", Clips("bgm", 2)).Set("sfxClips", Clips("sfx", 31));
             Kit.Share(Kit.Add<MessageManager>("MessageManager", MainCanvas));
@@ -126,13 +124,7 @@ namespace Player
 
             Kit.Share(Kit.Add<NewObjectPoolManager>("NewObjectPoolManager", Managers));
             Kit.Share(Kit.Add<EquipableItemManager>("EquipableItemManager", Managers));
-            TutorialManager tutorial = Kit.Share(Kit.Add<TutorialManager>("TutorialManager", MainCanvas));
-            GameObject[] tutoObjs = new GameObject[10];
-            for (int i = 0; i < tutoObjs.Length; i++)
-            {
-                tutoObjs[i] = SceneKit.Obj("Tuto" + i, tutorial.transform, false);
-            }
-            tutorial.Set("tutoObjs", tutoObjs).Set("tutoCanvas", SceneKit.Obj("TutoCanvas", tutorial.transform, false).AddComponent<Canvas>());
+            Kit.Share(Kit.Add<TutorialManager>("TutorialManager", MainCanvas));
             Kit.Share(Kit.Add<WeaponBtnManager>("WeaponBtnManager", MainCanvas));
 
             LoadManager = Kit.Add<LoadManager>("LoadManager", Managers);
@@ -157,7 +149,7 @@ namespace Player
             BaseAlert msg = Alert<CallbackAlert>("MsgAlert", AlertManager.EAlertType.Msg, alerts.transform);
             BaseAlert goods = Alert<GoodsAlert>("GoodsAlert", AlertManager.EAlertType.Goods, alerts.transform);
             BaseAlert reward = Alert<RewardAlert>("RewardAlert", AlertManager.EAlertType.Reward, alerts.transform);
-            BaseAlert ads = Alert<CallbackAlert>("AdsAlert", AlertManager.EAlertType.Ads, alerts.transform);
+            BaseAlert ads = Alert<AdsAlrt>("AdsAlert", AlertManager.EAlertType.Ads, alerts.transform);
             BaseAlert callback = Alert<CallbackAlert>("CallbackAlert", AlertManager.EAlertType.Callback, alerts.transform);
             BaseAlert info = Alert<InfoAlert>("InfoAlert", AlertManager.EAlertType.Info, alerts.transform);
             alerts.Set("alertPanels", new[] { msg, goods, reward, ads, callback, info });
@@ -172,7 +164,32 @@ namespace Player
             canvas.enabled = false;
             T alert = Kit.Add<T>(go);
             alert.Set("alertType", type).Set("rootCanvas", canvas).Set("rectTrs", go.GetComponent<RectTransform>());
+            if (alert is CallbackAlert)
+            {
+                GameObject input = SceneKit.Obj("InputField", go.transform);
+                input.AddComponent<InputField>().placeholder = SceneKit.Obj("Placeholder", input.transform).AddComponent<Text>();
+                Button priceBtn = Kit.Add<Button>("PriceBtn", go.transform);
+                GoodsView(priceBtn.gameObject);
+                alert.Set("messagePanel", Kit.Add<MessagePanelWrap>("MessagePanel", go.transform)).Set("priceBtn", priceBtn)
+                    .Set("inputFieldPanel", Kit.Add<InputFieldPanelWrap>("InputFieldPanel", go.transform).Set("inputField", input.GetComponent<InputField>()));
+            }
+            if (alert is GoodsAlert || alert is RewardAlert)
+            {
+                alert.Set("itemImgs", new[] { SceneKit.Obj("ItemImg", go.transform).AddComponent<Image>() });
+            }
+            if (alert is GoodsAlert)
+            {
+                alert.Set("goodsView", GoodsView(SceneKit.Obj("GoodsView", go.transform)));
+            }
             return alert;
+        }
+
+        /// <summary>A price view with the coin, dia and ad icons.</summary>
+        private GoodsView GoodsView(GameObject go)
+        {
+            GoodsView view = Kit.Add<GoodsView>(go);
+            view.goodsSprites = new[] { Resources.Load<Sprite>("blank/coin"), Resources.Load<Sprite>("blank/dia"), Resources.Load<Sprite>("blank/ads") };
+            return view;
         }
     }
 }
