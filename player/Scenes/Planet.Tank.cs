@@ -1,6 +1,6 @@
 // The planet scene's tank: TankManager on the tank root, the player's IngameTank, one slot group
-// per tank (its slots in the order of the tank's slotDatas), the tires and the walls of the
-// visible area.
+// per tank (its slots in the order of the tank's slotDatas, and its hidden slot with the tank's
+// built-in gun), the body slot, the tires and the walls of the visible area.
 using System.Collections.Generic;
 using Player.Host;
 using PelranoScripts.Tank;
@@ -49,7 +49,16 @@ namespace Player
                 .Set("leftTopPos", new Vector3(-7f, 12f, 0f)).Set("rightBotPos", new Vector3(7f, -12f, 0f))
                 .Set("rotationSpeed", 5f).Set("moveSpeed", 3f).Set("extraMoveSpeed", 1f).Set("rayLangth", 0.5f)
                 .Set("unmovableArea", (LayerMask)(1 << WallLayer)).Set("PowerUpRate", 1f).Set("AttackSpeedRate", 1f)
-                .Set("unmoveableAreaGruop", Walls());
+                .Set("unmoveableAreaGruop", Walls()).Set("tireAnimationController", Tires(controlling.transform));
+        }
+
+        /// <summary>The tires: two renderers under the tank's sprite mask; no skid mark makers yet.</summary>
+        private TireAnimationController Tires(Transform parent)
+        {
+            TireAnimationController tires = Kit.Add<TireAnimationController>("Tires", parent);
+            SpriteRenderer[] srs = { SceneKit.Obj("TireL", tires.transform).AddComponent<SpriteRenderer>(), SceneKit.Obj("TireR", tires.transform).AddComponent<SpriteRenderer>() };
+            tires.Set("tireSrs", srs).Set("skidMarkMakers", new SkidMarkMaker[0]).Set("spriteMask", tires.gameObject.AddComponent<SpriteMask>());
+            return tires;
         }
 
         /// <summary>One tank's slots: a drone slot for a drone, a weapon slot otherwise.</summary>
@@ -67,17 +76,26 @@ namespace Player
                 slot.Set("slotType", slotData.slotType).Set("index", i).Set("sortingOrder", 10 + i);
                 group.tankSlots.Add(slot);
             }
-            group.hiddenSlots = new HiddenSlot[0];
+            HiddenSlot hidden = Kit.Add<HiddenSlot>("HiddenSlot0", group.transform);
+            hidden.hiddenItems = BuildEquipableItem(hidden.gameObject);
+            hidden.hiddenItems.IsHiddenWeapon = true;
+            hidden.hiddenItems.Set("data", data.hiddenItems[0]);
+            group.hiddenSlots = new[] { hidden };
             group.SpriteByIndexs = new SpriteByIndex[0];
             return group;
         }
 
-        /// <summary>A slot shows its item on its own renderer, and its drop guide (renderer and trigger) on its first child.</summary>
+        /// <summary>
+        /// A slot shows its item on its own renderer, and its drop guide (renderer and trigger, off until a matching
+        /// drag) on its first child; the slot's kinematic body hands the guide's trigger messages to the slot.
+        /// </summary>
         private static void Guide(TankSlot slot, float size)
         {
+            slot.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             GameObject guide = SceneKit.Obj("Guide", slot.transform);
             BoxCollider2D col = guide.AddComponent<BoxCollider2D>();
             col.isTrigger = true;
+            col.enabled = false;
             col.size = new Vector2(size, size);
             slot.Set("sr", slot.gameObject.AddComponent<SpriteRenderer>()).Set("guideSr", guide.AddComponent<SpriteRenderer>()).Set("guideCol", col);
         }
