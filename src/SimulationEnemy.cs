@@ -50,10 +50,13 @@ public class SimulationEnemy : IngameEnemy {
             return base.Current_Hp;
         }
 
-        // Setter is empty on purpose so incoming damage never lowers HP; reads still go to the
-        // base value.
+        // Incoming damage never lowers HP; only a refill (OnEnable) raises it.
         set
         {
+            if (value > base.Current_Hp)
+            {
+                base.Current_Hp = value;
+            }
         }
     }
 
