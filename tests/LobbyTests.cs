@@ -226,7 +226,7 @@ namespace Game.Tests
             Save.PlayerData.rankBattleTicketData.ObtainCount = 3;
             CoinViewManager.Instance.UpdateEventTicketView();
             Harness.Run(3f);
-            Assert.Equal(StringNumber.StringNumberFormat(1.5f, 1), Inspector.Get<Text>(p.CoinView, "coinText").text);
+            Assert.Equal(StringNumber.StringNumberFormat(1500f, 0), Inspector.Get<Text>(p.CoinView, "coinText").text);
             Assert.Equal(StringNumber.StringNumberFormat(100f, 0), Inspector.Get<Text>(p.DiaView, "coinText").text);
             Assert.Equal(StringNumber.StringNumberFormat(3f, 0), Inspector.Get<Text>(p.Kit.Shared<EventTicketView>(), "coinText").text);
             // 80 dias light the lottery badge.

@@ -155,23 +155,7 @@ namespace Player
             BaseAlert callback = Alert<CallbackAlert>("CallbackAlert", AlertManager.EAlertType.Callback, alerts.transform);
             BaseAlert info = Alert<InfoAlert>("InfoAlert", AlertManager.EAlertType.Info, alerts.transform);
             alerts.Set("alertPanels", new[] { msg, goods, reward, ads, callback, info });
-            CallbackAlertParts((CallbackAlert)msg);
-            CallbackAlertParts((CallbackAlert)ads);
-            CallbackAlertParts((CallbackAlert)callback);
             alerts.Set("blockPanel", Kit.Add<BlockPanel>("BlockPanel", alerts.transform, false));
-        }
-
-        /// <summary>A callback alert's message, name input and price parts (the rename and the internet guide open it).</summary>
-        private void CallbackAlertParts(CallbackAlert alert)
-        {
-            MessagePanelWrap message = Kit.Add<MessagePanelWrap>("MessagePanel", alert.transform);
-            InputFieldPanelWrap input = Kit.Add<InputFieldPanelWrap>("InputFieldPanel", alert.transform);
-            InputField field = SceneKit.Obj("InputField", input.transform).AddComponent<InputField>();
-            field.placeholder = SceneKit.Obj("Placeholder", field.transform).AddComponent<Text>();
-            input.Set("inputField", field);
-            GoodsView price = Kit.Add<GoodsView>("PriceBtn", alert.transform);
-            price.goodsSprites = new[] { new Sprite { name = "coin" }, new Sprite { name = "dia" }, new Sprite { name = "ads" } };
-            alert.Set("messagePanel", message).Set("inputFieldPanel", input).Set("priceBtn", Kit.Add<Button>(price.gameObject));
         }
 
         /// <summary>An alert is open while its own canvas is enabled.</summary>
