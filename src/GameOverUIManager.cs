@@ -68,6 +68,12 @@ public class GameOverUIManager : MonoBehaviour
             isAlreadyTakeReward = false;
             SetAnimActive(true);
         }));
+        // The end of a run brings this screen in over the in-game one and plays its intro (a quit
+        // from the pause panel goes back to the lobby instead).
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, delegate (Component poster)
+        {
+            FadeInOutManager.Instance.FadeFromTo(ConstValue.FadeInGameCanvasIndex, ConstValue.FadeGameOverCanvasIndex, PlayGameOverIntroAnim);
+        }));
     }
 
     private void SetAnimActive(bool IsActive)

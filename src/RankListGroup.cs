@@ -30,7 +30,9 @@ public class RankListGroup : MonoBehaviour
 
     public void OnClickOpenProfile(PlayerSaveData playerSaveData)
     {
-        // The profile panel is shown before its data is set.
+        // The slots and items read the current ranker (-1: the player's own data), so it is set
+        // first. The profile panel is shown before its data is set.
+        RankingManager.Instance.currentRankIndex = System.Array.IndexOf(RankingManager.Instance.GetRankingDatas(), playerSaveData);
         RankingViewManager.Instance.GoTo(1);
         RankingViewManager.Instance.InitProfile(playerSaveData);
     }

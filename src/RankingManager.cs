@@ -42,7 +42,7 @@ public class RankingManager : MonoBehaviour
 
     public PlayerSaveData GetCurrentRankerData()
     {
-        return GetRankerDataByIndex(currentRankIndex);
+        return currentRankIndex < 0 ? PlayerDataSaveManager.Instance.PlayerData : GetRankerDataByIndex(currentRankIndex);
     }
 
     public PlayerSaveData[] GetRankingDatas()

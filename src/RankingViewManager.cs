@@ -71,6 +71,12 @@ public class RankingViewManager : MonoBehaviour
     /// </summary>
     public void InitProfile(PlayerSaveData data)
     {
+        // The ranking entry is not saved, so the player's own loaded save has none: it is made as
+        // a new save makes it.
+        if (data.rankingData == null)
+        {
+            data.rankingData = new DataRanking(data.local_user_id, data.nickName, -1, -1, -1, data.obtainTrophiesData);
+        }
         (panels[1] as ProfileView).SetPlayerData(data, data.rankingData);
         (panels[1] as ProfileView).Init();
     }

@@ -46,8 +46,8 @@ public class TankViewer : MonoBehaviour
 
         slotGroups[currentTankData.linkedSlotGroupIndex].SetActive(true);
 
-        // Tank and shadow share the sprite for the promotion level of tankDatas[usingTankIndex].
-        tankShadowSr.sprite = tankSr.sprite = currentTankData.GetItemSpriteByPromotionLevel(currentPlayerData.tankDatas[usingTankIndex].currentPromotionLevel)[0];
+        // Tank and shadow share the sprite for the promotion level of the tank shown.
+        tankShadowSr.sprite = tankSr.sprite = currentTankData.GetItemSpriteByPromotionLevel(currentPlayerData.tankDatas[currentTankData.itemIndex].currentPromotionLevel)[0];
         tireAnimationController.SetCurrentTireByTankData(currentTankData);
 
         TankSlotGroup currentTankSlotGroup = ((slotGroups[currentPlayerData.currentUsedTankIndex]));

@@ -72,7 +72,9 @@ namespace Player
             Canvas canvas = go.AddComponent<Canvas>();
             CanvasGroup group = go.AddComponent<CanvasGroup>();
             CanvasFadeInOut fade = Kit.Add<CanvasFadeInOut>(go);
-            fade.Set("allCanvasManager", all).Set("canvasIndex", index).Set("fadeInTime", 0.5f).Set("fadeOutTime", 0.5f);
+            // Each canvas fades through its own AllCanvasManager, on the same object (CanvasFadeInOut.OnValidate).
+            AllCanvasManager own = go.AddComponent<AllCanvasManager>().Set("controllingCanvas", new[] { canvas }).Set("controllingCanvasGroup", new[] { group });
+            fade.Set("allCanvasManager", own).Set("canvasIndex", index).Set("fadeInTime", 0.5f).Set("fadeOutTime", 0.5f);
             return go.transform;
         }
 
@@ -104,8 +106,12 @@ namespace Player
                 InGameCanvas.GetComponent<CanvasFadeInOut>(),
                 GameOverCanvas.GetComponent<CanvasFadeInOut>(),
             });
-            InGameCanvas.gameObject.SetActive(false);
-            GameOverCanvas.gameObject.SetActive(false);
+            // A hidden canvas stays active (its managers are awake) with its Canvas off, as a fade-out leaves it.
+            foreach (Transform hidden in new[] { InGameCanvas, GameOverCanvas })
+            {
+                hidden.GetComponent<Canvas>().enabled = false;
+                hidden.GetComponent<CanvasGroup>().alpha = 0f;
+            }
 
             Kit.Share(Kit.Add<AudioManager>("AudioManager", Managers)).Set("bgmClips", Clips("bgm", 2)).Set("sfxClips", Clips("sfx", 31));
             Kit.Share(Kit.Add<MessageManager>("MessageManager", MainCanvas));

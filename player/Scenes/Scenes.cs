@@ -22,6 +22,7 @@ namespace Player
             { "Update", () => BuildNotice("Update", (kit, go) => kit.Add<Button>("UpdateButton", go.transform).onClick.AddListener(kit.Add<GameUpdate>(go).OnClickUpdate)) },
             { "UnmatchedToken", () => BuildNotice("UnmatchedToken", null) },
             { "Reload", () => BuildNotice("Reload", (kit, go) => kit.Add<ReloadText>(go)) },
+            { "Ranking", BuildRanking },
         };
         private static bool installed;
 
