@@ -162,5 +162,169 @@ namespace Game.Tests
             StageTotals sent = GameServer.FindLocalUser(Init.LocalUserId).Stage;
             Assert.Equal(new object[] { 500.0, 600.0, 1, 6, 1, 1 }, new object[] { sent.RewardCoin, sent.BestScore, sent.BestStage, sent.ZombieKillCount, sent.PlayCount, sent.Posts });
         }
+
+        [Fact]
+        public void PlanetSwiperLocksByTheBestPlanetAndEnteringLoadsThatPlanet()
+        {
+            Planet p = Veteran();
+            Button planetBtn = p.Buttons.planetBtn.GetComponent<Button>();
+            Harness.Click(planetBtn);
+            Assert.True(p.Planets.IsPlanetPanelOn);
+            SwiperList[] pages = p.Planets.swiperWrapper.List;
+            Assert.Equal(new[] { false, true, true, true, true, true }, System.Array.ConvertAll(pages, page => ((PlanetList)page).IsLocked));
+            Assert.Equal(Language.Instance.Get("planetPanel", "conquereOnGoin"), Text(p.Planets, "planetStateBottomText"));
+            pages[1].OnPointerClick(null);
+            Harness.Run(1f);
+            Assert.Equal("DEAD ROAD", Text(p.Planets, "planetTitleText"));
+            Assert.Equal(Language.Instance.Get("planetPanel", "locked"), Text(p.Planets, "planetStateBottomText"));
+            pages[1].OnPointerClick(null);
+            Harness.Run(1f);
+            Assert.Equal(ConstValue.clearPrevPlanetMsg, Text(MessageManager.Instance, "messageText"));
+            Assert.Equal("NewPlay0", SceneManager.GetActiveScene().name);
+
+            // Beating planet 0's last boss raises the best planet (LastIngameBoss).
+            TankManager.Instance.BestAreaIndex = 1;
+            Harness.Click(p.PlanetBackBtn);
+            Assert.False(p.Planets.IsPlanetPanelOn);
+            Harness.Click(planetBtn);
+            Assert.False(((PlanetList)pages[1]).IsLocked);
+            Assert.Equal(Language.Instance.Get("planetPanel", "conquereCompleted"), Text(p.Planets, "planetStateBottomText"));
+            pages[0].OnPointerClick(null);
+            Assert.False(p.Planets.IsPlanetPanelOn);
+            Harness.Click(planetBtn);
+            pages[1].OnPointerClick(null);
+            Harness.Run(1f);
+            pages[1].OnPointerClick(null);
+            Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "NewPlay1" && Scenes.LobbyLoaded(), 30f));
+            Assert.IsType<DeadRoadSpawnManager>(MonsterSpawnManager.Instance);
+            Assert.Equal(1, TankManager.Instance.CurrentPlanetIndex);
+            Harness.Restart();
+            Assert.Equal("NewPlay1", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, TankManager.Instance.BestAreaIndex);
+        }
+
+        [Fact]
+        public void RankTicketsAreShownAndSpentAndRankRewardsAreClaimedOnce()
+        {
+            Planet p = Veteran();
+            DataRankBattleTicket ticket = (DataRankBattleTicket)PlayerDataSaveManager.Instance.treasureItems.Find(item => item is DataRankBattleTicket);
+            TankManager.Instance.AddDia(60);
+            Assert.True(ticket.BuyProcess());
+            Assert.Equal(10, TankManager.Instance.Dia);
+            Harness.Click(p.Buttons.planetBtn.GetComponent<Button>());
+            Harness.Run(1f);
+            EventTicketView view = Object.FindObjectOfType<EventTicketView>();
+            Assert.StartsWith("1", Text(view, "coinText"));
+            Assert.Equal(1f, view.ViewAlpha);
+            Assert.False(ticket.Use(2));
+            Assert.True(ticket.Use(1));
+            Assert.Equal(0, ticket.GetTicketAmount);
+
+            // A run's new best (ScoreCalculator) moves the badge and opens the ranks reached.
+            ScoreCalculator.Instance.BestScore = 25000;
+            Harness.Run(1f);
+            Assert.Equal("rank2", Inspector.Get<Image>(p.RankBadge, "rankImg").sprite.name);
+            Harness.Click(p.RankBadge.GetComponent<Button>());
+            Assert.True(p.Ranks.IsRankPanelOn);
+            Assert.Equal(RankGroupManager.Instance.GetRankDataByIndex(2).rankName, Text(p.Ranks.infoListGroup.GetComponentInChildren<RankInfo>(), "valueText"));
+            Assert.Equal(2, p.Ranks.GetCountOfItemAbleToGet);
+            Button claim1 = p.Ranks.rankLists[1].GetComponentInChildren<Button>();
+            Harness.Click(claim1);
+            Harness.Click(claim1);
+            Harness.Click(p.Ranks.rankLists[3].GetComponentInChildren<Button>());
+            Assert.Equal(2000, TankManager.Instance.Coin);
+            Assert.True(Inspector.Get<GameObject>(p.Ranks.rankLists[1], "alreadyGetCheckObj").activeSelf);
+            Assert.Equal(new[] { true, true, false, false, false, false }, PlayerDataSaveManager.Instance.PlayerData.rankQuestRewardHasGotten.ToArray());
+            Assert.Equal(1, p.Ranks.GetCountOfItemAbleToGet);
+            Harness.Click(p.Ranks.rankLists[2].GetComponentInChildren<Button>());
+            Assert.Equal(60, TankManager.Instance.Dia);
+        }
+
+        [Fact]
+        public void RankingOpensEachRankersProfileAndTheOwnOneAndGoesBack()
+        {
+            Planet p = Veteran();
+            PlayerDataSaveManager.Instance.PlayerData.obtainTrophiesData[1].obtainCount = 3;
+            TankManager.Instance.TankSlotList[1].EquipItem(PlayerDataSaveManager.Instance.subGunItems[0], true);
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            Harness.Click(p.RankingBtn);
+            Assert.True(Harness.RunUntil(() => RankingManager.Instance != null && RankingManager.Instance.IsLoadAll, 10f));
+            Harness.Run(0.5f);
+            Planet r = Scenes.CurrentRanking;
+            RankingView[] rows = r.RankingList.transform.GetChild(0).GetComponentsInChildren<RankingView>();
+            PlayerSaveData[] rankers = RankingManager.Instance.GetRankingDatas();
+            Assert.Equal(10, rows.Length);
+            Assert.Equal("2", Text(rows[1], "orderText"));
+            // A ranker other than the first, whose tank differs from the first ranker's in weapons and from its own first tank in promotion.
+            int k = System.Array.FindIndex(rankers, d => d != rankers[0] && Slots(d, d.currentUsedTankIndex) != Slots(rankers[0], d.currentUsedTankIndex)
+                && d.tankDatas[d.currentUsedTankIndex].currentPromotionLevel != d.tankDatas[0].currentPromotionLevel);
+            Assert.True(k > 0);
+            rows[k].OnClickRankList();
+            Harness.Run(1f);
+            Assert.Equal(1, r.RankingViews.CurrentIndex);
+            int tank = rankers[k].currentUsedTankIndex;
+            Assert.Equal(Slots(rankers[k], tank), Shown(r, tank));
+            Assert.Equal("tank" + tank + "_" + rankers[k].tankDatas[tank].currentPromotionLevel, Inspector.Get<SpriteRenderer>(r.ProfileTank, "tankSr").sprite.name);
+
+            Harness.Click(r.RankingBackBtn);
+            Assert.Equal(0, r.RankingViews.CurrentIndex);
+            Inspector.Get<RankingView>(r.RankingList, "myRankList").OnClickRankList();
+            Harness.Run(1f);
+            Assert.Equal(1, r.RankingViews.CurrentIndex);
+            Assert.Equal("-1,0,-1", Shown(r, 0));
+            Assert.Equal("3", Text(r.Profile.GetComponentsInChildren<TrophyList>()[1], "amountText"));
+            Harness.Click(r.RankingBackBtn);
+            Harness.Click(r.RankingBackBtn);
+            Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "NewPlay0" && Scenes.LobbyLoaded(), 30f));
+            Assert.True(RankingManager.Instance == null);
+        }
+
+        private static string Slots(PlayerSaveData data, int tank)
+        {
+            return string.Join(",", data.slotDatas[tank].weaponIndex);
+        }
+
+        /// <summary>The item index in each slot of the profile tank's slot group (-1 empty).</summary>
+        private static string Shown(Planet ranking, int tank)
+        {
+            List<TankSlot> slots = Inspector.Get<PelranoScripts.Tank.TankSlotGroup[]>(ranking.ProfileTank, "slotGroups")[tank].tankSlots;
+            return string.Join(",", slots.ConvertAll(slot => slot.item == null ? -1 : slot.item.GetItemIndex()));
+        }
+
+        [Fact]
+        public void LeaderboardAchievementsAndSocialLoginFromTheLobby()
+        {
+            SignInStandIn.SignInSucceeds = false;
+            SignInStandIn.SignedIn = false;
+            try
+            {
+                Planet p = Veteran();
+                int boards = SignInStandIn.LeaderboardUIShown, achievements = SignInStandIn.AchievementsUIShown;
+                Harness.Click(p.Buttons.leaderBoardBtn.GetComponent<Button>());
+                Harness.Click(p.Buttons.achievementsBtn.GetComponent<Button>());
+                Assert.Equal(boards + 1, SignInStandIn.LeaderboardUIShown);
+                Assert.Equal(achievements + 1, SignInStandIn.AchievementsUIShown);
+                Harness.Run(1.5f);
+                Assert.True(p.SocialGuideBtn.gameObject.activeSelf);
+                Assert.True(p.SocialLoginBtn.gameObject.activeSelf);
+
+                SignInStandIn.SignInSucceeds = true;
+                Harness.Click(p.SocialGuideBtn);
+                CallbackAlert alert = p.MainCanvas.Find("AlertManager").Find("CallbackAlert").GetComponent<CallbackAlert>();
+                Assert.True(alert.IsAlertOn);
+                Assert.Equal(Language.Instance.Get("socialGuide", "connectSocial"), Text(alert, "callbackBtnText"));
+                Harness.Click(Inspector.Get<Button>(alert, "callBackBtn"));
+                Assert.Equal(SignInStandIn.PlayerId, User.data.google_play_game_uid);
+                Assert.True(Harness.RunUntil(() => Scenes.CurrentPlanet != p && Scenes.LobbyLoaded(), 30f));
+                Harness.Run(1.5f);
+                Assert.False(Scenes.CurrentPlanet.SocialLoginBtn.gameObject.activeSelf);
+                Assert.True(Scenes.CurrentPlanet.SocialLogin.transform.Find("SignedIn").gameObject.activeSelf);
+            }
+            finally
+            {
+                SignInStandIn.SignInSucceeds = true;
+            }
+        }
     }
 }
