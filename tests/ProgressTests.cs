@@ -326,5 +326,110 @@ namespace Game.Tests
                 SignInStandIn.SignInSucceeds = true;
             }
         }
+
+        [Fact]
+        public void RewardMultipliersTheLuckyRewardByAdAndPlayAgain()
+        {
+            Planet p = Veteran();
+            PlayerDataSaveManager.Instance.PlayerData.IsCoinDouble = true;
+            // An equipped piggy bank adds its value in percent (20 here) to the round's coins. The
+            // data has none (no item or language key "Piggy bank"), so a copy of the sub gun is
+            // named so once equipped.
+            DataWeaponItem piggy = Object.Instantiate(PlayerDataSaveManager.Instance.subGunItems[0]);
+            piggy.abilities[0].defaultValue = 20;
+            TankManager.Instance.TankSlotList[0].EquipItem(PlayerDataSaveManager.Instance.mainGunItems[0]);
+            TankManager.Instance.TankSlotList[1].EquipItem(piggy);
+            piggy.itemNameKey = "Piggy bank";
+            StartRun(p);
+            for (int i = 0; i < 5; i++)
+            {
+                Kill(100);
+            }
+            EndRun(p);
+            Assert.Equal(1200, CoinCalculator.Instance.GetCoinFromThisGame(), 3);
+            Assert.Equal(4800, CoinCalculator.Instance.GetLuckCoin(), 3);
+            Assert.Equal(new[] { "X2", "X8" }, new[] { Text(p.GameOver, "coinTimeText"), Text(p.GameOver, "luckyCoinTimeText") });
+
+            int videos = MopubController.VideosShown;
+            Harness.Click(p.LuckyRewardBtn);
+            Harness.Run(2f);
+            Harness.Click(p.LuckyRewardBtn);
+            Harness.Click(p.RewardBtn);
+            Harness.Run(2f);
+            Assert.Equal(videos + 1, MopubController.VideosShown);
+            Assert.Equal(4800, TankManager.Instance.Coin, 3);
+            Assert.Equal(4800, GameServer.FindLocalUser(Init.LocalUserId).Stage.RewardCoin, 3);
+
+            Harness.Click(p.PlayAgainBtn);
+            Assert.True(Harness.RunUntil(() => TankManager.Instance.isOnGame, 5f));
+            Assert.Equal(ConstValue.FadeInGameCanvasIndex, FadeInOutManager.Instance.CurrentActiveIndex);
+        }
+
+        [Fact]
+        public void BestScoreAndStageKeepTheHighestKillsReachAchievementsAndTheReviewIsAskedOnce()
+        {
+            Planet p = Veteran();
+            AchievementManager.Instance.ZombieKillCount = 998;
+            StartRun(p);
+            Kill(10);
+            EventManager.Instance.EventPost(ConstValue.EventBossDestory, null);
+            EventManager.Instance.EventPost(ConstValue.EventBossDestory, null);
+            EndRun(p);
+            double best = PlayerDataSaveManager.Instance.PlayerData.BestScore;
+            Assert.Equal(2, ScoreCalculator.Instance.BestStageIndex);
+            Assert.Equal(1001, AchievementManager.Instance.ZombieKillCount);
+            Assert.Equal(new[] { "ACHIEVEMENT_ID_0", "ACHIEVEMENT_ID_6" }, new List<string>(SignInStandIn.Achievements.Keys).ToArray());
+            Assert.Equal(4, CoinCalculator.Instance.GetLuckCoinTime());
+
+            // The second best stage past 1 asks whether the game is fun, then for a review.
+            CallbackAlert alert = p.MainCanvas.Find("AlertManager").Find("CallbackAlert").GetComponent<CallbackAlert>();
+            Assert.True(alert.IsAlertOn);
+            Harness.Click(Inspector.Get<Button>(alert, "callBackBtn"));
+            Harness.Run(1f);
+            Assert.True(alert.IsAlertOn);
+            Harness.Click(Inspector.Get<Button>(alert, "callBackBtn"));
+            Harness.Run(1f);
+            Assert.Contains("market://details?id=net.alsavo.madtank", Application.OpenedUrls);
+            Assert.True(Init.IsUserReviewed);
+            Harness.Click(p.RewardBtn);
+            Harness.Run(2f);
+
+            StartRun(p);
+            Kill(10);
+            EndRun(p);
+            Assert.Equal(best, PlayerDataSaveManager.Instance.PlayerData.BestScore);
+            Assert.Equal(2, ScoreCalculator.Instance.BestStageIndex);
+            Assert.False(Inspector.Get<GameObject>(p.GameOver, "newRecoredLineObj").activeSelf);
+            Assert.Equal(best.ToStringInt(), Text(p.GameOver, "prevBestText"));
+            Assert.Single(SignInStandIn.Scores["LEADERBOARD_ID_0"]);
+            Assert.InRange(CoinCalculator.Instance.GetLuckCoinTime(), 2, 4);
+            Assert.Equal(CoinCalculator.Instance.GetLuckCoinTime() * 10, CoinCalculator.Instance.GetLuckCoin());
+            Assert.False(alert.IsAlertOn);
+        }
+
+        [Fact]
+        public void RankThresholdsGaugesAndTheBadgesOffer()
+        {
+            Planet p = Veteran();
+            double[] scores = { 0, 4999, 5000, 19999, 20000, 1e9 };
+            Assert.Equal(new[] { 0, 0, 1, 1, 2, 5 }, System.Array.ConvertAll(scores, score => p.Ranks.GetRankDataByBestScore(score).index));
+            Assert.Equal(0.25, p.Ranks.rankLists[2].GetCurrentFillAmount(10000, 20000, 5000));
+            Assert.Equal(1, p.Ranks.rankLists[2].GetCurrentFillAmount(25000, 20000, 5000));
+
+            ScoreCalculator.Instance.BestScore = 10000;
+            Harness.Run(1f);
+            Assert.Equal(new[] { false, true, false, false, false, false }, p.Ranks.rankLists.ConvertAll(row => row.RankListData.IsAbleToGet).ToArray());
+            Assert.Equal(new[] { 1f, 0.25f, 0f }, p.Ranks.rankLists.GetRange(1, 3).ConvertAll(row => Inspector.Get<Image>(row, "fillImg").fillAmount).ToArray());
+            Assert.Equal("rank1", Inspector.Get<Image>(p.RankBadge, "rankImg").sprite.name);
+            Assert.Equal(0.25f, Inspector.Get<Image>(p.RankBadge, "gageBar").fillAmount);
+            Image offer = Inspector.Get<ImageGroupInSlot>(p.RankBadge, "imageGroup").GetComponentInChildren<Image>();
+            Assert.Equal("rankReward1", offer.sprite.name);
+            Harness.Click(p.RankBadge.GetComponent<Button>());
+            Harness.Click(p.Ranks.rankLists[1].GetComponentInChildren<Button>());
+            Assert.Equal("rankReward2", offer.sprite.name);
+            Assert.False(p.Ranks.rankLists[1].RankListData.IsAbleToGet);
+            Harness.Click(p.Ranks.transform.Find("RankCanvas").Find("BackBtn").GetComponent<Button>());
+            Assert.False(p.Ranks.IsRankPanelOn);
+        }
     }
 }
