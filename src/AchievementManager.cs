@@ -20,7 +20,7 @@ public class AchievementManager : MonoBehaviour {
     {
         get { return PlayerDataSaveManager.Instance.PlayerData.ZombieKillCount; }
         set { // min : 0
-            // The argument order clamps 0 between value and int.MaxValue, so this always stores 0.
+            // Clamp(0, value, int.MaxValue) gives value when it is above 0, else 0.
             PlayerDataSaveManager.Instance.PlayerData.ZombieKillCount = Mathf.Clamp(0, value, int.MaxValue);
             PostLevelAchievement();
         }

@@ -218,7 +218,9 @@ namespace Game.Tests
             Assert.Equal(1f, view.ViewAlpha);
             Assert.False(ticket.Use(2));
             Assert.True(ticket.Use(1));
+            Harness.Run(1f);
             Assert.Equal(0, ticket.GetTicketAmount);
+            Assert.StartsWith("0", Text(view, "coinText"));
 
             // A run's new best (ScoreCalculator) moves the badge and opens the ranks reached.
             ScoreCalculator.Instance.BestScore = 25000;
