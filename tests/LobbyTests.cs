@@ -139,11 +139,13 @@ namespace Game.Tests
             Assert.True(SlotMachineManager.Instance.IsRoulettePageOn);
             Inspector.Get<Canvas>(SlotMachineManager.Instance, "rouletteCanvas").enabled = false;
 
+            int boards = UnityEngine.SocialPlatforms.SignInStandIn.LeaderboardUIShown;
+            int achievements = UnityEngine.SocialPlatforms.SignInStandIn.AchievementsUIShown;
             Harness.Click(p.Buttons.leaderBoardBtn.btn);
             Harness.Click(p.Buttons.achievementsBtn.btn);
             Harness.Click(p.CommunityButton);
-            Assert.Equal(1, UnityEngine.SocialPlatforms.SignInStandIn.LeaderboardUIShown);
-            Assert.Equal(1, UnityEngine.SocialPlatforms.SignInStandIn.AchievementsUIShown);
+            Assert.Equal(boards + 1, UnityEngine.SocialPlatforms.SignInStandIn.LeaderboardUIShown);
+            Assert.Equal(achievements + 1, UnityEngine.SocialPlatforms.SignInStandIn.AchievementsUIShown);
             Assert.Contains("https://community.example/game", Application.OpenedUrls);
 
             // A tank with no weapon does not go to battle.

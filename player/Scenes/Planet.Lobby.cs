@@ -14,7 +14,6 @@ namespace Player
         /// <summary>The lobby buttons that are no BtnInMain of OtherButtonManager.</summary>
         public Button AutoSetButton;
         public Button CommunityButton;
-        public Button SocialLoginButton;
         public Button ReconnectButton;
         public PopUpManager PopUp;
         public SimultaionTank SimulationTank;
@@ -56,7 +55,6 @@ namespace Player
             m.rankBtn.btn.onClick.AddListener(() => RankGroupManager.Instance.SetActiveRankPanel(true));
             AutoSetButton = LobbyButton(bar, "AutoSetBtn", m.OnClickAutoSetBtn);
             CommunityButton = LobbyButton(bar, "CommunityBtn", m.OnClickCafeBtn);
-            SocialLoginButton = LobbyButton(bar, "SocialLoginBtn", m.OnClickSocialLoginBtn);
             ReconnectButton = LobbyButton(bar, "ReconnectBtn", m.OnClickConnectInternet);
             m.Set("autoActiveWithSocialLogin", Kit.Add<AutoActiveWithSocialLogin>("SocialLoginState", bar));
         }

@@ -24,6 +24,7 @@ namespace Player
             { "Reload", () => BuildNotice("Reload", (kit, go) => kit.Add<ReloadText>(go)) },
             { "Play", BuildPlay },
             { "AlsaVoDemo", BuildDemo },
+            { "Ranking", BuildRanking },
         };
         private static bool installed;
 
