@@ -157,7 +157,7 @@ namespace Player
             BaseAlert msg = Alert<CallbackAlert>("MsgAlert", AlertManager.EAlertType.Msg, alerts.transform);
             BaseAlert goods = Alert<GoodsAlert>("GoodsAlert", AlertManager.EAlertType.Goods, alerts.transform);
             BaseAlert reward = Alert<RewardAlert>("RewardAlert", AlertManager.EAlertType.Reward, alerts.transform);
-            BaseAlert ads = Alert<CallbackAlert>("AdsAlert", AlertManager.EAlertType.Ads, alerts.transform);
+            BaseAlert ads = Alert<AdsAlrt>("AdsAlert", AlertManager.EAlertType.Ads, alerts.transform);
             BaseAlert callback = Alert<CallbackAlert>("CallbackAlert", AlertManager.EAlertType.Callback, alerts.transform);
             BaseAlert info = Alert<InfoAlert>("InfoAlert", AlertManager.EAlertType.Info, alerts.transform);
             alerts.Set("alertPanels", new[] { msg, goods, reward, ads, callback, info });
