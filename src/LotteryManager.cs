@@ -248,7 +248,7 @@ public class LotteryManager : MonoBehaviour {
             rewardSlot.slotItemData.itemType.Equals (ItemType.Ticket) &&
             (rewardSlot.slotItemData as DataPromotionTicket).promotionType.Equals (ItemType.Tank)) {
             WeaponBtnManager.Instance.DoPromotionTuto ();
-        } else {
+        } else if (TutorialManager.Instance.TutorialIndex == 7) {
             TutorialManager.Instance.TutorialIndex++;
             PlayerDataSaveManager.Instance.Save ();
         }
