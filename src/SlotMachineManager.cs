@@ -594,8 +594,8 @@ public class SlotMachineManager : MonoBehaviour
         AlertManager.Instance.RewardAlert(string.Format(ConstValue.rewardGetFormat, getDataItem.itemInfoString), getDataItem);
 
         getDataItem.RewardProcess(true, true);
-        // Sends the server-side times along with the reward and the ad flag.
-        PlayerDataSaveManager.Instance.NewSaveRoulette(getDataItem.addGoodValue, IsRollingByAds,
+        // Sends the server-side times along with the dia reward (0 for any other kind) and the ad flag.
+        PlayerDataSaveManager.Instance.NewSaveRoulette(getDataItem.itemType.Equals(ItemType.Dia) ? getDataItem.addGoodValue : 0, IsRollingByAds,
             PlayerDataSaveManager.Instance.PlayerData.NextRouletteTimePostOnly,
             PlayerDataSaveManager.Instance.PlayerData.NextRouletteAdsTimePostOnly);
 
