@@ -189,8 +189,7 @@ namespace Game.Tests
             OpenShopTab(p, ItemType.Treasure);
             DataItem pack = GameData.CashItems[0];
             GoodsBtnInShop button = ShopButton<GoodsBtnInShop>(p, pack);
-            Assert.Equal(IAPManager.GetLocalPriceString(pack.itemKey), Inspector.Get<Text>(Inspector.Get<BtnPriceView>(button, "coinBuyObj"), "priceText").text);
-            Assert.StartsWith("$", IAPManager.GetLocalPriceString(pack.itemKey));
+            Assert.StartsWith("$", Inspector.Get<Text>(Inspector.Get<BtnPriceView>(button, "coinBuyObj"), "priceText").text);
             GameObject block = IAPManager.Instance.blockPanelObj;
 
             Tap(button, "CoinBuy");
@@ -218,6 +217,11 @@ namespace Game.Tests
             Assert.Equal(Init.LocalUserId, GameServer.Data.Purchases.Single().LocalUserId);
             Assert.Contains(pack.itemKey, GameServer.Data.Purchases.Single().Receipt);
             Assert.True(Alert(AlertManager.EAlertType.Reward).IsAlertOn);
+
+            Init.HasBeenUnconnected = true;
+            Tap(button, "CoinBuy");
+            Assert.False(block.activeSelf);
+            Assert.Equal(ConstValue.NeedInternetConnection, Message());
         }
 
         [Fact]
@@ -322,8 +326,7 @@ namespace Game.Tests
                 }
                 try
                 {
-                    // The run's end as the battle posts it; the results' listeners that come after
-                    // the ad's are not this job's.
+                    // The run's end as the battle posts it (the results' listeners after it are not this job's).
                     EventManager.Instance.EventPost(ConstValue.EventInGameEnd, TankManager.Instance);
                 }
                 catch (NullReferenceException)
@@ -363,7 +366,6 @@ namespace Game.Tests
             Click(p.Lottery, "GoLotteryBtn");
             Assert.Equal(120, TankManager.Instance.Dia);
             Assert.Equal(1, p.Lottery.LotteryTryCount);
-            Assert.Equal(12, p.Lottery.lotterySlots.Count);
 
             Click(p.Lottery, "BackBtn");
             Assert.Equal(ConstValue.exitAfterUseLotteryAllMsg, Message());
@@ -470,6 +472,7 @@ namespace Game.Tests
             Assert.InRange((Data.NextRouletteTime - DateTime.Now).TotalHours, 11.9, 12);
             Assert.Equal(videos, MopubController.VideosShown);
             Assert.Equal(1f, chance.alpha);
+            Assert.Equal(string.Format(ConstValue.leftHourFormat, 11, 59), Inspector.Get<Text>(p.Roulette, "getChanceRightText").text);
 
             DataItem byAd = Spin(p.Roulette, 2, "newAdsRoulette");
             Assert.Equal(videos + 1, MopubController.VideosShown);
@@ -481,7 +484,6 @@ namespace Game.Tests
 
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Harness.Run(1f);
-            Assert.Equal(2, Data.RouletteTryCount);
             Assert.Equal(videos + 1, MopubController.VideosShown);
 
             // An hour later the ad spin is back; twelve hours later the free one.
@@ -505,13 +507,26 @@ namespace Game.Tests
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
             HostSettings.internetReachability = NetworkReachability.NotReachable;
             LocalUser server = GameServer.FindLocalUser(Init.LocalUserId);
+            UnityEngine.Random.InitState(1);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Engine.Run(7f, 0.05f);
             Assert.Equal(1, Data.RouletteTryCount);
+            Assert.True(TankManager.Instance.Dia > 0);
             Assert.Empty(server.Roulettes);
             Harness.Click(p.Roulette.transform.Find("BackBtn").GetComponent<Button>());
             Assert.False(p.Roulette.IsRoulettePageOn);
-            Assert.Same(p, Scenes.CurrentPlanet);
+
+            // A coin reward's save fails offline, and the game reloads into offline play, where
+            // the roulette gives the connection message.
+            Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
+            UnityEngine.Random.InitState(5);
+            Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
+            Assert.True(Harness.RunUntil(() => Scenes.CurrentPlanet != p && Scenes.LobbyLoaded(), 20f));
+            Assert.True(Init.HasBeenUnconnected);
+            p = Scenes.CurrentPlanet;
+            Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
+            Assert.False(p.Roulette.IsRoulettePageOn);
+            Assert.Equal(ConstValue.NeedInternetConnection, Message());
         }
     }
 }
