@@ -516,11 +516,13 @@ namespace Game.Tests
             Harness.Click(p.Roulette.transform.Find("BackBtn").GetComponent<Button>());
             Assert.False(p.Roulette.IsRoulettePageOn);
 
-            // A coin reward's save fails offline, and the game reloads into offline play, where
-            // the roulette gives the connection message.
+            // A coin reward's save fails offline: the error's confirm reloads the game into
+            // offline play, where the roulette gives the connection message.
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
             UnityEngine.Random.InitState(5);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
+            Assert.True(Harness.RunUntil(() => CommonError.IsErrorShow, 20f));
+            CommonError.Instance.OnClickConfirm();
             Assert.True(Harness.RunUntil(() => Scenes.CurrentPlanet != p && Scenes.LobbyLoaded(), 20f));
             Assert.True(Init.HasBeenUnconnected);
             p = Scenes.CurrentPlanet;

@@ -31,20 +31,8 @@ namespace Player
             RandomAdsOffer = Kit.Add<RandomAdsReward>("RandomAdsReward", MainCanvas);
             ClickTo(RandomAdsOffer.transform, "WatchAdsBtn", RandomAdsOffer.OnClickWatchAds);
             BuildMoneyAlerts();
-            BuildGarageButton();
             BuildLottery();
             BuildRoulette();
-            LobbyButton(Buttons.shopBtn, Buttons.OnClickShopBtn);
-            LobbyButton(Buttons.lotteryBtn, Buttons.OnClickLotteryBtn);
-            LobbyButton(Buttons.rulletBtn, Buttons.OnClickRulletBtn);
-        }
-
-        /// <summary>The lobby button runs its OtherButtonManager handler (once, whoever joins it first).</summary>
-        private static void LobbyButton(BtnInMain main, UnityAction handler)
-        {
-            Button button = main.GetComponent<Button>();
-            button.onClick.RemoveListener(handler);
-            button.onClick.AddListener(handler);
         }
 
         private void BuildShop()
@@ -125,22 +113,6 @@ namespace Player
             RewardAlert reward = alerts.GetComponentInChildren<RewardAlert>(true);
             reward.Set("itemImgs", Images(reward.transform, 2));
             ClickTo(reward.transform, "OkBtn", reward.OnClickBtnOnAlert);
-            // The callback alert's parts that the lottery rebuy and the ad offers use, where the
-            // lobby has not set them.
-            CallbackAlert callback = (CallbackAlert)Inspector.Get<BaseAlert[]>(alerts, "alertPanels")[(int)AlertManager.EAlertType.Callback];
-            if (Inspector.Get(callback, "messagePanel") == null)
-            {
-                InputFieldPanelWrap input = Kit.Add<InputFieldPanelWrap>("InputFieldPanel", callback.transform, false);
-                InputField field = Kit.Add<InputField>("InputField", input.transform);
-                field.placeholder = SceneKit.Obj("Placeholder", field.transform).AddComponent<Text>();
-                callback.Set("messagePanel", Kit.Add<MessagePanelWrap>("MessagePanel", callback.transform))
-                    .Set("inputFieldPanel", input.Set("inputField", field));
-            }
-            if (Inspector.Get(callback, "priceBtn") == null)
-            {
-                GoodsView price = PriceView(callback.transform, "PriceBtn");
-                callback.Set("priceBtn", Kit.Add<Button>(price.gameObject));
-            }
         }
 
         private GoodsView PriceView(Transform parent, string name)
@@ -148,36 +120,6 @@ namespace Player
             GoodsView view = Kit.Add<GoodsView>(name, parent);
             view.goodsSprites = Sprites(3);
             return view;
-        }
-
-        /// <summary>
-        /// A bought or won weapon gets its garage button: a plain one, where the lobby has not built
-        /// the garage's.
-        /// </summary>
-        private void BuildGarageButton()
-        {
-            WeaponBtnManager garage = Kit.Shared<WeaponBtnManager>();
-            if (Inspector.Get(garage, "prefab") == null)
-            {
-                garage.Set("prefab", Engine.Prefab("WeaponBtn", go =>
-                {
-                    DraggableItemBtn drag = Kit.Add<DraggableItemBtn>("Btn", go.transform);
-                    drag.Set("item", Kit.Add<Item>(drag.gameObject)).Set("itemImgs", Images(drag.transform, 2));
-                    Kit.Add<WeaponBtn>(go).Set("btn", drag).Set("weaponImgs", Images(go.transform, 2));
-                }).GetComponent<WeaponBtn>());
-            }
-            TabManager tabs = Kit.Shared<TabManager>();
-            if (tabs.tabTransforms == null)
-            {
-                tabs.tabTransforms = new List<NewTabBtn>();
-                foreach (ItemType type in new[] { ItemType.All, ItemType.Tank, ItemType.MainGun, ItemType.SubGun, ItemType.Drone })
-                {
-                    NewTabBtn tab = Kit.Add<NewTabBtn>("Tab" + type, tabs.transform);
-                    tab.tabIndex = tabs.tabTransforms.Count;
-                    tab.filterType = type;
-                    tabs.tabTransforms.Add(tab);
-                }
-            }
         }
 
         private void BuildLottery()

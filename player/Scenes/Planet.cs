@@ -175,14 +175,6 @@ namespace Player
                 alert.Set("messagePanel", Kit.Add<MessagePanelWrap>("MessagePanel", go.transform)).Set("priceBtn", priceBtn)
                     .Set("inputFieldPanel", Kit.Add<InputFieldPanelWrap>("InputFieldPanel", go.transform).Set("inputField", input.GetComponent<InputField>()));
             }
-            if (alert is GoodsAlert || alert is RewardAlert)
-            {
-                alert.Set("itemImgs", new[] { SceneKit.Obj("ItemImg", go.transform).AddComponent<Image>() });
-            }
-            if (alert is GoodsAlert)
-            {
-                alert.Set("goodsView", GoodsView(SceneKit.Obj("GoodsView", go.transform)));
-            }
             return alert;
         }
 
