@@ -22,6 +22,7 @@ namespace Player
                 .Set("leaderBoardBtn", MainButton(bar, "LeaderBoardBtn")).Set("achievementsBtn", MainButton(bar, "AchievementsBtn"))
                 .Set("helpBtn", MainButton(bar, "HelpBtn")).Set("planetBtn", MainButton(bar, "PlanetBtn"))
                 .Set("rankBtn", MainButton(bar, "RankBtn"));
+            Buttons.battleBtn.GetComponent<Button>().onClick.AddListener(Buttons.OnClickBattleBtn);
             Kit.Share(Kit.Add<NewPanelManager>("NewPanelManager", MainCanvas));
             Kit.Share(Kit.Add<TabManager>("TabManager", MainCanvas));
             PopUp = Kit.Share(Kit.Add<PopUpManager>("PopUpManager", MainCanvas));

@@ -72,7 +72,9 @@ namespace Player
             Canvas canvas = go.AddComponent<Canvas>();
             CanvasGroup group = go.AddComponent<CanvasGroup>();
             CanvasFadeInOut fade = Kit.Add<CanvasFadeInOut>(go);
-            fade.Set("allCanvasManager", all).Set("canvasIndex", index).Set("fadeInTime", 0.5f).Set("fadeOutTime", 0.5f);
+            // Each canvas fades its own Canvas and CanvasGroup (CanvasFadeInOut takes the AllCanvasManager beside it).
+            AllCanvasManager own = Kit.Add<AllCanvasManager>(go).Set("controllingCanvas", new[] { canvas }).Set("controllingCanvasGroup", new[] { group });
+            fade.Set("allCanvasManager", own).Set("canvasIndex", index).Set("fadeInTime", 0.5f).Set("fadeOutTime", 0.5f);
             return go.transform;
         }
 
@@ -104,8 +106,9 @@ namespace Player
                 InGameCanvas.GetComponent<CanvasFadeInOut>(),
                 GameOverCanvas.GetComponent<CanvasFadeInOut>(),
             });
-            InGameCanvas.gameObject.SetActive(false);
-            GameOverCanvas.gameObject.SetActive(false);
+            // The in-game and game-over canvases are hidden, not inactive: the fades turn their Canvas on and off.
+            InGameCanvas.GetComponent<Canvas>().enabled = GameOverCanvas.GetComponent<Canvas>().enabled = false;
+            InGameCanvas.GetComponent<CanvasGroup>().alpha = GameOverCanvas.GetComponent<CanvasGroup>().alpha = 0f;
 
             Kit.Share(Kit.Add<AudioManager>("AudioManager", Managers)).Set("bgmClips", Clips("bgm", 2)).Set("sfxClips", Clips("sfx", 31));
             Kit.Share(Kit.Add<MessageManager>("MessageManager", MainCanvas));

@@ -124,6 +124,26 @@ namespace UnityEngine
         public static bool queriesHitTriggers = true;
 
         private static readonly HashSet<long> touching = new HashSet<long>();
+        private static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();
+
+        /// <summary>The project's layer collision matrix: pairs of layers that never touch (no trigger messages).</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+            if (ignore)
+            {
+                ignoredLayerPairs.Add(key);
+            }
+            else
+            {
+                ignoredLayerPairs.Remove(key);
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayerPairs.Contains(Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2));
+        }
         private static readonly Dictionary<int, Collider2D> byId = new Dictionary<int, Collider2D>();
 
         private static List<Collider2D> LiveColliders()
@@ -213,7 +233,7 @@ namespace UnityEngine
                     }
                     Rigidbody2D ra = bodies[a];
                     Rigidbody2D rb = bodies[b];
-                    if ((ra == null && rb == null) || (ra != null && ra == rb))
+                    if ((ra == null && rb == null) || (ra != null && ra == rb) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
                     {
                         continue;
                     }

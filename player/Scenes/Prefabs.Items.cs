@@ -1,0 +1,93 @@
+// The battle's other prefabs: effects (the pool indices the code shows: 2 enemy death, 4 boss and
+// semi-boss death, 9 big explosion, 10 tank explosion, 15 stun, the rest bullet hits), the pickups
+// in the order of the in-game item data (power up, bomb, heal, dia), the warning arrow, the attack
+// guide, the buff icon, the damage number, the skid mark, the split part's flight, the supply box
+// and an equipable weapon.
+using Player.Host;
+using PelranoScripts.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Prefabs
+    {
+        public const int EffectCount = 16;
+
+        private static EffectController[] effects;
+        private static IngameItem[] pickups;
+
+        public static EffectController[] Effects
+        {
+            get
+            {
+                if (effects == null)
+                {
+                    effects = new EffectController[EffectCount];
+                    for (int i = 0; i < EffectCount; i++)
+                    {
+                        int index = i;
+                        effects[i] = Make("Effect" + i, (go, kit) => kit.Add<EffectController>(go).effectIndex = index).GetComponent<EffectController>();
+                    }
+                }
+                return effects;
+            }
+        }
+
+        public static IngameItem[] Pickups
+        {
+            get
+            {
+                return pickups ?? (pickups = new IngameItem[]
+                {
+                    Pickup<PowerUpItem>(0), Pickup<BombItem>(1), Pickup<HealItem>(2), Pickup<DiaItem>(3),
+                });
+            }
+        }
+
+        private static IngameItem Pickup<T>(int index) where T : IngameItem
+        {
+            return Make("Pickup" + index, (go, kit) =>
+            {
+                Trigger(go, 0.6f, 0.6f);
+                kit.Add<T>(go).data = GameData.IngameItems[index];
+            }).GetComponent<IngameItem>();
+        }
+
+        public static readonly WarningArrow Arrow = One<WarningArrow>("WarningArrow");
+        public static readonly AttackAreaGuide Guide = One<AttackAreaGuide>("AttackAreaGuide");
+        public static readonly BuffList Buff = One<BuffList>("BuffIcon");
+        public static readonly SkidMark Skid = One<SkidMark>("SkidMark");
+
+        public static readonly DamageUI DamageNumber = Make("DamageUI", (go, kit) =>
+        {
+            kit.Add<DamageUI>(go).Set("rect", go.AddComponent<RectTransform>());
+        }).GetComponent<DamageUI>();
+
+        public static readonly SplitAnimation Split = Make("SplitAnimation", (go, kit) =>
+        {
+            kit.Add<SplitAnimation>(go).Set("rigid", go.AddComponent<Rigidbody2D>());
+        }).GetComponent<SplitAnimation>();
+
+        /// <summary>A supply box: 1000 HP; enemies that touch it hurt it and die, so it has the body the trigger needs.</summary>
+        public static readonly SupplyBox Box = Make("SupplyBox", (go, kit) =>
+        {
+            Trigger(go, 0.8f, 0.8f, 0f, true);
+            kit.Add<SupplyBox>(go);
+        }).GetComponent<SupplyBox>();
+
+        private static T One<T>(string name) where T : Component
+        {
+            return Make(name, (go, kit) => kit.Add<T>(go)).GetComponent<T>();
+        }
+
+        /// <summary>An equipable weapon: one sprite, the shoot position its bullets leave from, and a collider to tap it off its slot.</summary>
+        public static EquipableItem Equipable(GameObject go)
+        {
+            GameObject sprite = SceneKit.Obj("Sprite", go.transform);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+            return go.AddComponent<EquipableItem>().Set("spriteRenderes", new[] { sprite.AddComponent<SpriteRenderer>() })
+                .Set("shootPosTrs", SceneKit.Obj("ShootPos", go.transform).transform);
+        }
+    }
+}
