@@ -35,7 +35,8 @@ public class BossSpit : IngameEnemyAttack
         }
         set
         {
-            base.Current_Hp = value;
+            // Set here, past IngameEnemyAttack's setter, which ignores every change.
+            current_hp = System.Math.Min(value, Max_Hp);
             if (!isDeadAlready && current_hp <= 0)
             {
                 isDeadAlready = true;

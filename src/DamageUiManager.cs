@@ -39,6 +39,7 @@ public class DamageUiManager : MonoBehaviour
             DestroyImmediate(gameObject);
             return;
         }
+        instance = this;
     }
     #endregion
 

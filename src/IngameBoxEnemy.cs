@@ -10,8 +10,8 @@ public class IngameBoxEnemy : IngameWalkEnemy
     float currentLifeTime;
     Coroutine lifeTimeCheckCor;
     public override double Current_Hp { get => base.Current_Hp; set {
-            // Damage is ignored during its first second alive.
-            if (currentLifeTime > 1)
+            // Damage is ignored during its first second alive; the refill to full HP is not.
+            if (currentLifeTime > 1 || value >= Max_Hp)
             {
                 base.Current_Hp = value;
             } }

@@ -65,10 +65,10 @@ public class IngameTank : BaseUnit
 
     void Awake()
     {
-        // A second instance removes the existing one's component and does not register itself.
+        // A second instance removes its own component and does not register itself.
         if (instance)
         {
-            Destroy(instance);
+            Destroy(this);
             return;
         }
         else
@@ -86,6 +86,7 @@ public class IngameTank : BaseUnit
 
     protected override void Start()
     {
+        base.Start();
         EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (_) => { StartIngame(); }));
     }
 

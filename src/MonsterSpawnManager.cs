@@ -46,11 +46,11 @@ public class MonsterSpawnManager : MonoBehaviour
 
     private void Awake()
     {
-        // A second instance destroys the existing one's component and returns before caching the
-        // camera, so only the first instance is kept as Instance.
+        // A second instance destroys its own component and returns before caching the camera, so
+        // only the first instance is kept as Instance.
         if (instance)
         {
-            DestroyImmediate(instance);
+            DestroyImmediate(this);
             return;
         }
         else

@@ -4,8 +4,9 @@ public class PowerUpItem : IngameItem
 {
     protected override void OnTriggered()
     {
-        // The data value is a percent, e.g. 30 becomes a 0.3 power-up for the item's lifetime.
-        TankManager.Instance.PowerUp((float)data.value * 0.01f, data.lifeTime);
+        // The data value is a percent added to the normal rate of 1, e.g. 30 becomes 1.3 for the
+        // item's lifetime.
+        TankManager.Instance.PowerUp(1 + (float)data.value * 0.01f, data.lifeTime);
         base.OnTriggered();
     }
 }

@@ -69,11 +69,11 @@ public class SupplyBox : BaseUnit
         lastCol = collision;
     }
     /// <summary>
-    /// Any non-boss unit touching the box is treated as an IngameEnemy and destroyed.
+    /// Any non-boss enemy touching the box is destroyed.
     /// </summary>
     public override void ColliderTrigger(BaseUnit unit)
     {
-        if (!(unit is IngameBoss))
+        if (unit is IngameEnemy && !(unit is IngameBoss))
         {
             (unit as IngameEnemy).DestroySelf(false);
         }

@@ -19,6 +19,14 @@ namespace Game.Tests
             Planet planet = Harness.FreshStart();
             TutorialManager.Instance.TutorialIndex = 10;
             Inspector.Get<Canvas>(TutorialManager.Instance, "tutoCanvas").gameObject.SetActive(false);
+            AlertManager.Instance.MakeSureOtehrAlertOff();
+            // The lobby's panels are closed (other areas' canvases, blank until their scenes set them).
+            foreach (Object panel in new Object[] { ShopManager.Instance, LotteryManager.Instance, SlotMachineManager.Instance, SettingManager.Instance, RankGroupManager.Instance, PlanetManager.Instance })
+            {
+                string field = new[] { "cs", "canvas", "rouletteCanvas" }.FirstOrDefault(f => panel.GetType().GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null) ?? "rootCanvas";
+                Inspector.Get<Canvas>(panel, field).enabled = false;
+            }
+            RankGroupManager.Instance.rankLists = RankGroupManager.Instance.rankLists ?? new List<RankList>();
             Equip(weapons);
             Harness.Run(0.5f);
             return planet;
@@ -125,6 +133,182 @@ namespace Game.Tests
             Harness.Run(0.5f);
             Assert.Equal(stickBase, planet.Joystick.transform.position);
             Assert.Equal(Vector2.right, JoystickController.vector);
+            NoNewExceptions(before);
+        }
+        /// <summary>Stops the spawner and the weapons, so only what a test places is in play.</summary>
+        internal static void Quiet(Planet planet)
+        {
+            planet.Spawner.StopWave();
+            foreach (TankSlot slot in TankManager.Instance.TankSlotList.Where(s => s.item != null))
+            {
+                slot.item.StopAttack();
+            }
+        }
+
+        [Fact]
+        public void AnEquippedWeaponFiresItsBulletAndAHitDealsDamageWithItsNumber()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            planet.Spawner.StopWave();
+            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            double coins = CoinCalculator.Instance.RewardCoinFromGame;
+            IngameEnemy target = Enemy(0, gun.transform.position + Vector3.up * 4f);
+            Assert.True(Harness.RunUntil(() => !target.gameObject.activeSelf, 5f), "the enemy in the line of fire did not die");
+            Assert.Equal(coins + GameData.StageData.GetStageData(0).base_rewardCoin, CoinCalculator.Instance.RewardCoinFromGame);
+            Assert.Equal(1, planet.Spawner.CurrentDestroyNumber);
+            Assert.True(gun.TotalDamageFromCurrentGame > 0);
+            Assert.Contains(DamageUiManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "3");
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void AnEnemyHurtsTheTankAndOneKilledPaysOnceIsCountedOnceAndGoesBackToItsPool()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            Stage stage = GameData.StageData.GetStageData(0);
+            IngameEnemy biter = Enemy(0, TankManager.Instance.transform.position);
+            Harness.Run(0.2f);
+            Assert.Equal(TankManager.Instance.TankMaxHp - stage.base_power, IngameTank.Instance.Current_Hp);
+            Assert.Equal((float)((TankManager.Instance.TankMaxHp - stage.base_power) / TankManager.Instance.TankMaxHp), Inspector.Get<Image>(planet.Hud, "hpGageImg").fillAmount, 3);
+            Assert.False(biter.gameObject.activeSelf);
+            Assert.Equal(0, planet.Spawner.CurrentDestroyNumber);
+            Assert.Equal(0, CoinCalculator.Instance.RewardCoinFromGame);
+
+            int[] deaths = Count(ConstValue.EventEnemyDestory);
+            IngameEnemy enemy = Enemy(0, new Vector3(3f, 5f, 0f));
+            enemy.Damaged(stage.base_hp);
+            enemy.Damaged(stage.base_hp);
+            Harness.Run(0.2f);
+            Assert.Equal(1, deaths[0]);
+            Assert.Equal(stage.base_rewardCoin, CoinCalculator.Instance.RewardCoinFromGame);
+            Assert.Equal(1, planet.Spawner.CurrentDestroyNumber);
+            Assert.False(enemy.gameObject.activeSelf);
+            Assert.DoesNotContain(enemy, planet.Spawner.ingameEnemies);
+            Assert.Same(enemy, NewObjectPoolManager.Instance.GetEnemyByIndex(0));
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void ABoxDropsAPickupAndAPowerUpRunsItsBuffForItsTimeAtItsScale()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            IngameEnemy box = Enemy(9, new Vector3(3f, 5f, 0f));
+            Assert.Equal(5 * GameData.StageData.GetStageData(0).base_hp, box.Current_Hp);
+            box.Damaged(1);
+            Assert.Equal(5 * GameData.StageData.GetStageData(0).base_hp, box.Current_Hp);
+            Harness.Run(1.2f);
+            box.Damaged(1e6);
+            Assert.Contains(Object.FindObjectsOfType<IngameItem>(), item => item.transform.position == box.transform.position);
+
+            DataIngameItem power = GameData.IngameItems[0];
+            NewObjectPoolManager.Instance.GetIngameItemByIndex(0).Init(TankManager.Instance.transform.position);
+            Harness.Run(0.1f);
+            Assert.Equal(1f + power.value * 0.01f, TankManager.Instance.PowerUpRate, 3);
+            BuffList icon = Assert.Single(BuffView.Instance.GetComponentsInChildren<BuffList>());
+            Assert.Same(power, icon.CurrentData);
+            Harness.Run(power.lifeTime - 0.5f);
+            Assert.True(TankManager.Instance.PowerUpRate > 1f);
+            Harness.Run(1f);
+            Assert.Equal(1f, TankManager.Instance.PowerUpRate);
+            Assert.Empty(BuffView.Instance.GetComponentsInChildren<BuffList>());
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void WavesFollowTheStageTableTheBossComesAndTheLastBossEndsTheRun()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            MonsterSpawnManager spawner = planet.Spawner;
+            spawner.CurrentDestroyNumber = 99;
+            Enemy(0, new Vector3(3f, 5f, 0f)).Damaged(1e6);
+            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no boss came");
+            IngameBoss boss = spawner.CurrentBoss;
+            Assert.Equal(GameData.StageData.GetStageData(0).boss_Hp, boss.Current_Hp);
+            Assert.True(planet.Hud.EnemyView.gameObject.activeSelf);
+            Assert.Contains(NewObjectPoolManager.Instance.GetComponentsInChildren<WarningArrow>(), a => a.gameObject.activeSelf);
+
+            boss.Damaged(1e6);
+            Harness.Run(0.2f);
+            Assert.Equal(1, spawner.CurrentStageIndex);
+            Assert.Equal(0, spawner.CurrentDestroyNumber);
+            Assert.Equal("WAVE : 2", Inspector.Get<Text>(Inspector.Get<WaveView>(planet.Hud, "waveView"), "animWaveViewText").text);
+            Assert.Equal(GameData.StageData.GetStageData(1).base_hp, Enemy(0, new Vector3(3f, 5f, 0f)).Current_Hp);
+
+            int[] ends = Count(ConstValue.EventInGameEnd);
+            spawner.CurrentStageIndex = GameData.Planets[0].LastStage;
+            spawner.CurrentDestroyNumber = 100;
+            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no last boss came");
+            Assert.IsType<LastBoss0>(spawner.CurrentBoss);
+            Assert.True(spawner.lastBossAnimationParentObj.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
+            Assert.Equal(1f, Time.timeScale);
+            spawner.CurrentBoss.Damaged(1e6);
+            Harness.Run(0.5f);
+            Assert.Equal(1, ends[0]);
+            Assert.False(TankManager.Instance.isOnGame);
+            Assert.Equal(1, TankManager.Instance.BestAreaIndex);
+        }
+
+        [Fact]
+        public void TheTanksDeathEndsTheRunOnce()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            int[] ends = Count(ConstValue.EventInGameEnd);
+            int[] forced = Count(ConstValue.EventInGameForcedEnd);
+            Harness.Run(2f);
+            Assert.NotEmpty(planet.Spawner.ingameEnemies);
+            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+            Harness.Run(2f);
+            Assert.Equal(1, ends[0]);
+            Assert.Equal(0, forced[0]);
+            Assert.False(TankManager.Instance.isOnGame);
+            Assert.Contains("Dead", Inspector.Get<Animator>(TankManager.Instance, "anim").PlayedStates);
+            Assert.Empty(planet.Spawner.ingameEnemies);
+            Assert.DoesNotContain(Object.FindObjectsOfType<IngameEnemy>(), e => !(e is IngameEnemyAttack));
+            Assert.False(TankManager.Instance.IsPlayingGame);
+            Assert.Equal(Inspector.Get<Transform>(TankManager.Instance, "initPosTrs").position, TankManager.Instance.transform.position);
+        }
+
+        [Fact]
+        public void ThePausePanelResumesAndItsQuitPostsTheForcedEndOnceBackToTheLobby()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Harness.Run(1f);
+            Input.PressKey(KeyCode.Escape);
+            Harness.Run(1f / 60f);
+            Assert.True(planet.Hud.IsPausePanelOn);
+            Assert.Equal(0f, Time.timeScale);
+            Input.PressKey(KeyCode.Escape);
+            Harness.Run(1f / 60f);
+            Assert.False(planet.Hud.IsPausePanelOn);
+            Harness.Click(planet.PauseButton);
+            Harness.Click(planet.ResumeButton);
+            Assert.False(planet.Hud.IsPausePanelOn);
+            Assert.Equal(1f, Time.timeScale);
+
+            int[] ends = Count(ConstValue.EventInGameEnd);
+            int[] forced = Count(ConstValue.EventInGameForcedEnd);
+            Harness.Click(planet.PauseButton);
+            Harness.Click(planet.QuitButton);
+            Harness.Click(planet.QuitButton);
+            Harness.Run(2f);
+            Assert.Equal(1, forced[0]);
+            Assert.Equal(0, ends[0]);
+            Assert.False(TankManager.Instance.isOnGame);
+            Assert.True(planet.MainCanvas.GetComponent<Canvas>().enabled);
+            Assert.False(planet.InGameCanvas.GetComponent<Canvas>().enabled);
+            Assert.Equal(10f, planet.MainCamera.orthographicSize);
+            Assert.True(Inspector.Get<Collider2D>(TankManager.Instance, "tankBodyCol").enabled);
             NoNewExceptions(before);
         }
     }

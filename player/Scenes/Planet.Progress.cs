@@ -12,7 +12,8 @@ namespace Player
             Kit.Share(Kit.Add<GameOverUIManager>("GameOverUIManager", GameOverCanvas));
             Kit.Share(Kit.Add<ScoreCalculator>("ScoreCalculator", Managers));
             Kit.Share(Kit.Add<CoinCalculator>("CoinCalculator", Managers));
-            Kit.Share(Kit.Add<GunDamageCalculator>("GunDamageCalculator", GameOverCanvas));
+            Kit.Share(Kit.Add<GunDamageCalculator>("GunDamageCalculator", GameOverCanvas))
+                .Set("gunDmgLists", new System.Collections.Generic.List<GunDamageList>()).Set("prefab", Prefabs.DamageShareRow);
             PlanetManager planets = Kit.Share(Kit.Add<PlanetManager>("PlanetManager", MainCanvas));
             GameData.Fill(planets);
             RankGroupManager ranks = Kit.Share(Kit.Add<RankGroupManager>("RankGroupManager", MainCanvas));

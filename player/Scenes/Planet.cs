@@ -175,6 +175,11 @@ namespace Player
             canvas.enabled = false;
             T alert = Kit.Add<T>(go);
             alert.Set("alertType", type).Set("rootCanvas", canvas).Set("rectTrs", go.GetComponent<RectTransform>());
+            if (alert is CallbackAlert)
+            {
+                // The message and the name field a callback alert shows one of.
+                alert.Set("messagePanel", Kit.Add<MessagePanelWrap>("MessagePanel", go.transform)).Set("inputFieldPanel", Kit.Add<InputFieldPanelWrap>("InputFieldPanel", go.transform));
+            }
             return alert;
         }
     }

@@ -1,7 +1,7 @@
 // The battle's other prefabs: effects (the pool indices the code shows: 2 enemy death, 4 boss and
 // semi-boss death, 9 big explosion, 10 tank explosion, 15 stun, the rest bullet hits), the pickups
 // in the order of the in-game item data (power up, bomb, heal, dia), the warning arrow, the attack
-// guide, the buff icon, the damage number, the skid mark, the split part's flight, the supply box
+// guide, the buff icon, the damage number, the damage share row, the skid mark, the split part's flight, the supply box
 // and an equipable weapon.
 using Player.Host;
 using PelranoScripts.UI;
@@ -75,6 +75,14 @@ namespace Player
             Trigger(go, 0.8f, 0.8f, 0f, true);
             kit.Add<SupplyBox>(go);
         }).GetComponent<SupplyBox>();
+
+        /// <summary>A row of the damage share at the end of a run: the weapon's image and its share.</summary>
+        public static readonly GunDamageList DamageShareRow = Make("GunDamageList", (go, kit) =>
+        {
+            ImageGroupInSlot images = kit.Add<ImageGroupInSlot>("Images", go.transform);
+            images.Set("itemImgs", new[] { kit.Add<Image>("Image", images.transform) });
+            kit.Add<GunDamageList>(go).Set("imageGroup", images);
+        }).GetComponent<GunDamageList>();
 
         private static T One<T>(string name) where T : Component
         {
