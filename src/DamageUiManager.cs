@@ -39,7 +39,6 @@ public class DamageUiManager : MonoBehaviour
             DestroyImmediate(gameObject);
             return;
         }
-        instance = this;
     }
     #endregion
 

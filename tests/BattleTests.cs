@@ -311,5 +311,77 @@ namespace Game.Tests
             Assert.True(Inspector.Get<Collider2D>(TankManager.Instance, "tankBodyCol").enabled);
             NoNewExceptions(before);
         }
+        [Fact]
+        public void SplitPartsAreExtraLivesBeforeTheDeathEndsTheRun()
+        {
+            Planet planet = Lobby();
+            TankManager.Instance.TankData = GameData.Tanks[4];
+            Harness.Run(0.2f);
+            Equip(null, null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            int[] ends = Count(ConstValue.EventInGameEnd);
+            for (int life = 0; life < 2; life++)
+            {
+                IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+                Harness.Run(0.1f);
+                Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
+                Assert.Equal(life + 1, SplitableTankParts.splitCount);
+                Assert.True(TankManager.Instance.isOnGame);
+            }
+            Assert.Equal(0, ends[0]);
+            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+            Harness.Run(0.5f);
+            Assert.Equal(1, ends[0]);
+            Assert.False(TankManager.Instance.isOnGame);
+            Assert.Equal(0, SplitableTankParts.splitCount);
+        }
+
+        [Fact]
+        public void TheBoostOfferStartsTheRunAfterTheAdWithTwiceTheEnemies()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            PlayerDataSaveManager.Instance.PlayerData.BestStageIndex = 6;
+            Harness.Click(planet.Buttons.battleBtn.GetComponent<Button>());
+            CallbackAlert offer = Object.FindObjectsOfType<CallbackAlert>().Single(a => Inspector.Get<Canvas>(a, "rootCanvas").enabled);
+            Assert.False(TankManager.Instance.isOnGame);
+            Harness.Click(Inspector.Get<Button>(offer, "callBackBtn"));
+            Assert.True(Harness.RunUntil(() => TankManager.Instance.isOnGame, 5f), "the boosted run did not start");
+            Assert.Equal(0.15f, planet.Spawner.EnemyMakeDelay, 3);
+        }
+
+        [Fact]
+        public void APausedRunRestartsAfterItsForcedEnd()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int[] starts = Count(ConstValue.EventInGameStart);
+            int before = Start(planet);
+            int[] forced = Count(ConstValue.EventInGameForcedEnd);
+            Harness.Click(planet.PauseButton);
+            Harness.Click(planet.RestartButton);
+            Assert.True(Harness.RunUntil(() => starts[0] == 2, 5f), "no second run");
+            Assert.Equal(1, forced[0]);
+            Assert.True(TankManager.Instance.isOnGame);
+            Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void TheSingletonsKeepTheirFirstInstance()
+        {
+            Lobby();
+            MonsterSpawnManager spawner = MonsterSpawnManager.Instance;
+            ResourceManager resources = ResourceManager.Instance;
+            IngameTank tank = IngameTank.Instance;
+            GameObject second = new GameObject("Second");
+            second.AddComponent<MonsterSpawnManager>();
+            second.AddComponent<ResourceManager>();
+            second.AddComponent<IngameTank>();
+            Harness.Run(0.1f);
+            Assert.True(spawner != null && resources != null && tank != null);
+            Assert.Same(spawner, MonsterSpawnManager.Instance);
+            Assert.Same(resources, ResourceManager.Instance);
+            Assert.Same(tank, IngameTank.Instance);
+            Assert.Empty(second.GetComponents<MonoBehaviour>());
+        }
     }
 }
