@@ -35,6 +35,6 @@ public class IngameMadEnemy : IngameEnemy
         Vector3 targetVec = moveTo - this.transform.position;
         this.transform.up = targetVec;
         // Speed is scaled by madSpeed on top of the normal move speed.
-        this.transform.Translate(this.transform.up * move_speed * madSpeed * Time.deltaTime);
+        this.transform.Translate(this.transform.up * move_speed * madSpeed * Time.deltaTime, Space.World);
     }
 }

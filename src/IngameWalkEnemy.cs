@@ -52,7 +52,7 @@ public class IngameWalkEnemy : IngameEnemy
         // SetMoveDirection.
         if (!TankManager.Instance.isOnGame) DestroySelf();
         //상하좌우 이동
-        this.transform.Translate(this.transform.up * move_speed  * Time.deltaTime);
+        this.transform.Translate(this.transform.up * move_speed  * Time.deltaTime, Space.World);
     }
 
     protected virtual void MoveByPos2(Vector3 moveTo)
@@ -60,7 +60,7 @@ public class IngameWalkEnemy : IngameEnemy
         Vector3 targetVec = moveTo - this.transform.position;
         // Facing is turned toward the target first, so the move goes straight at it.
         this.transform.up = targetVec;
-        this.transform.Translate(this.transform.up * move_speed * Time.deltaTime);
+        this.transform.Translate(this.transform.up * move_speed * Time.deltaTime, Space.World);
     }
 
     public override void SetMoveDirection(Vector3 _moveDirection)

@@ -149,7 +149,7 @@ public class LastBoss3 : LastIngameBoss
       if (Vector2.Distance(transform.position, moveTo) > 1.5f)
       {
         SetActivePatternAnimByIndex(3, false);
-        transform.Translate(transform.up * madSpeed * move_speed * Time.deltaTime);
+        transform.Translate(transform.up * madSpeed * move_speed * Time.deltaTime, Space.World);
       }
       else
       {

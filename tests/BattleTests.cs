@@ -17,6 +17,21 @@ namespace Game.Tests
         internal static Planet Lobby(params DataWeaponItem[] weapons)
         {
             Planet planet = Harness.FreshStart();
+            Prepare(weapons);
+            return planet;
+        }
+
+        /// <summary>Another planet's scene, loaded and made ready as Lobby does.</summary>
+        internal static Planet Planet(int index, params DataWeaponItem[] weapons)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("NewPlay" + index);
+            Assert.True(Harness.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "NewPlay" + index && Scenes.LobbyLoaded(), 30f));
+            Prepare(weapons);
+            return Scenes.CurrentPlanet;
+        }
+
+        private static void Prepare(DataWeaponItem[] weapons)
+        {
             TutorialManager.Instance.TutorialIndex = 10;
             Inspector.Get<Canvas>(TutorialManager.Instance, "tutoCanvas").gameObject.SetActive(false);
             AlertManager.Instance.MakeSureOtehrAlertOff();
@@ -29,7 +44,6 @@ namespace Game.Tests
             RankGroupManager.Instance.rankLists = RankGroupManager.Instance.rankLists ?? new List<RankList>();
             Equip(weapons);
             Harness.Run(0.5f);
-            return planet;
         }
 
         internal static void Equip(params DataWeaponItem[] weapons)
@@ -139,9 +153,9 @@ namespace Game.Tests
         internal static void Quiet(Planet planet)
         {
             planet.Spawner.StopWave();
-            foreach (TankSlot slot in TankManager.Instance.TankSlotList.Where(s => s.item != null))
+            foreach (EquipableItem item in TankManager.Instance.GetComponentsInChildren<EquipableItem>())
             {
-                slot.item.StopAttack();
+                item.StopAttack();
             }
         }
 
@@ -230,6 +244,10 @@ namespace Game.Tests
             Enemy(0, new Vector3(3f, 5f, 0f)).Damaged(1e6);
             Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no boss came");
             IngameBoss boss = spawner.CurrentBoss;
+            spawner.MakeLineWave(0, 3, 1);
+            Assert.True(Inspector.Get<GameObject[]>(planet.Hud.warningBackGroup, "warningBackObjs")[0].activeSelf);
+            Harness.Run(3f);
+            Assert.Equal(3, spawner.ingameEnemies.OfType<IngameWalkEnemy>().Count(w => w.gameObject.activeSelf && w.transform.position.y < 13.5f));
             Assert.Equal(GameData.StageData.GetStageData(0).boss_Hp, boss.Current_Hp);
             Assert.True(planet.Hud.EnemyView.gameObject.activeSelf);
             Assert.Contains(NewObjectPoolManager.Instance.GetComponentsInChildren<WarningArrow>(), a => a.gameObject.activeSelf);
@@ -382,6 +400,139 @@ namespace Game.Tests
             Assert.Same(resources, ResourceManager.Instance);
             Assert.Same(tank, IngameTank.Instance);
             Assert.Empty(second.GetComponents<MonoBehaviour>());
+        }
+        [Fact]
+        public void EveryBulletKindFliesHitsAndDealsDamageWithItsEffect()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            List<string> missed = new List<string>();
+            for (int kind = 0; kind < Prefabs.Bullets.Length; kind++)
+            {
+                IngameTank.Instance.SetFullHp();
+                IngameEnemy enemy = Enemy(0, new Vector3(0f, 6f, 0f));
+                BaseBullet bullet = NewObjectPoolManager.Instance.GetBulletByIndex(kind);
+                bullet.linkedItem = gun;
+                bullet.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
+                Engine.AnimationEvent(bullet.gameObject, "ShootTo");
+                if (!Harness.RunUntil(() => enemy.Current_Hp < 20 || !enemy.gameObject.activeSelf, 3f))
+                {
+                    missed.Add(bullet.name);
+                }
+                else if ((bullet is GasBullet && !enemy.IsPoisoned) || (bullet is DevilBullet && enemy.move_speed >= enemy.firstMoveSpeed)
+                    || (bullet is SpreadBullet && NewObjectPoolManager.Instance.GetComponentsInChildren<SpreadBullet>().Length < 2))
+                {
+                    missed.Add(bullet.name + "'s effect");
+                }
+                enemy.Damaged(1e6);
+                EventManager.Instance.EventPost(ConstValue.EventPushBullet);
+                Harness.Run(0.2f);
+            }
+            Assert.True(missed.Count == 0, string.Join(", ", missed));
+            NoNewExceptions(before);
+        }
+        [Fact]
+        public void EveryEnemyKindAndAttackReachesAndHurtsTheTank()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            List<string> missed = new List<string>();
+            int kinds = Prefabs.Enemies.Length;
+            for (int kind = 0; kind < kinds + Prefabs.Attacks.Length; kind++)
+            {
+                IngameTank.Instance.SetFullHp();
+                IngameEnemy unit = kind < kinds ? NewObjectPoolManager.Instance.GetEnemyByIndex(kind) : NewObjectPoolManager.Instance.GetEnemyAttackByIndex(kind - kinds);
+                unit.transform.position = TankManager.Instance.transform.position + (unit.move_speed > 0f ? new Vector3(0.3f, 2f, 0f) : Vector3.zero);
+                unit.SetMoveDirection(Vector3.down);
+                unit.Init(0);
+                (unit as ZombieBullet)?.SetShootDir(Vector3.down);
+                if (!Harness.RunUntil(() => IngameTank.Instance.Current_Hp < TankManager.Instance.TankMaxHp, 15f))
+                {
+                    missed.Add(unit.name);
+                }
+                unit.DestroySelf(false);
+                Harness.Run(0.2f);
+            }
+            Assert.True(missed.Count == 0, string.Join(", ", missed));
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void PoisonSlowAndStunFollowTheirRatesAndTimes()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            Start(planet);
+            Quiet(planet);
+            IngameEnemy enemy = Enemy(6, new Vector3(3f, 8f, 0f));
+            IngameBullet hit = NewObjectPoolManager.Instance.GetBulletByIndex(1).GetComponent<IngameBullet>();
+            hit.GetComponent<BaseBullet>().linkedItem = TankManager.Instance.TankSlotList[1].item;
+            hit.GetComponent<BaseBullet>().ShootTo(Vector2.left, new Vector2(-5f, -8f));
+            double hp = enemy.Current_Hp;
+            enemy.Poisoned(1f, 1);
+            hit.ColliderTrigger(enemy);
+            Assert.Equal(hp - hit.Power * 2, enemy.Current_Hp, 3);
+            Harness.Run(1.1f);
+            Assert.False(enemy.IsPoisoned);
+
+            TankManager.Instance.Slow(0.5f, 0.8f);
+            TankManager.Instance.Slow(0.3f, 5f);
+            Assert.Equal(0.5f, Inspector.Get<float>(TankManager.Instance, "slowRate"));
+            Harness.Run(0.9f);
+            Assert.Equal(1f, Inspector.Get<float>(TankManager.Instance, "slowRate"));
+
+            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            gun.StartAttack();
+            TankManager.Instance.ParalysisRandomWeapon(1);
+            Assert.True(gun.IsStopAttackForWhile);
+            Harness.Run(5.1f);
+            Assert.False(gun.IsStopAttackForWhile);
+        }
+        [Fact]
+        public void EachPlanetsSpawnerRunsItsOwnStagesEnemiesAndLastBoss()
+        {
+            Harness.FreshStart();
+            int[] firstStages = { 0, 10, 30, 50, 70, 0 };
+            string[][] kinds = { null, new[] { "Zombie", "MadZombie", "BombZombie" }, new[] { "Zombie", "MadZombie", "BombZombie", "SpitZombie" } };
+            for (int index = 1; index <= Player.Planet.SupplyPlanet; index++)
+            {
+                Planet planet = Planet(index, null, GameData.SubGuns[0]);
+                int before = Start(planet);
+                MonsterSpawnManager spawner = planet.Spawner;
+                Assert.Equal(firstStages[index], spawner.CurrentStageIndex);
+                Harness.Run(3f);
+                Assert.NotEmpty(spawner.ingameEnemies);
+                if (index < kinds.Length)
+                {
+                    Assert.All(spawner.ingameEnemies.Where(e => !(e is IngameWalkEnemy)), e => Assert.Contains(e.name.Replace("(Clone)", ""), kinds[index]));
+                }
+                if (index == Player.Planet.SupplyPlanet)
+                {
+                    SupplyBox[] boxes = Object.FindObjectsOfType<SupplyBox>();
+                    Assert.Equal(3, boxes.Length);
+                    Assert.Contains(spawner.GetNearTargetTrs(spawner.ingameEnemies[0].transform).GetComponent<SupplyBox>(), boxes);
+                    int[] ends = Count(ConstValue.EventInGameEnd);
+                    foreach (SupplyBox box in boxes)
+                    {
+                        Engine.AnimationEvent(box.gameObject, "SetActiveFalse");
+                    }
+                    Harness.Run(0.5f);
+                    Assert.Equal(1, ends[0]);
+                    Assert.False(TankManager.Instance.isOnGame);
+                    continue;
+                }
+                spawner.CurrentStageIndex = GameData.Planets[index].LastStage;
+                spawner.CurrentDestroyNumber = spawner.GoalDestroyNumberForBossShowUp;
+                Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no last boss on planet " + index);
+                Assert.Equal("LastBoss" + index, spawner.CurrentBoss.name.Replace("(Clone)", ""));
+                Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
+                float distance = Vector3.Distance(spawner.CurrentBoss.transform.position, TankManager.Instance.transform.position);
+                Harness.Run(3f);
+                Assert.True(index == 4 || Vector3.Distance(spawner.CurrentBoss.transform.position, TankManager.Instance.transform.position) < distance - 1f, "the last boss did not come at the tank");
+                NoNewExceptions(before);
+            }
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Player
             }
         }
 
-        /// <summary>Each planet's last boss (boss_Index 3), by planet index.</summary>
+        /// <summary>Each planet's last boss (boss_Index 3), by planet index; the supply-box planet meets the first one again.</summary>
         public static IngameBoss[] LastBosses
         {
             get
@@ -119,7 +119,7 @@ namespace Player
         /// <summary>The boss pools of a planet, by boss_Index.</summary>
         public static IngameBoss[] BossesOf(int planet)
         {
-            IngameBoss last = LastBosses[Mathf.Clamp(planet, 0, 4)];
+            IngameBoss last = LastBosses[planet < LastBosses.Length ? planet : 0];
             if (planet == 3 || planet == 4)
             {
                 return new[] { Bosses[4], Bosses[4], Bosses[4], last };
