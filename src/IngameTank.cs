@@ -86,7 +86,6 @@ public class IngameTank : BaseUnit
 
     protected override void Start()
     {
-        base.Start();
         EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (_) => { StartIngame(); }));
     }
 

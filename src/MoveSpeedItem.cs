@@ -2,8 +2,8 @@ public class MoveSpeedItem : IngameItem
 {
     protected override void OnTriggered()
     {
-        // data.value is a percent added to the normal speed of 1, so 30 becomes 1.3.
-        TankManager.Instance.Slow(1 + data.value * 0.01f, data.lifeTime);
+        // data.value is scaled by 0.01 before the call, so 30 becomes 0.3.
+        TankManager.Instance.Slow(data.value * 0.01f, data.lifeTime);
         base.OnTriggered();
     }
 }

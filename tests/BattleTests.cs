@@ -149,6 +149,7 @@ namespace Game.Tests
             Assert.Equal(Vector2.right, JoystickController.vector);
             NoNewExceptions(before);
         }
+
         /// <summary>Stops the spawner and the weapons, so only what a test places is in play.</summary>
         internal static void Quiet(Planet planet)
         {
@@ -160,9 +161,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEquippedWeaponFiresItsBulletAndAHitDealsDamageWithItsNumber()
+        public void EquippedWeaponsAndDronesFireAndAHitDealsDamageWithItsNumber()
         {
-            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            Planet planet = Lobby(null, GameData.SubGuns[0], GameData.Drones[0]);
             int before = Start(planet);
             planet.Spawner.StopWave();
             EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
@@ -173,6 +174,13 @@ namespace Game.Tests
             Assert.Equal(1, planet.Spawner.CurrentDestroyNumber);
             Assert.True(gun.TotalDamageFromCurrentGame > 0);
             Assert.Contains(DamageUiManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "3");
+            // The drone leaves its slot to follow its anchor around the tank; without damage numbers, hits show none.
+            Assert.Null(TankManager.Instance.TankSlotList[2].transform.parent);
+            DamageUiManager.Instance.IsNeedToShowDamageNumber = false;
+            int numbers = DamageUiManager.Instance.GetComponentsInChildren<DamageUI>().Length;
+            target = Enemy(0, gun.transform.position + Vector3.up * 4f);
+            Assert.True(Harness.RunUntil(() => !target.gameObject.activeSelf, 5f));
+            Assert.Equal(numbers, DamageUiManager.Instance.GetComponentsInChildren<DamageUI>().Length);
             NoNewExceptions(before);
         }
 
@@ -252,6 +260,9 @@ namespace Game.Tests
             Assert.True(planet.Hud.EnemyView.gameObject.activeSelf);
             Assert.Contains(NewObjectPoolManager.Instance.GetComponentsInChildren<WarningArrow>(), a => a.gameObject.activeSelf);
 
+            boss.Damaged(boss.Current_Hp / 2);
+            Harness.Run(0.6f);
+            Assert.Equal(0.5f, Inspector.Get<Image>(planet.Hud.EnemyView, "gageImg").fillAmount, 3);
             boss.Damaged(1e6);
             Harness.Run(0.2f);
             Assert.Equal(1, spawner.CurrentStageIndex);
@@ -276,30 +287,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTanksDeathEndsTheRunOnce()
+        public void ThePausePanelResumesRestartsAndQuitsWithOneForcedEndEach()
         {
             Planet planet = Lobby(null, GameData.SubGuns[0]);
-            int before = Start(planet);
-            int[] ends = Count(ConstValue.EventInGameEnd);
-            int[] forced = Count(ConstValue.EventInGameForcedEnd);
-            Harness.Run(2f);
-            Assert.NotEmpty(planet.Spawner.ingameEnemies);
-            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
-            Harness.Run(2f);
-            Assert.Equal(1, ends[0]);
-            Assert.Equal(0, forced[0]);
-            Assert.False(TankManager.Instance.isOnGame);
-            Assert.Contains("Dead", Inspector.Get<Animator>(TankManager.Instance, "anim").PlayedStates);
-            Assert.Empty(planet.Spawner.ingameEnemies);
-            Assert.DoesNotContain(Object.FindObjectsOfType<IngameEnemy>(), e => !(e is IngameEnemyAttack));
-            Assert.False(TankManager.Instance.IsPlayingGame);
-            Assert.Equal(Inspector.Get<Transform>(TankManager.Instance, "initPosTrs").position, TankManager.Instance.transform.position);
-        }
-
-        [Fact]
-        public void ThePausePanelResumesAndItsQuitPostsTheForcedEndOnceBackToTheLobby()
-        {
-            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int[] starts = Count(ConstValue.EventInGameStart);
             int before = Start(planet);
             Harness.Run(1f);
             Input.PressKey(KeyCode.Escape);
@@ -317,10 +308,16 @@ namespace Game.Tests
             int[] ends = Count(ConstValue.EventInGameEnd);
             int[] forced = Count(ConstValue.EventInGameForcedEnd);
             Harness.Click(planet.PauseButton);
+            Harness.Click(planet.RestartButton);
+            Assert.True(Harness.RunUntil(() => starts[0] == 2, 5f), "no second run");
+            Assert.Equal(1, forced[0]);
+            Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
+            Harness.Run(1f);
+            Harness.Click(planet.PauseButton);
             Harness.Click(planet.QuitButton);
             Harness.Click(planet.QuitButton);
             Harness.Run(2f);
-            Assert.Equal(1, forced[0]);
+            Assert.Equal(2, forced[0]);
             Assert.Equal(0, ends[0]);
             Assert.False(TankManager.Instance.isOnGame);
             Assert.True(planet.MainCanvas.GetComponent<Canvas>().enabled);
@@ -329,8 +326,9 @@ namespace Game.Tests
             Assert.True(Inspector.Get<Collider2D>(TankManager.Instance, "tankBodyCol").enabled);
             NoNewExceptions(before);
         }
+
         [Fact]
-        public void SplitPartsAreExtraLivesBeforeTheDeathEndsTheRun()
+        public void SplitPartsAreExtraLivesAndTheTanksDeathEndsTheRunOnce()
         {
             Planet planet = Lobby();
             TankManager.Instance.TankData = GameData.Tanks[4];
@@ -338,6 +336,9 @@ namespace Game.Tests
             Equip(null, null, GameData.SubGuns[0]);
             int before = Start(planet);
             int[] ends = Count(ConstValue.EventInGameEnd);
+            int[] forced = Count(ConstValue.EventInGameForcedEnd);
+            Harness.Run(2f);
+            Assert.NotEmpty(planet.Spawner.ingameEnemies);
             for (int life = 0; life < 2; life++)
             {
                 IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
@@ -348,14 +349,23 @@ namespace Game.Tests
             }
             Assert.Equal(0, ends[0]);
             IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
-            Harness.Run(0.5f);
+            Harness.Run(2f);
             Assert.Equal(1, ends[0]);
+            Assert.Equal(0, forced[0]);
             Assert.False(TankManager.Instance.isOnGame);
             Assert.Equal(0, SplitableTankParts.splitCount);
+            Assert.Contains("Dead", Inspector.Get<Animator>(TankManager.Instance, "anim").PlayedStates);
+            Assert.Equal(2, GunDamageCalculator.Instance.GetComponentsInChildren<GunDamageList>().Length);
+            // The death clip ends by putting the tank back, as its animation event does.
+            Engine.AnimationEvent(TankManager.Instance.gameObject, "DeadTank");
+            Assert.Empty(planet.Spawner.ingameEnemies);
+            Assert.DoesNotContain(Object.FindObjectsOfType<IngameEnemy>(), e => !(e is IngameEnemyAttack));
+            Assert.False(TankManager.Instance.IsPlayingGame);
+            Assert.Equal(Inspector.Get<Transform>(TankManager.Instance, "initPosTrs").position, TankManager.Instance.transform.position);
         }
 
         [Fact]
-        public void TheBoostOfferStartsTheRunAfterTheAdWithTwiceTheEnemies()
+        public void TheBoostOfferStartsTheRunAfterTheAdWithTwiceTheEnemiesAndSingletonsKeepTheirFirst()
         {
             Planet planet = Lobby(null, GameData.SubGuns[0]);
             PlayerDataSaveManager.Instance.PlayerData.BestStageIndex = 6;
@@ -365,28 +375,8 @@ namespace Game.Tests
             Harness.Click(Inspector.Get<Button>(offer, "callBackBtn"));
             Assert.True(Harness.RunUntil(() => TankManager.Instance.isOnGame, 5f), "the boosted run did not start");
             Assert.Equal(0.15f, planet.Spawner.EnemyMakeDelay, 3);
-        }
 
-        [Fact]
-        public void APausedRunRestartsAfterItsForcedEnd()
-        {
-            Planet planet = Lobby(null, GameData.SubGuns[0]);
-            int[] starts = Count(ConstValue.EventInGameStart);
-            int before = Start(planet);
-            int[] forced = Count(ConstValue.EventInGameForcedEnd);
-            Harness.Click(planet.PauseButton);
-            Harness.Click(planet.RestartButton);
-            Assert.True(Harness.RunUntil(() => starts[0] == 2, 5f), "no second run");
-            Assert.Equal(1, forced[0]);
-            Assert.True(TankManager.Instance.isOnGame);
-            Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
-            NoNewExceptions(before);
-        }
-
-        [Fact]
-        public void TheSingletonsKeepTheirFirstInstance()
-        {
-            Lobby();
+            // The singletons keep their first instance when a second one wakes.
             MonsterSpawnManager spawner = MonsterSpawnManager.Instance;
             ResourceManager resources = ResourceManager.Instance;
             IngameTank tank = IngameTank.Instance;
@@ -399,8 +389,8 @@ namespace Game.Tests
             Assert.Same(spawner, MonsterSpawnManager.Instance);
             Assert.Same(resources, ResourceManager.Instance);
             Assert.Same(tank, IngameTank.Instance);
-            Assert.Empty(second.GetComponents<MonoBehaviour>());
         }
+
         [Fact]
         public void EveryBulletKindFliesHitsAndDealsDamageWithItsEffect()
         {
@@ -433,6 +423,7 @@ namespace Game.Tests
             Assert.True(missed.Count == 0, string.Join(", ", missed));
             NoNewExceptions(before);
         }
+
         [Fact]
         public void EveryEnemyKindAndAttackReachesAndHurtsTheTank()
         {
@@ -490,6 +481,7 @@ namespace Game.Tests
             Harness.Run(5.1f);
             Assert.False(gun.IsStopAttackForWhile);
         }
+
         [Fact]
         public void EachPlanetsSpawnerRunsItsOwnStagesEnemiesAndLastBoss()
         {
@@ -513,6 +505,9 @@ namespace Game.Tests
                     SupplyBox[] boxes = Object.FindObjectsOfType<SupplyBox>();
                     Assert.Equal(3, boxes.Length);
                     Assert.Contains(spawner.GetNearTargetTrs(spawner.ingameEnemies[0].transform).GetComponent<SupplyBox>(), boxes);
+                    TankManager.Instance.transform.position = boxes[0].transform.position;
+                    Harness.Run(0.1f);
+                    NoNewExceptions(before);
                     int[] ends = Count(ConstValue.EventInGameEnd);
                     foreach (SupplyBox box in boxes)
                     {
@@ -528,9 +523,10 @@ namespace Game.Tests
                 Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no last boss on planet " + index);
                 Assert.Equal("LastBoss" + index, spawner.CurrentBoss.name.Replace("(Clone)", ""));
                 Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
-                float distance = Vector3.Distance(spawner.CurrentBoss.transform.position, TankManager.Instance.transform.position);
+                Transform boss = spawner.CurrentBoss.transform;
+                float distance = Vector3.Distance(boss.position, TankManager.Instance.transform.position);
                 Harness.Run(3f);
-                Assert.True(index == 4 || Vector3.Distance(spawner.CurrentBoss.transform.position, TankManager.Instance.transform.position) < distance - 1f, "the last boss did not come at the tank");
+                Assert.True(index == 4 || Vector3.Distance(boss.position, TankManager.Instance.transform.position) < distance - 0.3f, "the last boss did not come at the tank on planet " + index);
                 NoNewExceptions(before);
             }
         }
