@@ -6,6 +6,7 @@ using Player;
 using Player.Host;
 using PelranoScripts.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,6 +14,11 @@ namespace Game.Tests
 {
     public class BattleTests
     {
+        private static TankManager Tank => TankManager.Instance;
+        private static IngameTank Body => IngameTank.Instance;
+        private static NewObjectPoolManager Pools => NewObjectPoolManager.Instance;
+        private static Stage Stage(int index) => GameData.StageData.GetStageData(index);
+
         /// <summary>The lobby past the tutorial with the given weapons on the tank's slots (by slot index).</summary>
         internal static Planet Lobby(params DataWeaponItem[] weapons)
         {
@@ -24,8 +30,8 @@ namespace Game.Tests
         /// <summary>Another planet's scene, loaded and made ready as Lobby does.</summary>
         internal static Planet Planet(int index, params DataWeaponItem[] weapons)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene("NewPlay" + index);
-            Assert.True(Harness.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "NewPlay" + index && Scenes.LobbyLoaded(), 30f));
+            SceneManager.LoadScene("NewPlay" + index);
+            Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "NewPlay" + index && Scenes.LobbyLoaded(), 30f));
             Prepare(weapons);
             return Scenes.CurrentPlanet;
         }
@@ -52,7 +58,7 @@ namespace Game.Tests
             {
                 if (weapons[i] != null)
                 {
-                    TankManager.Instance.TankSlotList[i].EquipItem(weapons[i]);
+                    Tank.TankSlotList[i].EquipItem(weapons[i]);
                 }
             }
         }
@@ -62,7 +68,7 @@ namespace Game.Tests
         {
             int exceptions = Harness.Exceptions().Count;
             Harness.Click(planet.Buttons.battleBtn.GetComponent<Button>());
-            Assert.True(Harness.RunUntil(() => TankManager.Instance.isOnGame, 5f), "the run did not start");
+            Assert.True(Harness.RunUntil(() => Tank.isOnGame, 5f));
             Engine.AnimationEvent(Inspector.Get<StartInGameAnimation>(planet.Hud, "startAnim").gameObject, "SetActiveFalse");
             return exceptions;
         }
@@ -84,7 +90,7 @@ namespace Game.Tests
         /// <summary>An enemy from its pool, placed and started as the spawner does.</summary>
         internal static IngameEnemy Enemy(int kind, Vector3 pos)
         {
-            IngameEnemy enemy = NewObjectPoolManager.Instance.GetEnemyByIndex(kind);
+            IngameEnemy enemy = Pools.GetEnemyByIndex(kind);
             enemy.transform.position = pos;
             enemy.Init(MonsterSpawnManager.Instance.CurrentStageIndex);
             MonsterSpawnManager.Instance.ingameEnemies.Add(enemy);
@@ -99,7 +105,7 @@ namespace Game.Tests
             int before = Start(planet);
             Assert.Equal(1, starts[0]);
             Assert.Equal(14f, planet.MainCamera.orthographicSize);
-            Assert.NotNull(IngameTank.Instance.GetComponent<Rigidbody2D>());
+            Assert.NotNull(Body.GetComponent<Rigidbody2D>());
             Assert.False(Inspector.Get<StartInGameAnimation>(planet.Hud, "startAnim").gameObject.activeSelf);
             Harness.Run(2f);
             Assert.True(planet.InGameCanvas.GetComponent<Canvas>().enabled);
@@ -116,8 +122,8 @@ namespace Game.Tests
         {
             Planet planet = Lobby(null, GameData.SubGuns[0]);
             int before = Start(planet);
-            Transform tank = TankManager.Instance.transform;
-            float speed = TankManager.Instance.moveSpeed * TankManager.Instance.TankData.tankSpeed;
+            Transform tank = Tank.transform;
+            float speed = Tank.moveSpeed * Tank.TankData.tankSpeed;
             Vector3 start = tank.position;
             Input.SetTouch(0, new Vector2(540f, 400f), TouchPhase.Began);
             Harness.Run(1f / 60f);
@@ -127,10 +133,10 @@ namespace Game.Tests
             Assert.InRange(tank.position.y - start.y, speed * 0.9f, speed * 1.1f);
             // Floating (the default): the stick's base follows a finger past its rim.
             Assert.NotEqual(stickBase, planet.Joystick.transform.position);
-            Assert.Contains("Move", Inspector.Get<Animator>(Inspector.Get<PelranoScripts.Tank.TireAnimationController>(TankManager.Instance, "tireAnimationController"), "anim").PlayedStates);
-            Assert.Contains(TankManager.Instance.GetComponentsInChildren<SkidMark>(true), m => m.gameObject.activeSelf);
+            Assert.Contains("Move", Inspector.Get<Animator>(Inspector.Get<PelranoScripts.Tank.TireAnimationController>(Tank, "tireAnimationController"), "anim").PlayedStates);
+            Assert.Contains(Tank.GetComponentsInChildren<SkidMark>(true), m => m.gameObject.activeSelf);
             Harness.Run(10f);
-            UnmoveableAreaGroup area = Inspector.Get<UnmoveableAreaGroup>(TankManager.Instance, "unmoveableAreaGruop");
+            UnmoveableAreaGroup area = Inspector.Get<UnmoveableAreaGroup>(Tank, "unmoveableAreaGruop");
             Assert.True(area.CheckIsInsideOfArea(tank.position, 1f), "the tank left the area: " + tank.position);
             Input.SetTouch(0, new Vector2(540f, 700f), TouchPhase.Ended);
             Harness.Run(0.5f);
@@ -154,7 +160,7 @@ namespace Game.Tests
         internal static void Quiet(Planet planet)
         {
             planet.Spawner.StopWave();
-            foreach (EquipableItem item in TankManager.Instance.GetComponentsInChildren<EquipableItem>())
+            foreach (EquipableItem item in Tank.GetComponentsInChildren<EquipableItem>())
             {
                 item.StopAttack();
             }
@@ -166,16 +172,16 @@ namespace Game.Tests
             Planet planet = Lobby(null, GameData.SubGuns[0], GameData.Drones[0]);
             int before = Start(planet);
             planet.Spawner.StopWave();
-            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            EquipableItem gun = Tank.TankSlotList[1].item;
             double coins = CoinCalculator.Instance.RewardCoinFromGame;
             IngameEnemy target = Enemy(0, gun.transform.position + Vector3.up * 4f);
-            Assert.True(Harness.RunUntil(() => !target.gameObject.activeSelf, 5f), "the enemy in the line of fire did not die");
-            Assert.Equal(coins + GameData.StageData.GetStageData(0).base_rewardCoin, CoinCalculator.Instance.RewardCoinFromGame);
+            Assert.True(Harness.RunUntil(() => !target.gameObject.activeSelf, 5f));
+            Assert.Equal(coins + Stage(0).base_rewardCoin, CoinCalculator.Instance.RewardCoinFromGame);
             Assert.Equal(1, planet.Spawner.CurrentDestroyNumber);
             Assert.True(gun.TotalDamageFromCurrentGame > 0);
             Assert.Contains(DamageUiManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "3");
             // The drone leaves its slot to follow its anchor around the tank; without damage numbers, hits show none.
-            Assert.Null(TankManager.Instance.TankSlotList[2].transform.parent);
+            Assert.Null(Tank.TankSlotList[2].transform.parent);
             DamageUiManager.Instance.IsNeedToShowDamageNumber = false;
             int numbers = DamageUiManager.Instance.GetComponentsInChildren<DamageUI>().Length;
             target = Enemy(0, gun.transform.position + Vector3.up * 4f);
@@ -190,11 +196,11 @@ namespace Game.Tests
             Planet planet = Lobby(null, GameData.SubGuns[0]);
             int before = Start(planet);
             Quiet(planet);
-            Stage stage = GameData.StageData.GetStageData(0);
-            IngameEnemy biter = Enemy(0, TankManager.Instance.transform.position);
+            Stage stage = Stage(0);
+            IngameEnemy biter = Enemy(0, Tank.transform.position);
             Harness.Run(0.2f);
-            Assert.Equal(TankManager.Instance.TankMaxHp - stage.base_power, IngameTank.Instance.Current_Hp);
-            Assert.Equal((float)((TankManager.Instance.TankMaxHp - stage.base_power) / TankManager.Instance.TankMaxHp), Inspector.Get<Image>(planet.Hud, "hpGageImg").fillAmount, 3);
+            Assert.Equal(Tank.TankMaxHp - stage.base_power, Body.Current_Hp);
+            Assert.Equal((float)((Tank.TankMaxHp - stage.base_power) / Tank.TankMaxHp), Inspector.Get<Image>(planet.Hud, "hpGageImg").fillAmount, 3);
             Assert.False(biter.gameObject.activeSelf);
             Assert.Equal(0, planet.Spawner.CurrentDestroyNumber);
             Assert.Equal(0, CoinCalculator.Instance.RewardCoinFromGame);
@@ -209,7 +215,7 @@ namespace Game.Tests
             Assert.Equal(1, planet.Spawner.CurrentDestroyNumber);
             Assert.False(enemy.gameObject.activeSelf);
             Assert.DoesNotContain(enemy, planet.Spawner.ingameEnemies);
-            Assert.Same(enemy, NewObjectPoolManager.Instance.GetEnemyByIndex(0));
+            Assert.Same(enemy, Pools.GetEnemyByIndex(0));
             NoNewExceptions(before);
         }
 
@@ -220,24 +226,35 @@ namespace Game.Tests
             int before = Start(planet);
             Quiet(planet);
             IngameEnemy box = Enemy(9, new Vector3(3f, 5f, 0f));
-            Assert.Equal(5 * GameData.StageData.GetStageData(0).base_hp, box.Current_Hp);
+            Assert.Equal(5 * Stage(0).base_hp, box.Current_Hp);
             box.Damaged(1);
-            Assert.Equal(5 * GameData.StageData.GetStageData(0).base_hp, box.Current_Hp);
+            Assert.Equal(5 * Stage(0).base_hp, box.Current_Hp);
             Harness.Run(1.2f);
             box.Damaged(1e6);
             Assert.Contains(Object.FindObjectsOfType<IngameItem>(), item => item.transform.position == box.transform.position);
 
             DataIngameItem power = GameData.IngameItems[0];
-            NewObjectPoolManager.Instance.GetIngameItemByIndex(0).Init(TankManager.Instance.transform.position);
+            Pools.GetIngameItemByIndex(0).Init(Tank.transform.position);
             Harness.Run(0.1f);
-            Assert.Equal(1f + power.value * 0.01f, TankManager.Instance.PowerUpRate, 3);
+            Assert.Equal(1f + power.value * 0.01f, Tank.PowerUpRate, 3);
             BuffList icon = Assert.Single(BuffView.Instance.GetComponentsInChildren<BuffList>());
             Assert.Same(power, icon.CurrentData);
             Harness.Run(power.lifeTime - 0.5f);
-            Assert.True(TankManager.Instance.PowerUpRate > 1f);
+            Assert.True(Tank.PowerUpRate > 1f);
             Harness.Run(1f);
-            Assert.Equal(1f, TankManager.Instance.PowerUpRate);
+            Assert.Equal(1f, Tank.PowerUpRate);
             Assert.Empty(BuffView.Instance.GetComponentsInChildren<BuffList>());
+            // The bomb kills every enemy, the heal gives back a share of the tank's HP, the dia adds to the reward.
+            IngameEnemy doomed = Enemy(0, new Vector3(-3f, 6f, 0f));
+            Body.Damaged(100);
+            for (int kind = 1; kind < 4; kind++)
+            {
+                Pools.GetIngameItemByIndex(kind).Init(Tank.transform.position);
+                Harness.Run(0.1f);
+            }
+            Assert.False(doomed.gameObject.activeSelf);
+            Assert.Equal(Tank.TankMaxHp * (1 + GameData.IngameItems[2].value * 0.01) - 100, Body.Current_Hp, 3);
+            Assert.Equal(GameData.IngameItems[3].value, CoinCalculator.Instance.RewardDia);
             NoNewExceptions(before);
         }
 
@@ -250,15 +267,15 @@ namespace Game.Tests
             MonsterSpawnManager spawner = planet.Spawner;
             spawner.CurrentDestroyNumber = 99;
             Enemy(0, new Vector3(3f, 5f, 0f)).Damaged(1e6);
-            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no boss came");
+            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f));
             IngameBoss boss = spawner.CurrentBoss;
             spawner.MakeLineWave(0, 3, 1);
             Assert.True(Inspector.Get<GameObject[]>(planet.Hud.warningBackGroup, "warningBackObjs")[0].activeSelf);
             Harness.Run(3f);
             Assert.Equal(3, spawner.ingameEnemies.OfType<IngameWalkEnemy>().Count(w => w.gameObject.activeSelf && w.transform.position.y < 13.5f));
-            Assert.Equal(GameData.StageData.GetStageData(0).boss_Hp, boss.Current_Hp);
+            Assert.Equal(Stage(0).boss_Hp, boss.Current_Hp);
             Assert.True(planet.Hud.EnemyView.gameObject.activeSelf);
-            Assert.Contains(NewObjectPoolManager.Instance.GetComponentsInChildren<WarningArrow>(), a => a.gameObject.activeSelf);
+            Assert.Contains(Pools.GetComponentsInChildren<WarningArrow>(), a => a.gameObject.activeSelf);
 
             boss.Damaged(boss.Current_Hp / 2);
             Harness.Run(0.6f);
@@ -268,12 +285,12 @@ namespace Game.Tests
             Assert.Equal(1, spawner.CurrentStageIndex);
             Assert.Equal(0, spawner.CurrentDestroyNumber);
             Assert.Equal("WAVE : 2", Inspector.Get<Text>(Inspector.Get<WaveView>(planet.Hud, "waveView"), "animWaveViewText").text);
-            Assert.Equal(GameData.StageData.GetStageData(1).base_hp, Enemy(0, new Vector3(3f, 5f, 0f)).Current_Hp);
+            Assert.Equal(Stage(1).base_hp, Enemy(0, new Vector3(3f, 5f, 0f)).Current_Hp);
 
             int[] ends = Count(ConstValue.EventInGameEnd);
             spawner.CurrentStageIndex = GameData.Planets[0].LastStage;
             spawner.CurrentDestroyNumber = 100;
-            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no last boss came");
+            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f));
             Assert.IsType<LastBoss0>(spawner.CurrentBoss);
             Assert.True(spawner.lastBossAnimationParentObj.activeSelf);
             Assert.Equal(0f, Time.timeScale);
@@ -282,8 +299,8 @@ namespace Game.Tests
             spawner.CurrentBoss.Damaged(1e6);
             Harness.Run(0.5f);
             Assert.Equal(1, ends[0]);
-            Assert.False(TankManager.Instance.isOnGame);
-            Assert.Equal(1, TankManager.Instance.BestAreaIndex);
+            Assert.False(Tank.isOnGame);
+            Assert.Equal(1, Tank.BestAreaIndex);
         }
 
         [Fact]
@@ -309,9 +326,9 @@ namespace Game.Tests
             int[] forced = Count(ConstValue.EventInGameForcedEnd);
             Harness.Click(planet.PauseButton);
             Harness.Click(planet.RestartButton);
-            Assert.True(Harness.RunUntil(() => starts[0] == 2, 5f), "no second run");
+            Assert.True(Harness.RunUntil(() => starts[0] == 2, 5f));
             Assert.Equal(1, forced[0]);
-            Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
+            Assert.Equal(Tank.TankMaxHp, Body.Current_Hp);
             Harness.Run(1f);
             Harness.Click(planet.PauseButton);
             Harness.Click(planet.QuitButton);
@@ -319,11 +336,11 @@ namespace Game.Tests
             Harness.Run(2f);
             Assert.Equal(2, forced[0]);
             Assert.Equal(0, ends[0]);
-            Assert.False(TankManager.Instance.isOnGame);
+            Assert.False(Tank.isOnGame);
             Assert.True(planet.MainCanvas.GetComponent<Canvas>().enabled);
             Assert.False(planet.InGameCanvas.GetComponent<Canvas>().enabled);
             Assert.Equal(10f, planet.MainCamera.orthographicSize);
-            Assert.True(Inspector.Get<Collider2D>(TankManager.Instance, "tankBodyCol").enabled);
+            Assert.True(Inspector.Get<Collider2D>(Tank, "tankBodyCol").enabled);
             NoNewExceptions(before);
         }
 
@@ -331,7 +348,7 @@ namespace Game.Tests
         public void SplitPartsAreExtraLivesAndTheTanksDeathEndsTheRunOnce()
         {
             Planet planet = Lobby();
-            TankManager.Instance.TankData = GameData.Tanks[4];
+            Tank.TankData = GameData.Tanks[4];
             Harness.Run(0.2f);
             Equip(null, null, GameData.SubGuns[0]);
             int before = Start(planet);
@@ -341,27 +358,27 @@ namespace Game.Tests
             Assert.NotEmpty(planet.Spawner.ingameEnemies);
             for (int life = 0; life < 2; life++)
             {
-                IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+                Body.Damaged(Body.Current_Hp);
                 Harness.Run(0.1f);
-                Assert.Equal(TankManager.Instance.TankMaxHp, IngameTank.Instance.Current_Hp);
+                Assert.Equal(Tank.TankMaxHp, Body.Current_Hp);
                 Assert.Equal(life + 1, SplitableTankParts.splitCount);
-                Assert.True(TankManager.Instance.isOnGame);
+                Assert.True(Tank.isOnGame);
             }
             Assert.Equal(0, ends[0]);
-            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+            Body.Damaged(Body.Current_Hp);
             Harness.Run(2f);
             Assert.Equal(1, ends[0]);
             Assert.Equal(0, forced[0]);
-            Assert.False(TankManager.Instance.isOnGame);
+            Assert.False(Tank.isOnGame);
             Assert.Equal(0, SplitableTankParts.splitCount);
-            Assert.Contains("Dead", Inspector.Get<Animator>(TankManager.Instance, "anim").PlayedStates);
+            Assert.Contains("Dead", Inspector.Get<Animator>(Tank, "anim").PlayedStates);
             Assert.Equal(2, GunDamageCalculator.Instance.GetComponentsInChildren<GunDamageList>().Length);
             // The death clip ends by putting the tank back, as its animation event does.
-            Engine.AnimationEvent(TankManager.Instance.gameObject, "DeadTank");
+            Engine.AnimationEvent(Tank.gameObject, "DeadTank");
             Assert.Empty(planet.Spawner.ingameEnemies);
             Assert.DoesNotContain(Object.FindObjectsOfType<IngameEnemy>(), e => !(e is IngameEnemyAttack));
-            Assert.False(TankManager.Instance.IsPlayingGame);
-            Assert.Equal(Inspector.Get<Transform>(TankManager.Instance, "initPosTrs").position, TankManager.Instance.transform.position);
+            Assert.False(Tank.IsPlayingGame);
+            Assert.Equal(Inspector.Get<Transform>(Tank, "initPosTrs").position, Tank.transform.position);
         }
 
         [Fact]
@@ -371,15 +388,15 @@ namespace Game.Tests
             PlayerDataSaveManager.Instance.PlayerData.BestStageIndex = 6;
             Harness.Click(planet.Buttons.battleBtn.GetComponent<Button>());
             CallbackAlert offer = Object.FindObjectsOfType<CallbackAlert>().Single(a => Inspector.Get<Canvas>(a, "rootCanvas").enabled);
-            Assert.False(TankManager.Instance.isOnGame);
+            Assert.False(Tank.isOnGame);
             Harness.Click(Inspector.Get<Button>(offer, "callBackBtn"));
-            Assert.True(Harness.RunUntil(() => TankManager.Instance.isOnGame, 5f), "the boosted run did not start");
+            Assert.True(Harness.RunUntil(() => Tank.isOnGame, 5f));
             Assert.Equal(0.15f, planet.Spawner.EnemyMakeDelay, 3);
 
             // The singletons keep their first instance when a second one wakes.
             MonsterSpawnManager spawner = MonsterSpawnManager.Instance;
             ResourceManager resources = ResourceManager.Instance;
-            IngameTank tank = IngameTank.Instance;
+            IngameTank tank = Body;
             GameObject second = new GameObject("Second");
             second.AddComponent<MonsterSpawnManager>();
             second.AddComponent<ResourceManager>();
@@ -388,7 +405,7 @@ namespace Game.Tests
             Assert.True(spawner != null && resources != null && tank != null);
             Assert.Same(spawner, MonsterSpawnManager.Instance);
             Assert.Same(resources, ResourceManager.Instance);
-            Assert.Same(tank, IngameTank.Instance);
+            Assert.Same(tank, Body);
         }
 
         [Fact]
@@ -397,13 +414,13 @@ namespace Game.Tests
             Planet planet = Lobby(null, GameData.SubGuns[0]);
             int before = Start(planet);
             Quiet(planet);
-            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            EquipableItem gun = Tank.TankSlotList[1].item;
             List<string> missed = new List<string>();
             for (int kind = 0; kind < Prefabs.Bullets.Length; kind++)
             {
-                IngameTank.Instance.SetFullHp();
+                Body.SetFullHp();
                 IngameEnemy enemy = Enemy(0, new Vector3(0f, 6f, 0f));
-                BaseBullet bullet = NewObjectPoolManager.Instance.GetBulletByIndex(kind);
+                BaseBullet bullet = Pools.GetBulletByIndex(kind);
                 bullet.linkedItem = gun;
                 bullet.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
                 Engine.AnimationEvent(bullet.gameObject, "ShootTo");
@@ -412,7 +429,7 @@ namespace Game.Tests
                     missed.Add(bullet.name);
                 }
                 else if ((bullet is GasBullet && !enemy.IsPoisoned) || (bullet is DevilBullet && enemy.move_speed >= enemy.firstMoveSpeed)
-                    || (bullet is SpreadBullet && NewObjectPoolManager.Instance.GetComponentsInChildren<SpreadBullet>().Length < 2))
+                    || (bullet is SpreadBullet && Pools.GetComponentsInChildren<SpreadBullet>().Length < 2))
                 {
                     missed.Add(bullet.name + "'s effect");
                 }
@@ -434,13 +451,13 @@ namespace Game.Tests
             int kinds = Prefabs.Enemies.Length;
             for (int kind = 0; kind < kinds + Prefabs.Attacks.Length; kind++)
             {
-                IngameTank.Instance.SetFullHp();
-                IngameEnemy unit = kind < kinds ? NewObjectPoolManager.Instance.GetEnemyByIndex(kind) : NewObjectPoolManager.Instance.GetEnemyAttackByIndex(kind - kinds);
-                unit.transform.position = TankManager.Instance.transform.position + (unit.move_speed > 0f ? new Vector3(0.3f, 2f, 0f) : Vector3.zero);
+                Body.SetFullHp();
+                IngameEnemy unit = kind < kinds ? Pools.GetEnemyByIndex(kind) : Pools.GetEnemyAttackByIndex(kind - kinds);
+                unit.transform.position = Tank.transform.position + (unit.move_speed > 0f ? new Vector3(0.3f, 2f, 0f) : Vector3.zero);
                 unit.SetMoveDirection(Vector3.down);
                 unit.Init(0);
                 (unit as ZombieBullet)?.SetShootDir(Vector3.down);
-                if (!Harness.RunUntil(() => IngameTank.Instance.Current_Hp < TankManager.Instance.TankMaxHp, 15f))
+                if (!Harness.RunUntil(() => Body.Current_Hp < Tank.TankMaxHp, 15f))
                 {
                     missed.Add(unit.name);
                 }
@@ -458,8 +475,8 @@ namespace Game.Tests
             Start(planet);
             Quiet(planet);
             IngameEnemy enemy = Enemy(6, new Vector3(3f, 8f, 0f));
-            IngameBullet hit = NewObjectPoolManager.Instance.GetBulletByIndex(1).GetComponent<IngameBullet>();
-            hit.GetComponent<BaseBullet>().linkedItem = TankManager.Instance.TankSlotList[1].item;
+            IngameBullet hit = Pools.GetBulletByIndex(1).GetComponent<IngameBullet>();
+            hit.GetComponent<BaseBullet>().linkedItem = Tank.TankSlotList[1].item;
             hit.GetComponent<BaseBullet>().ShootTo(Vector2.left, new Vector2(-5f, -8f));
             double hp = enemy.Current_Hp;
             enemy.Poisoned(1f, 1);
@@ -468,15 +485,15 @@ namespace Game.Tests
             Harness.Run(1.1f);
             Assert.False(enemy.IsPoisoned);
 
-            TankManager.Instance.Slow(0.5f, 0.8f);
-            TankManager.Instance.Slow(0.3f, 5f);
-            Assert.Equal(0.5f, Inspector.Get<float>(TankManager.Instance, "slowRate"));
+            Tank.Slow(0.5f, 0.8f);
+            Tank.Slow(0.3f, 5f);
+            Assert.Equal(0.5f, Inspector.Get<float>(Tank, "slowRate"));
             Harness.Run(0.9f);
-            Assert.Equal(1f, Inspector.Get<float>(TankManager.Instance, "slowRate"));
+            Assert.Equal(1f, Inspector.Get<float>(Tank, "slowRate"));
 
-            EquipableItem gun = TankManager.Instance.TankSlotList[1].item;
+            EquipableItem gun = Tank.TankSlotList[1].item;
             gun.StartAttack();
-            TankManager.Instance.ParalysisRandomWeapon(1);
+            Tank.ParalysisRandomWeapon(1);
             Assert.True(gun.IsStopAttackForWhile);
             Harness.Run(5.1f);
             Assert.False(gun.IsStopAttackForWhile);
@@ -505,7 +522,7 @@ namespace Game.Tests
                     SupplyBox[] boxes = Object.FindObjectsOfType<SupplyBox>();
                     Assert.Equal(3, boxes.Length);
                     Assert.Contains(spawner.GetNearTargetTrs(spawner.ingameEnemies[0].transform).GetComponent<SupplyBox>(), boxes);
-                    TankManager.Instance.transform.position = boxes[0].transform.position;
+                    Tank.transform.position = boxes[0].transform.position;
                     Harness.Run(0.1f);
                     NoNewExceptions(before);
                     int[] ends = Count(ConstValue.EventInGameEnd);
@@ -515,7 +532,7 @@ namespace Game.Tests
                     }
                     Harness.Run(0.5f);
                     Assert.Equal(1, ends[0]);
-                    Assert.False(TankManager.Instance.isOnGame);
+                    Assert.False(Tank.isOnGame);
                     continue;
                 }
                 spawner.CurrentStageIndex = GameData.Planets[index].LastStage;
@@ -524,9 +541,9 @@ namespace Game.Tests
                 Assert.Equal("LastBoss" + index, spawner.CurrentBoss.name.Replace("(Clone)", ""));
                 Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
                 Transform boss = spawner.CurrentBoss.transform;
-                float distance = Vector3.Distance(boss.position, TankManager.Instance.transform.position);
+                float distance = Vector3.Distance(boss.position, Tank.transform.position);
                 Harness.Run(3f);
-                Assert.True(index == 4 || Vector3.Distance(boss.position, TankManager.Instance.transform.position) < distance - 0.3f, "the last boss did not come at the tank on planet " + index);
+                Assert.True(index == 4 || Vector3.Distance(boss.position, Tank.transform.position) < distance - 0.3f, "the last boss did not come at the tank on planet " + index);
                 NoNewExceptions(before);
             }
         }
