@@ -47,6 +47,8 @@ namespace Game.Tests
             Scenes.Install();
             UnityEngine.SceneManagement.SceneManager.LoadSceneNow(Scenes.First);
             Assert.True(Engine.RunUntil(Scenes.LobbyLoaded, 120f), "the lobby did not load: " + Scenes.Describe());
+            // What waits for the loaded save goes on in the next frame.
+            Engine.RunFrame(1f / 60f);
             return Scenes.CurrentPlanet;
         }
 

@@ -30,18 +30,9 @@ namespace Game.Tests
             return p;
         }
 
-        /// <summary>
-        /// The panels of the other areas (settings, roulette, shop, lottery, rank, planets) are closed in the scene
-        /// file; the nickname alert of a new player is closed as the back key would.
-        /// </summary>
+        /// <summary>The nickname alert of a new player is closed as the back key would.</summary>
         private static void ClosePanels()
         {
-            object[] panels = { SettingManager.Instance, "rootCanvas", SlotMachineManager.Instance, "rouletteCanvas", ShopManager.Instance, "cs",
-                LotteryManager.Instance, "canvas", RankGroupManager.Instance, "rootCanvas", PlanetManager.Instance, "rootCanvas" };
-            for (int i = 0; i < panels.Length; i += 2)
-            {
-                Inspector.Get<Canvas>(panels[i], (string)panels[i + 1]).enabled = false;
-            }
             AlertManager.Instance.MakeSureOtehrAlertOff();
         }
 

@@ -30,55 +30,7 @@ namespace Game.Tests
             Planet p = Harness.FreshStart();
             TutorialManager.Instance.StopAndMoveNextIndex();
             TutorialManager.Instance.TutorialIndex = 10;
-            CompleteOtherAreas(p);
             return p;
-        }
-
-        /// <summary>
-        /// What the battle, garage and alert areas build (the HUD's parts, the preview tank, the enemy
-        /// list, the item pool, the alerts' panels) is added here only where their first sketch in
-        /// this branch leaves it empty, so that a run can start and end; it adds nothing once those
-        /// areas build them.
-        /// </summary>
-        private static void CompleteOtherAreas(Planet p)
-        {
-            SceneKit kit = new SceneKit();
-            NewInGameUIManager hud = NewInGameUIManager.Instance;
-            Fill(hud, "waveView", () => kit.Add<WaveView>("WaveView", hud.transform));
-            Fill(hud, "enemyView", () => kit.Add<GageView>("EnemyView", hud.transform));
-            Fill(hud, "lastBossStatus", () => kit.Add<LastBossStatusView>("LastBossStatus", hud.transform));
-            Fill(hud, "warningBackGroup", () => kit.Add<WarningBackGroup>("WarningBack", hud.transform).Set("warningBackObjs", new GameObject[0]));
-            Fill(hud, "startAnim", () => kit.Add<StartInGameAnimation>("StartAnim", hud.transform));
-            if (SimultaionTank.Instance == null)
-            {
-                GameObject sim = new GameObject("SimulationTank");
-                new GameObject("Slot").transform.SetParent(sim.transform);
-                new GameObject("Enemy").transform.SetParent(sim.transform);
-                sim.AddComponent<SimultaionTank>();
-                sim.SetActive(false);
-            }
-            MonsterSpawnManager.Instance.ingameEnemies = MonsterSpawnManager.Instance.ingameEnemies ?? new List<Component>();
-            Fill(NewObjectPoolManager.Instance, "equipableItemPool", () =>
-            {
-                GameObject prefab = Engine.Prefab("EquipableItem", go => kit.Add<EquipableItem>(go)
-                    .Set("spriteRenderes", new[] { SceneKit.Obj("Sprite", go.transform).AddComponent<SpriteRenderer>() }));
-                return kit.Add<EquipableItemPool>("EquipableItemPool", null, false).Set("poolingPrefab", prefab.GetComponent<EquipableItem>());
-            });
-            foreach (CallbackAlert alert in p.MainCanvas.GetComponentsInChildren<CallbackAlert>(true))
-            {
-                Fill(alert, "messagePanel", () => kit.Add<MessagePanelWrap>("Message", alert.transform));
-                Fill(alert, "inputFieldPanel", () => kit.Add<InputFieldPanelWrap>("Input", alert.transform));
-            }
-            kit.Wire();
-            Inspector.Get<EquipableItemPool>(NewObjectPoolManager.Instance, "equipableItemPool").gameObject.SetActive(true);
-        }
-
-        private static void Fill(Object owner, string field, System.Func<Object> make)
-        {
-            if ((Inspector.Get(owner, field) as Object) == null)
-            {
-                owner.Set(field, make());
-            }
         }
 
         /// <summary>The owned guns go into the tank's first two slots (where a drag ends), then the battle button starts a run.</summary>
@@ -126,6 +78,8 @@ namespace Game.Tests
             {
                 Kill(100);
             }
+            Assert.Equal(500, CoinCalculator.Instance.RewardCoinFromGame);
+            // The boss's death also kills the zombies still out, and they pay their coins.
             EventManager.Instance.EventPost(ConstValue.EventBossDestory, null);
             EquipableItem[] guns = Equipped();
             Assert.Equal(2, guns.Length);
@@ -139,7 +93,9 @@ namespace Game.Tests
             Assert.StartsWith("600", Text(p.GameOver, "scoreText"));
             Assert.StartsWith("600", Text(p.GameOver, "prevBestText"));
             Assert.Equal("6 zombies and 1 bosses killed", Text(p.GameOver, "topRateText"));
-            Assert.StartsWith("500", Text(p.GameOver, "coinFromThisGameText"));
+            double coins = CoinCalculator.Instance.GetCoinFromThisGame();
+            Assert.True(coins >= 500);
+            Assert.Equal(coins.ToStringInt(), Text(p.GameOver, "coinFromThisGameText"));
             Assert.Equal("X4", Text(p.GameOver, "luckyCoinTimeText"));
             Assert.StartsWith("400", Text(p.GameOver, "totalDamageText"));
             GunDamageList[] rows = GunDamageCalculator.Instance.GetComponentsInChildren<GunDamageList>();
@@ -156,11 +112,11 @@ namespace Game.Tests
             Harness.Run(2f);
             Harness.Click(p.RewardBtn);
             Harness.Run(2f);
-            Assert.Equal(500, TankManager.Instance.Coin);
+            Assert.Equal(coins, TankManager.Instance.Coin);
             Assert.Equal(ConstValue.FadeMainCanvasIndex, FadeInOutManager.Instance.CurrentActiveIndex);
             Assert.False(p.GameOverCanvas.GetComponent<Canvas>().enabled);
             StageTotals sent = GameServer.FindLocalUser(Init.LocalUserId).Stage;
-            Assert.Equal(new object[] { 500.0, 600.0, 1, 6, 1, 1 }, new object[] { sent.RewardCoin, sent.BestScore, sent.BestStage, sent.ZombieKillCount, sent.PlayCount, sent.Posts });
+            Assert.Equal(new object[] { coins, 600.0, 1, 6, 1, 1 }, new object[] { sent.RewardCoin, sent.BestScore, sent.BestStage, sent.ZombieKillCount, sent.PlayCount, sent.Posts });
         }
 
         [Fact]

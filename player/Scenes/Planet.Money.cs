@@ -20,7 +20,7 @@ namespace Player
         partial void BuildMoney()
         {
             BuildShop();
-            IAPManager iap = Kit.Share(Kit.Add<IAPManager>("IAPManager", Managers));
+            IAPManager iap = Kit.Shared<IAPManager>();
             GameData.Fill(iap);
             iap.blockPanelObj = Inspector.Get<BlockPanel>(Kit.Shared<AlertManager>(), "blockPanel").gameObject;
             Kit.Share(Kit.Add<AlsavoMopubManager>("AlsavoMopubManager", Managers));

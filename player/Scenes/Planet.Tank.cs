@@ -52,12 +52,19 @@ namespace Player
                 .Set("unmoveableAreaGruop", Walls()).Set("tireAnimationController", Tires(controlling.transform));
         }
 
-        /// <summary>The tires: two renderers under the tank's sprite mask; no skid mark makers yet.</summary>
+        /// <summary>The tires: two renderers under the tank's sprite mask, and two skid mark makers.</summary>
         private TireAnimationController Tires(Transform parent)
         {
             TireAnimationController tires = Kit.Add<TireAnimationController>("Tires", parent);
             SpriteRenderer[] srs = { SceneKit.Obj("TireL", tires.transform).AddComponent<SpriteRenderer>(), SceneKit.Obj("TireR", tires.transform).AddComponent<SpriteRenderer>() };
-            tires.Set("tireSrs", srs).Set("skidMarkMakers", new SkidMarkMaker[0]).Set("spriteMask", tires.gameObject.AddComponent<SpriteMask>());
+            SkidMarkMaker[] makers = new SkidMarkMaker[2];
+            for (int i = 0; i < makers.Length; i++)
+            {
+                GameObject maker = SceneKit.Obj("SkidMarkMaker" + i, tires.transform);
+                makers[i] = maker.AddComponent<SkidMarkMaker>().Set("transform", maker.transform).Set("poolingPrefab", Prefabs.Skid);
+            }
+            tires.Set("tireSrs", srs).Set("skidMarkMakers", makers).Set("spriteMask", tires.gameObject.AddComponent<SpriteMask>())
+                .Set("anim", tires.gameObject.AddComponent<Animator>());
             return tires;
         }
 

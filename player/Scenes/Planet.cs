@@ -90,6 +90,8 @@ namespace Player
         private void BuildCore()
         {
             Managers = SceneKit.Obj("Managers").transform;
+            // The store's listener keeps itself across scenes (a root), and starts before the shop is built.
+            Kit.Share(Kit.Add<IAPManager>("IAPManager"));
             Kit.Share(Kit.Add<EventManager>("EventManager", Managers));
             Kit.Share(Kit.Add<ObserverManager>("ObserverManager", Managers));
 

@@ -15,7 +15,8 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-        private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static readonly List<GameObject> pendingWake = new List<GameObject>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         private static int buildDepth;
         private static int assetDepth;
         private static float fixedAccumulator;
@@ -43,9 +44,16 @@ namespace UnityEngine
             }
             if (buildDepth == 0)
             {
+                // The built objects wake in scene order: root by root, each depth first.
+                HashSet<GameObject> roots = new HashSet<GameObject>();
+                foreach (GameObject go in pendingWake)
+                {
+                    roots.Add(go.transform.root.gameObject);
+                }
+                pendingWake.Clear();
                 foreach (GameObject go in gameObjects.ToArray())
                 {
-                    if (go.transform.parent == null && go.activeInHierarchy)
+                    if (roots.Contains(go) && go.activeInHierarchy)
                     {
                         Activate(go);
                     }
@@ -85,6 +93,7 @@ namespace UnityEngine
             }
             pendingDestroy.Clear();
             pendingStart.Clear();
+            pendingWake.Clear();
             Coroutines.Clear();
             Invokes.Clear();
             Time.Reset();
@@ -175,9 +184,56 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Scene objects only: a prefab is in no scene and is neither found nor updated.</summary>
         internal static void RegisterGameObject(GameObject go)
         {
             gameObjects.Add(go);
+            foreach (Component c in go.components)
+            {
+                Track(c);
+            }
+        }
+
+        internal static void UnregisterGameObject(GameObject go)
+        {
+            gameObjects.Remove(go);
+            foreach (Component c in go.components)
+            {
+                Untrack(c);
+            }
+        }
+
+        private static void Track(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                behaviours.Add(mb);
+            }
+            else if (c is Collider2D col)
+            {
+                Physics2D.colliders.Add(col);
+            }
+            else if (c is Camera cam)
+            {
+                Camera.all.Add(cam);
+            }
+        }
+
+        private static void Untrack(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                behaviours.Remove(mb);
+                pendingStart.Remove(mb);
+            }
+            else if (c is Collider2D col)
+            {
+                Physics2D.colliders.Remove(col);
+            }
+            else if (c is Camera cam)
+            {
+                Camera.all.Remove(cam);
+            }
         }
 
         internal static int RootIndex(GameObject go)
@@ -221,11 +277,15 @@ namespace UnityEngine
                 }
                 yield break;
             }
-            foreach (GameObject root in Roots())
+            foreach (GameObject go in gameObjects.ToArray())
             {
-                foreach (Component c in Hierarchy(root.transform, false))
+                if (!go.activeInHierarchy)
                 {
-                    if (type.IsInstanceOfType(c))
+                    continue;
+                }
+                foreach (Component c in go.components)
+                {
+                    if (!c.isDestroyed && type.IsInstanceOfType(c))
                     {
                         yield return c;
                     }
@@ -274,11 +334,16 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is MonoBehaviour mb)
+            if (c.gameObject.IsAsset)
             {
-                behaviours.Add(mb);
+                return;
             }
-            if (c is Behaviour b && !IsBuilding && c.gameObject.activeInHierarchy)
+            Track(c);
+            if (IsBuilding)
+            {
+                pendingWake.Add(c.gameObject);
+            }
+            else if (c is Behaviour b && c.gameObject.activeInHierarchy)
             {
                 Wake(b);
             }
@@ -310,6 +375,7 @@ namespace UnityEngine
         {
             if (IsBuilding)
             {
+                pendingWake.Add(top);
                 return;
             }
             foreach (GameObject go in ActiveObjects(top))
@@ -489,9 +555,8 @@ namespace UnityEngine
             {
                 Coroutines.StopAll(mb);
                 Invokes.Cancel(mb, null);
-                behaviours.Remove(mb);
-                pendingStart.Remove(mb);
             }
+            Untrack(c);
             Physics2D.Forget(c);
             c.isDestroyed = true;
         }
@@ -499,7 +564,7 @@ namespace UnityEngine
         /// <summary>Finds a message method by name as Unity does: any access, the most derived class first.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            string key = type.FullName + "/" + name + "/" + argCount;
+            (Type, string, int) key = (type, name, argCount);
             if (methodCache.TryGetValue(key, out MethodInfo found))
             {
                 return found;

@@ -26,7 +26,10 @@ namespace UnityEngine
             sceneData = Engine.IsBuildingAsset ? null : SceneManager.ActiveSceneData;
             trs = new Transform();
             Attach(trs);
-            Engine.RegisterGameObject(this);
+            if (sceneData != null)
+            {
+                Engine.RegisterGameObject(this);
+            }
         }
 
         public GameObject(string name, params Type[] components) : this(name)
@@ -121,6 +124,17 @@ namespace UnityEngine
 
         internal void SetSceneRecursive(SceneManagement.Scene.Data data)
         {
+            if ((sceneData == null) != (data == null))
+            {
+                if (data == null)
+                {
+                    Engine.UnregisterGameObject(this);
+                }
+                else
+                {
+                    Engine.RegisterGameObject(this);
+                }
+            }
             sceneData = data;
             for (int i = 0; i < trs.childCount; i++)
             {

@@ -109,26 +109,25 @@ namespace UnityEngine
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
+        internal static readonly List<Camera> all = new List<Camera>();
+
         public static Camera main
         {
             get
             {
-                foreach (Object o in Engine.FindLive(typeof(Camera)))
+                Camera first = null;
+                foreach (Camera c in all)
                 {
-                    Camera c = (Camera)o;
-                    if (c.enabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.gameObject.activeInHierarchy)
                     {
-                        return c;
+                        if (c.CompareTag("MainCamera"))
+                        {
+                            return c;
+                        }
+                        first = first ?? c;
                     }
                 }
-                foreach (Object o in Engine.FindLive(typeof(Camera)))
-                {
-                    if (((Camera)o).enabled)
-                    {
-                        return (Camera)o;
-                    }
-                }
-                return null;
+                return first;
             }
         }
 
