@@ -276,11 +276,30 @@ namespace Game.Tests
             Assert.True(p.TutoObjs[3].activeInHierarchy);
             Assert.False(p.TutoObjs[2].activeSelf);
 
+            // The first run teaches the joystick, then the shop back in the lobby after the run.
+            BattleTests.Start(p);
+            Harness.Run(0.1f);
+            Assert.Equal(4, p.Tutorial.TutorialIndex);
+            Assert.True(p.TutoObjs[4].activeInHierarchy);
+            Input.SetTouch(0, new Vector2(540f, 400f), TouchPhase.Began);
+            Harness.Run(0.1f);
+            Input.SetTouch(0, new Vector2(540f, 600f), TouchPhase.Moved);
+            Harness.Run(0.1f);
+            Input.ClearTouches();
+            Assert.Equal(5, p.Tutorial.TutorialIndex);
+            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+            Harness.Run(3f);
+            Harness.Click(p.RewardBtn);
+            Assert.True(Harness.RunUntil(() => p.TutoObjs[5].activeInHierarchy, 5f));
+            Harness.Click(p.Buttons.shopBtn.btn);
+            Harness.Run(0.5f);
+            Assert.Equal(6, p.Tutorial.TutorialIndex);
+
             // The step goes with the save.
             Save.Save();
             Harness.Run(1f);
             Harness.Restart();
-            Assert.Equal(3, Save.PlayerData.tutorialIndex);
+            Assert.Equal(6, Save.PlayerData.tutorialIndex);
         }
 
         [Fact]
@@ -409,6 +428,9 @@ namespace Game.Tests
             Assert.Equal(9.9999999e7, enemy.Current_Hp);
             enemy.Current_Hp -= 100;
             Assert.Equal(9.9999999e7, enemy.Current_Hp);
+            // It fires at the practice enemy (only the preview shoots in the lobby).
+            Harness.Run(1f);
+            Assert.NotEmpty(Object.FindObjectsOfType<BaseBullet>());
 
             Harness.Click(p.PopUp.buyBtn);
             Assert.Equal(ConstValue.notEnoughCoinMsg, Toast());
