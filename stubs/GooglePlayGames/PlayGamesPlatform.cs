@@ -26,11 +26,10 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : ISocialPlatform
+    /// <summary>Unity's local platform under another name: the same signed-in player and records.</summary>
+    public class PlayGamesPlatform : Local
     {
         private static PlayGamesPlatform instance;
-
-        private readonly StandInLocalUser user = new StandInLocalUser();
 
         private PlayGamesPlatform()
         {
@@ -70,37 +69,9 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public ILocalUser localUser
-        {
-            get
-            {
-                return user;
-            }
-        }
-
         public bool IsAuthenticated()
         {
-            return user.authenticated;
-        }
-
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            SignInStandIn.ReportProgress(achievementID, progress, callback);
-        }
-
-        public void ReportScore(long score, string board, Action<bool> callback)
-        {
-            SignInStandIn.ReportScore(score, board, callback);
-        }
-
-        public void ShowAchievementsUI()
-        {
-            SignInStandIn.AchievementsUIShown++;
-        }
-
-        public void ShowLeaderboardUI()
-        {
-            SignInStandIn.LeaderboardUIShown++;
+            return localUser.authenticated;
         }
     }
 }
