@@ -58,13 +58,14 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Taps the battle button and waits for the run; the start animation then ends as its clip would.</summary>
+        /// <summary>Taps the battle button and waits for the run and the end of the start animation's clips.</summary>
         internal static int Start(Planet planet)
         {
             int exceptions = Harness.Exceptions().Count;
             Harness.Click(planet.Buttons.battleBtn.GetComponent<Button>());
             Assert.True(Harness.RunUntil(() => Tank.isOnGame, 5f));
-            Engine.AnimationEvent(Inspector.Get<StartInGameAnimation>(planet.Hud, "startAnim").gameObject, "SetActiveFalse");
+            GameObject intro = Inspector.Get<StartInGameAnimation>(planet.Hud, "startAnim").gameObject;
+            Assert.True(Harness.RunUntil(() => !intro.activeSelf, 3f));
             return exceptions;
         }
 
@@ -289,7 +290,8 @@ namespace Game.Tests
             Assert.IsType<LastBoss0>(spawner.CurrentBoss);
             Assert.True(spawner.lastBossAnimationParentObj.activeSelf);
             Assert.Equal(0f, Time.timeScale);
-            Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
+            // The intro's clip runs in unscaled time and hides it, which lets the game go on.
+            Assert.True(Harness.RunUntil(() => !spawner.lastBossAnimationParentObj.activeSelf, 3f));
             Assert.Equal(1f, Time.timeScale);
             spawner.CurrentBoss.Damaged(1e6);
             Harness.Run(0.5f);
@@ -368,12 +370,16 @@ namespace Game.Tests
             Assert.Equal(0, SplitableTankParts.splitCount);
             Assert.Contains("Dead", Inspector.Get<Animator>(Tank, "anim").PlayedStates);
             Assert.Equal(2, GunDamageCalculator.Instance.GetComponentsInChildren<GunDamageList>().Length);
-            // The death clip ends by putting the tank back, as its animation event does.
-            Engine.AnimationEvent(Tank.gameObject, "DeadTank");
+            // The death clip has ended by putting the tank back.
             Assert.Empty(planet.Spawner.ingameEnemies);
             Assert.DoesNotContain(Object.FindObjectsOfType<IngameEnemy>(), e => !(e is IngameEnemyAttack));
             Assert.False(Tank.IsPlayingGame);
             Assert.Equal(Inspector.Get<Transform>(Tank, "initPosTrs").position, Tank.transform.position);
+            // Back in the lobby, a tap on the equipped sub gun unequips it again.
+            Harness.Click(planet.RewardBtn);
+            Harness.Run(2f);
+            LobbyTests.Tap(Tank.TankSlotList[2].transform.position);
+            Assert.Null(Tank.TankSlotList[2].item);
         }
 
         [Fact]
@@ -418,7 +424,6 @@ namespace Game.Tests
                 BaseBullet bullet = Pools.GetBulletByIndex(kind);
                 bullet.linkedItem = gun;
                 bullet.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
-                Engine.AnimationEvent(bullet.gameObject, "ShootTo");
                 if (!Harness.RunUntil(() => enemy.Current_Hp < 20 || !enemy.gameObject.activeSelf, 3f))
                 {
                     missed.Add(bullet.name);
@@ -521,11 +526,12 @@ namespace Game.Tests
                     Harness.Run(0.1f);
                     NoNewExceptions(before);
                     int[] ends = Count(ConstValue.EventInGameEnd);
+                    // Each box at 0 HP plays its death clip, which removes it; the last one ends the run.
                     foreach (SupplyBox box in boxes)
                     {
-                        Engine.AnimationEvent(box.gameObject, "SetActiveFalse");
+                        box.Damaged(box.Current_Hp);
                     }
-                    Harness.Run(0.5f);
+                    Harness.Run(1f);
                     Assert.Equal(1, ends[0]);
                     Assert.False(Tank.isOnGame);
                     continue;
@@ -534,7 +540,7 @@ namespace Game.Tests
                 spawner.CurrentDestroyNumber = spawner.GoalDestroyNumberForBossShowUp;
                 Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f), "no last boss on planet " + index);
                 Assert.Equal("LastBoss" + index, spawner.CurrentBoss.name.Replace("(Clone)", ""));
-                Engine.AnimationEvent(spawner.lastBossAnimationParentObj.transform.GetChild(0).gameObject, "SetActiveParentFalse");
+                Assert.True(Harness.RunUntil(() => !spawner.lastBossAnimationParentObj.activeSelf, 3f));
                 Transform boss = spawner.CurrentBoss.transform;
                 float distance = Vector3.Distance(boss.position, Tank.transform.position);
                 Harness.Run(3f);

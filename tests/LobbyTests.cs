@@ -60,7 +60,7 @@ namespace Game.Tests
             Harness.Run(0.5f);
         }
 
-        private static void Tap(Vector3 world)
+        internal static void Tap(Vector3 world)
         {
             Input.SetMouseButton(0, true, Screen(world));
             Harness.Run(0.1f);

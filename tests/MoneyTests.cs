@@ -288,19 +288,21 @@ namespace Game.Tests
             Assert.Equal(videos + 2, MopubController.VideosShown);
             Assert.Equal(20, TankManager.Instance.Dia);
 
-            Animator offerAnim = Inspector.Get<Animator>(p.RandomAdsOffer, "anim");
-            Engine.AnimationEvent(p.RandomAdsOffer.gameObject, "Init");
-            Assert.Equal(string.Format(ConstValue.BtnGoneInSecMsg, 10), Inspector.Get<Text>(p.RandomAdsOffer, "secondText").text);
-            for (int second = 9; second >= 0; second--)
-            {
-                Assert.Empty(offerAnim.PlayedStates);
-                Engine.AnimationEvent(p.RandomAdsOffer.gameObject, "SpendSecond");
-            }
-            Assert.Equal(string.Format(ConstValue.BtnGoneInSecMsg, 0), Inspector.Get<Text>(p.RandomAdsOffer, "secondText").text);
-            Assert.Equal(new[] { "RewardAdsDiaOutro" }, offerAnim.PlayedStates);
+            // The timed offer's clip counts down from the lobby's start; a tap in time plays the video and its outro removes it.
+            Text seconds = Inspector.Get<Text>(p.RandomAdsOffer, "secondText");
+            Assert.Matches("[1-9]", seconds.text);
+            Assert.NotEqual(string.Format(ConstValue.BtnGoneInSecMsg, 10), seconds.text);
             Click(p.RandomAdsOffer, "WatchAdsBtn");
             Harness.Run(1.5f);
             Assert.Equal(30, TankManager.Instance.Dia);
+            Assert.True(p.RandomAdsOffer == null);
+            // Left alone, it counts down to zero and goes.
+            RandomAdsReward timed = Harness.Restart().RandomAdsOffer;
+            seconds = Inspector.Get<Text>(timed, "secondText");
+            Animator offerAnim = timed.GetComponent<Animator>();
+            Assert.True(Harness.RunUntil(() => timed == null, 12f));
+            Assert.Equal(string.Format(ConstValue.BtnGoneInSecMsg, 0), seconds.text);
+            Assert.Equal(new[] { "RewardAdsDiaOutro" }, offerAnim.PlayedStates);
 
             bool watched = false;
             AlertManager.Instance.AdsAlert("watch", () => watched = true);

@@ -55,13 +55,11 @@ namespace Game.Tests
             zombie.Current_Hp = 0;
         }
 
-        /// <summary>The tank dies (IngameTank posts the end of the run), then the game-over clip runs its events.</summary>
+        /// <summary>The tank dies (IngameTank posts the end of the run), then the game-over clip plays and runs its events.</summary>
         private static void EndRun(Planet p)
         {
             EventManager.Instance.EventPost(ConstValue.EventInGameEnd, p.Tank);
-            Harness.Run(1f);
-            Engine.AnimationEvent(p.GameOver.gameObject, "UpdateNewBestScore");
-            Harness.Run(2f);
+            Harness.Run(3f);
         }
 
         private static EquipableItem[] Equipped()

@@ -49,6 +49,15 @@ namespace Player.Host
             return go;
         }
 
+        /// <summary>The object's animator, playing the clips of the controller as the scene's animator controller would.</summary>
+        public static Animator Animate(GameObject go, RuntimeAnimatorController controller, AnimatorUpdateMode mode = AnimatorUpdateMode.Normal)
+        {
+            Animator anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+            anim.runtimeAnimatorController = controller;
+            anim.updateMode = mode;
+            return anim;
+        }
+
         /// <summary>A new object with the component; its unset fields are filled by Wire.</summary>
         public T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
         {

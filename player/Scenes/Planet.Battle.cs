@@ -43,7 +43,11 @@ namespace Player
             Spawner.ingameEnemies = new List<Component>();
             Spawner.enemyPatternSpawner = Kit.Add<EnemyPatternSpawner>("EnemyPatternSpawner", Managers);
             Spawner.lastBossAnimationParentObj = SceneKit.Obj("LastBossIntro", InGameCanvas, false);
-            Kit.Add<LastBossAnimation>("Animation", Spawner.lastBossAnimationParentObj.transform).gameObject.AddComponent<Animator>();
+            // The last boss's intro runs while the game is frozen (time scale 0), so its animator runs in unscaled time.
+            SceneKit.Animate(Kit.Add<LastBossAnimation>("Animation", Spawner.lastBossAnimationParentObj.transform).gameObject, new RuntimeAnimatorController()
+                .State("LastBossIntro", 1.5f, false, (1.5f, "SkipAnim"))
+                .State("LastBossOutro", 0.3f, false, (0.3f, "SetActiveParentFalse"))
+                .Transition("Skip", true, "LastBossOutro"), AnimatorUpdateMode.UnscaledTime);
             if (Spawner is OsirisSpawnManager osiris)
             {
                 osiris.paraoMaker = Kit.Add<ParaoMaker>("ParaoMaker", Managers).Set("bossImgs", new[] { SceneKit.Obj("Stone", Managers) });
@@ -88,8 +92,18 @@ namespace Player
             QuitButton = HudButton("QuitBtn", pause.transform, Hud.OnClickQuitBtn);
             RestartButton = HudButton("RestartBtn", pause.transform, Hud.OnClickRestartBtn);
             Hud.Set("waveView", Kit.Add<WaveView>("WaveView", hud)).Set("enemyView", Kit.Add<GageView>("BossGage", hud, false))
-                .Set("startAnim", Kit.Add<StartInGameAnimation>("StartAnimation", hud, false)).Set("pausePanelObj", pause);
+                .Set("startAnim", StartAnimation(hud)).Set("pausePanelObj", pause);
             Kit.Share(Kit.Add<BuffView>("BuffView", hud));
+        }
+
+        /// <summary>The run's intro: its first clip wooshes and moves to the next, which wooshes again and hides the intro.</summary>
+        private StartInGameAnimation StartAnimation(Transform hud)
+        {
+            StartInGameAnimation intro = Kit.Add<StartInGameAnimation>("StartAnimation", hud, false);
+            return intro.Set("anim", SceneKit.Animate(intro.gameObject, new RuntimeAnimatorController()
+                .State("StartIntro", 0.6f, false, (0f, "PlayWooshAsFirst"), (0.6f, "MoveToNext"))
+                .State("StartNext", 0.6f, false, (0f, "PlayWooshAsSecond"), (0.6f, "SetActiveFalse"))
+                .Transition("MoveToNext", true, "StartNext")));
         }
 
         private Button HudButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)

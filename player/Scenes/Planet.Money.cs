@@ -29,6 +29,7 @@ namespace Player
             DiaAdsOffer.Set("canvas", DiaAdsOffer.gameObject.AddComponent<Canvas>());
             ClickTo(DiaAdsOffer.transform, "GetDiaBtn", DiaAdsOffer.OnClickGetDia);
             RandomAdsOffer = Kit.Add<RandomAdsReward>("RandomAdsReward", MainCanvas);
+            RandomAdsOffer.Set("anim", SceneKit.Animate(RandomAdsOffer.gameObject, Prefabs.RandomAdsClips));
             ClickTo(RandomAdsOffer.transform, "WatchAdsBtn", RandomAdsOffer.OnClickWatchAds);
             BuildMoneyAlerts();
             BuildLottery();

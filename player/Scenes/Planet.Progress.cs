@@ -44,8 +44,11 @@ namespace Player
             RewardBtn.onClick.AddListener(GameOver.OnClickNormalRewardBtn);
             PlayAgainBtn = Kit.Add<Button>("PlayBtn", panel);
             PlayAgainBtn.onClick.AddListener(GameOver.OnClickPlayBtn);
-            GameObject rewardPanel = Engine.Prefab("RewardDiaPanel", go => Kit.Add<RandomAdsReward>(go));
-            GameOver.Set("gameoverAnim", GameOver.gameObject.AddComponent<Animator>()).Set("luckyCoinButton", LuckyRewardBtn)
+            GameObject rewardPanel = Engine.Prefab("RewardDiaPanel", go => Kit.Add<RandomAdsReward>(go).Set("anim", SceneKit.Animate(go, Prefabs.RandomAdsClips)));
+            RuntimeAnimatorController gameOverClips = new RuntimeAnimatorController().State("Idle", 1f, true)
+                .State("GameOverIntro", 1f, false, (0.2f, "PlayPopUpAs"), (0.5f, "PlayFallAs"), (1f, "UpdateNewBestScore"))
+                .State("BtnUp", 0.5f, false, (0.5f, "SetAnimActiveFalse")).Transition("BtnUp", true, "BtnUp");
+            GameOver.Set("gameoverAnim", SceneKit.Animate(GameOver.gameObject, gameOverClips)).Set("luckyCoinButton", LuckyRewardBtn)
                 .Set("rewardDiaPanelObj", rewardPanel);
 
             GunDamageCalculator damage = Kit.Share(Kit.Add<GunDamageCalculator>("GunDamageCalculator", GameOverCanvas));

@@ -21,7 +21,10 @@ namespace Player
             GameObject root = SceneKit.Obj("Tank");
             TankManager = Kit.Share(Kit.Add<TankManager>(root));
             root.AddComponent<SpriteRenderer>();
-            Animator anim = root.AddComponent<Animator>();
+            // The death clip ends by putting the tank back; the damage flash plays on its own layer.
+            Animator anim = SceneKit.Animate(root, new RuntimeAnimatorController()
+                .State("Idle", 1f, true).State("Play", 1f, true).State("Dead", 1f, false, (1f, "DeadTank"))
+                .State("TankDamaged", 1, 0.3f, false));
 
             GameObject controlling = SceneKit.Obj("Controlling", root.transform);
             GameObject body = SceneKit.Obj("Body", controlling.transform);

@@ -44,7 +44,8 @@ namespace Player
                         Bullet<MeatBullet>("MeatBullet", 12, 2f, 3f, true, -1, (b, go) => Trigger(go, 1f, 1f, 0f, true)),
                         Bullet<ExplosionBullet>("ExplosionBullet", 13, 4f, 1f, true, 1, (b, go) => Trigger(go, 0.8f, 0.8f, 0f, true)),
                         Bullet<MortBullet>("MortBullet", 14, 4f, 2f, false, 1, (b, go) => b.Set("shootTrs", go.transform).Set("shootBulletIndex", 1)),
-                        Bullet<HadesBullet>("HadesBullet", 15, 3f, 2f, false, 1, (b, go) => b.Set("shootTrs", go.transform).Set("shootBulletIndex", 1)),
+                        Bullet<HadesBullet>("HadesBullet", 15, 3f, 2f, false, 1, (b, go) => b.Set("shootTrs", go.transform).Set("shootBulletIndex", 1)
+                            .Set("animator", SceneKit.Animate(go, new RuntimeAnimatorController().State("HadesShoot", 0.5f, true, (0.25f, "ShootTo"))))),
                         Bullet<DevilBullet>("DevilBullet", 16, 5f, 1.5f, true, 0, (b, go) => Trigger(go, 0.4f, 0.4f, 0f, true)),
                         Bullet<PockChuBullet>("PockChuBullet", 17, 5f, 1.5f, true, 0),
                         Bullet<ElectricSawBullet>("SawBullet", 18, 4f, 2f, true, 0, (b, go) => { Trigger(go, 0.4f, 0.4f, 0f, true); Spread(b, small, go); }),

@@ -49,7 +49,8 @@ namespace Player
                     Attack<ZombieBullet>("ZombieBullet", 0.3f, 4f, 4f, false),
                     Attack<InGameExplosionByZombie>("Explosion", 1.2f, 0f, 0.5f, true),
                     Attack<BossSpit>("BossSpit", 0.5f, 3f, 3f, false, (a, go) => go.layer = EnemyLayer),
-                    Attack<IngameShinxAttack>("SphinxAttack", 0.8f, 0f, 2f, true),
+                    Attack<IngameShinxAttack>("SphinxAttack", 0.8f, 0f, 2f, true, (a, go) => a.Set("anim", SceneKit.Animate(go,
+                        new RuntimeAnimatorController().State("SphinxAttack", 1f, false, (0.5f, "MakeMummy"))))),
                     Attack<ZombieMagicBolt>("MagicBolt", 0.3f, 4f, 4f, false),
                 });
             }
@@ -109,6 +110,10 @@ namespace Player
                     {
                         Last(b, go);
                         IngameOsirisHeadAttack head = AttackOn<IngameOsirisHeadAttack>(SceneKit.Obj("Head", go.transform, false), 0.6f, 0f, -1f, true);
+                        // Each attack pattern's clip opens and closes the head attack.
+                        b.Set("anim", SceneKit.Animate(go, new RuntimeAnimatorController().State("Idle", 1f, true)
+                            .State("HeadAttack", 0.8f, false, (0.1f, "StartHeadAttack"), (0.7f, "StopHeadAttack"))
+                            .Transition("AttackIndex", 1, "HeadAttack").Transition("AttackIndex", 2, "HeadAttack").Transition("AttackIndex", 3, "HeadAttack")));
                         b.Set("animationHelpers", Anims(go.transform, "Anim", 1)).Set("headAttack", head).Set("mouthTrs", go.transform)
                             .Set("objsToTurnOnAfterIntro", new[] { SceneKit.Obj("Stone0", go.transform, false), SceneKit.Obj("Stone1", go.transform, false) });
                     }),

@@ -50,7 +50,9 @@ namespace Player
             return Make("Pickup" + index, (go, kit) =>
             {
                 Trigger(go, 0.6f, 0.6f);
-                kit.Add<T>(go).data = GameData.IngameItems[index];
+                // Picking it up plays the triggered clip, which ends by showing what the pickup gave.
+                kit.Add<T>(go).Set("anim", SceneKit.Animate(go, new RuntimeAnimatorController().State("IngameItemIdle", 1f, true)
+                    .State("Destory", 0.5f, false).State("Triggered", 0.5f, false, (0.5f, "OnEffect")))).data = GameData.IngameItems[index];
             }).GetComponent<IngameItem>();
         }
 
@@ -73,8 +75,18 @@ namespace Player
         public static readonly SupplyBox Box = Make("SupplyBox", (go, kit) =>
         {
             Trigger(go, 0.8f, 0.8f, 0f, true);
-            kit.Add<SupplyBox>(go);
+            // Its death clip removes it; a coin pops above the UI while its clip plays; a hit flashes on its own layer.
+            kit.Add<SupplyBox>(go).Set("anim", SceneKit.Animate(go, new RuntimeAnimatorController().State("Idle", 1f, true)
+                .State("Dead", 0.5f, false, (0.5f, "SetActiveFalse")).State("SupplyBoxHit", 1, 0.2f, false)
+                .State("Coin", 2, 0.5f, false, (0f, "SetUIOrder"), (0.5f, "SetDefaultOrder"))
+                .Transition("Dead", true, "Dead").Transition("Dead", false, "Idle").Transition("Coin", true, "Coin")));
         }).GetComponent<SupplyBox>();
+
+        /// <summary>The timed ad offer: its clip sets it up and counts ten seconds down; its outro removes it.</summary>
+        public static readonly RuntimeAnimatorController RandomAdsClips = new RuntimeAnimatorController()
+            .State("RewardAdsDiaIntro", 10.5f, false, (0f, "Init"), (1f, "SpendSecond"), (2f, "SpendSecond"), (3f, "SpendSecond"), (4f, "SpendSecond"),
+                (5f, "SpendSecond"), (6f, "SpendSecond"), (7f, "SpendSecond"), (8f, "SpendSecond"), (9f, "SpendSecond"), (10f, "SpendSecond"))
+            .State("RewardAdsDiaOutro", 0.5f, false, (0.5f, "Destroy"));
 
         private static T One<T>(string name) where T : Component
         {

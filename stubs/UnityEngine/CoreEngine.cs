@@ -131,6 +131,7 @@ namespace UnityEngine
             Broadcast("Update");
             Coroutines.Step();
             Invokes.Step();
+            Animator.StepAll();
             Broadcast("LateUpdate");
             ProcessDestroys();
             Input.EndFrame();
@@ -217,6 +218,10 @@ namespace UnityEngine
             {
                 Camera.all.Add(cam);
             }
+            else if (c is Animator animator)
+            {
+                Animator.all.Add(animator);
+            }
         }
 
         private static void Untrack(Component c)
@@ -233,6 +238,10 @@ namespace UnityEngine
             else if (c is Camera cam)
             {
                 Camera.all.Remove(cam);
+            }
+            else if (c is Animator animator)
+            {
+                Animator.all.Remove(animator);
             }
         }
 
