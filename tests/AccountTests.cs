@@ -170,7 +170,7 @@ namespace Game.Tests
             RunMinute();
             Assert.True(CanvasOn(UrgentNotice.Instance));
             Assert.Equal("Double coins tonight", Inspector.Get<Text>(UrgentNotice.Instance, "textMessage").text);
-            UrgentNotice.Instance.Close();
+            Harness.Click(Btn("NoticeCloseBtn"));
             RunMinute();
             Assert.False(CanvasOn(UrgentNotice.Instance));
         }
@@ -227,12 +227,12 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
 
             HostSettings.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Confirm.Instance.OnClickConfirm();
+            Harness.Click(Btn("ConfirmBtn"));
             Harness.Run(0.5f);
             Assert.Equal("Gift", planet.Mail.GetComponentsInChildren<MailList>()[0].textTitle.text);
             Assert.Equal(2, Posts("getMailList"));
 
-            CommonError.Instance.OnClickConfirm();
+            Harness.Click(Btn("ErrorConfirmBtn"));
             Assert.True(ReloadedFrom(planet));
             Assert.Equal(1f, Time.timeScale);
         }
@@ -251,7 +251,7 @@ namespace Game.Tests
             Assert.Equal("Server maintenance", Inspector.Get<Text>(CommonError.Instance, "textMessage").text);
 
             GameServer.ServerState = string.Empty;
-            CommonError.Instance.OnClickConfirm();
+            Harness.Click(Btn("ErrorConfirmBtn"));
             Assert.True(Harness.RunUntil(Scenes.LobbyLoaded));
         }
 

@@ -319,6 +319,20 @@ namespace Game.Tests
             Harness.Run(0.5f);
             Assert.Equal(8, p.Tutorial.TutorialIndex);
             Assert.Equal(0, TankManager.Instance.Dia);
+            // The free roll wins the tank ticket; leaving the lottery opens the first tank's popup with the guide on its promotion button.
+            int before = Harness.Exceptions().Count;
+            foreach (LotterySlot slot in p.Lottery.lotterySlots.ToArray())
+            {
+                slot.GetComponent<Button>().OnPointerClick(null);
+            }
+            Harness.Run(3f);
+            AlertManager.Instance.MakeSureOtehrAlertOff();
+            Harness.Click(p.Lottery.transform.Find("BackBtn").GetComponent<Button>());
+            Harness.Click(p.Lottery.transform.Find("BackBtn").GetComponent<Button>());
+            Harness.Run(1f);
+            Assert.True(PopUpManager.Instance.IsPopupOn());
+            Assert.True(p.TutoObjs[8].activeInHierarchy);
+            BattleTests.NoNewExceptions(before);
 
             // At step 8 a tank ticket promotes the first tank when the save loads; step 9 (rank) plays.
             Harness.FreshStart();
@@ -326,8 +340,10 @@ namespace Game.Tests
             Save.PlayerData.ticketDatas.Find(t => t.ticketType == ItemType.Tank).ObtainCount = 1;
             Save.Save();
             Harness.Run(1f);
+            before = Harness.Exceptions().Count;
             p = Harness.Restart();
             Harness.Run(1f);
+            BattleTests.NoNewExceptions(before);
             Assert.Equal(1, Save.PlayerData.tankDatas[0].currentPromotionLevel);
             Assert.Equal(9, p.Tutorial.TutorialIndex);
             Assert.True(p.TutoObjs[9].activeInHierarchy);

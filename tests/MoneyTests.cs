@@ -340,7 +340,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Opens unopened slots in order until the roll is won; the picks made.</summary>
+        /// <summary>Taps unopened slots in order until the roll is won; the picks made.</summary>
         private static int PickUntilThreeMatch(LotteryManager lottery)
         {
             int picks = 0;
@@ -350,7 +350,7 @@ namespace Game.Tests
                 {
                     break;
                 }
-                lottery.OnClickLotterySlot(slot);
+                slot.GetComponent<Button>().OnPointerClick(null);
                 picks++;
             }
             Harness.Run(3f);

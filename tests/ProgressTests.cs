@@ -204,6 +204,7 @@ namespace Game.Tests
             TankManager.Instance.TankSlotList[1].EquipItem(PlayerDataSaveManager.Instance.subGunItems[0], true);
             PlayerDataSaveManager.Instance.Save();
             Harness.Run(1f);
+            int before = Harness.Exceptions().Count;
             Harness.Click(p.RankingBtn);
             Assert.True(Harness.RunUntil(() => RankingManager.Instance != null && RankingManager.Instance.IsLoadAll, 10f));
             Harness.Run(0.5f);
@@ -216,7 +217,7 @@ namespace Game.Tests
             int k = System.Array.FindIndex(rankers, d => d != rankers[0] && Slots(d, d.currentUsedTankIndex) != Slots(rankers[0], d.currentUsedTankIndex)
                 && d.tankDatas[d.currentUsedTankIndex].currentPromotionLevel != d.tankDatas[0].currentPromotionLevel);
             Assert.True(k > 0);
-            rows[k].OnClickRankList();
+            Harness.Click(rows[k].GetComponent<Button>());
             Harness.Run(1f);
             Assert.Equal(1, r.RankingViews.CurrentIndex);
             int tank = rankers[k].currentUsedTankIndex;
@@ -225,11 +226,13 @@ namespace Game.Tests
 
             Harness.Click(r.RankingBackBtn);
             Assert.Equal(0, r.RankingViews.CurrentIndex);
-            Inspector.Get<RankingView>(r.RankingList, "myRankList").OnClickRankList();
+            Harness.Click(Inspector.Get<RankingView>(r.RankingList, "myRankList").GetComponent<Button>());
             Harness.Run(1f);
             Assert.Equal(1, r.RankingViews.CurrentIndex);
             Assert.Equal("-1,0,-1", Shown(r, 0));
             Assert.Equal("3", Text(r.Profile.GetComponentsInChildren<TrophyList>()[1], "amountText"));
+            // The profile tank fires from the scene's bullet pools.
+            BattleTests.NoNewExceptions(before);
             Harness.Click(r.RankingBackBtn);
             Harness.Click(r.RankingBackBtn);
             Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "NewPlay0" && Scenes.LobbyLoaded(), 30f));

@@ -16,10 +16,14 @@ namespace Player
             SceneKit kit = new SceneKit();
             Init init = kit.Add<Init>("AlsaVo");
             kit.Add<Request>(init.gameObject);
-            Dialog<CommonError>(kit, init.transform);
-            Dialog<Confirm>(kit, init.transform);
+            CommonError error = Dialog<CommonError>(kit, init.transform);
+            DialogButton(kit, error, "ErrorConfirmBtn", error.OnClickConfirm);
+            Confirm confirm = Dialog<Confirm>(kit, init.transform);
+            DialogButton(kit, confirm, "ConfirmBtn", confirm.OnClickConfirm);
+            confirm.Set("btnCancel", DialogButton(kit, confirm, "CancelBtn", confirm.OnClickCancel).gameObject);
             Dialog<CommonLoading>(kit, init.transform);
-            Dialog<UrgentNotice>(kit, init.transform);
+            UrgentNotice notice = Dialog<UrgentNotice>(kit, init.transform);
+            DialogButton(kit, notice, "NoticeCloseBtn", notice.Close);
             kit.Add<Language>("AlsaVo.Language");
             kit.Add<Loading>("AlsaVo.Loading");
             kit.Wire();
@@ -31,6 +35,13 @@ namespace Player
             GameObject go = SceneKit.Obj(typeof(T).Name, parent);
             go.AddComponent<Canvas>();
             return kit.Add<T>(go);
+        }
+
+        private static Button DialogButton(SceneKit kit, Component dialog, string name, UnityEngine.Events.UnityAction onClick)
+        {
+            Button button = kit.Add<Button>(name, dialog.transform);
+            button.onClick.AddListener(onClick);
+            return button;
         }
 
         private static void BuildAsyncLoading()

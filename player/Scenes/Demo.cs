@@ -17,7 +17,11 @@ namespace Player
             AlsaVoDemo demo = kit.Add<AlsaVoDemo>("AlsaVoDemo");
             demo.gameObject.AddComponent<Canvas>();
             demo.config = GameData.DemoConfig;
-            demo.textIsTestUser = kit.Add<LocalTextComponent>("TestUser", demo.transform);
+            demo.textIsTestUser = SceneKit.Obj("TestUser", demo.transform).AddComponent<Text>().gameObject.AddComponent<LocalTextComponent>();
+            demo.textIsTestUser.selectedTagIndex = 0;
+            demo.textIsTestUser.selectedIdIndex = 0;
+            demo.textIsTestUser.selectedTagKey = "words";
+            demo.textIsTestUser.selectedIdKey = "testUser";
             demo.dropdownLanguage = kit.Add<Dropdown>("Language", demo.transform);
             demo.dropdownLanguage.captionText = kit.Add<Text>("Caption", demo.dropdownLanguage.transform);
             demo.dropdownLanguage.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("English"), new Dropdown.OptionData("Korean") };

@@ -275,6 +275,7 @@ namespace Player
             GameObject unableObj = SceneKit.Obj("BtnObj1", viewer.transform);
             PopUp.buyBtn = Kit.Add<Button>("BuyBtn", upgradeObj.transform);
             PopUp.promotionBtn = Kit.Add<Button>("PromotionBtn", popGo.transform);
+            PopUp.promotionBtn.gameObject.AddComponent<RectTransform>();
             PopUp.popUpView = viewer;
             viewer.ticketImgs = new[] { SceneKit.Obj("TicketImg", viewer.transform).AddComponent<Image>() };
             viewer.attributeViewer = rows;

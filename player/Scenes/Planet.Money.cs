@@ -141,6 +141,7 @@ namespace Player
             {
                 LotterySlot slot = Kit.Add<LotterySlot>("LotterySlot" + i, slots);
                 slot.itemImgs = Images(slot.transform, 2);
+                Kit.Add<Button>(slot.gameObject).onClick.AddListener(() => Lottery.OnClickLotterySlot(slot));
             }
             Lottery.opendLotterySprites = Sprites(12);
             Lottery.Set("canvas", canvas).Set("ticketViews", tickets)

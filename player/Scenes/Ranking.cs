@@ -61,9 +61,17 @@ namespace Player
             RankingViews.Set("nickNamePanel", Kit.Add<NickNamePanel>("TitleName", RankingViews.transform));
             RankingViewFirstPanel first = Kit.Add<RankingViewFirstPanel>("RankingPanel", RankingViews.transform);
             RankingList = Kit.Add<RankListGroup>("RankListGroup", first.transform);
-            GameObject row = Engine.Prefab("RankingView", go => Kit.Add<RankingView>(go).Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", go.transform)));
+            // Each row, and the player's own, is a button that opens that ranker's profile.
+            GameObject row = Engine.Prefab("RankingView", go =>
+            {
+                SavedClick click = go.AddComponent<SavedClick>();
+                click.button = go.AddComponent<Button>();
+                click.target = Kit.Add<RankingView>(go).Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", go.transform));
+                click.method = nameof(RankingView.OnClickRankList);
+            });
             RankingView mine = Kit.Add<RankingView>("MyRankingView", first.transform);
             mine.Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", mine.transform));
+            Kit.Add<Button>(mine.gameObject).onClick.AddListener(mine.OnClickRankList);
             RankingList.Set("rankListPrefab", row.GetComponent<RankingView>()).Set("rankListRoot", SceneKit.Obj("Rows", RankingList.transform).transform)
                 .Set("myRankList", mine);
             first.Set("rankingListPanel", RankingList);
@@ -106,10 +114,13 @@ namespace Player
             return profile;
         }
 
-        /// <summary>The pool the slots take their weapons from.</summary>
+        /// <summary>The pool the slots take their weapons from, and the bullet and effect pools the profile tank's weapons fire from.</summary>
         private void BuildItemPool()
         {
             NewObjectPoolManager pools = Kit.Share(Kit.Add<NewObjectPoolManager>("NewObjectPoolManager", Managers));
+            pools.Set("bulletPoolGroup", Group<BulletPoolGroup, BulletPool, BaseBullet>(pools.transform, "Bullets", Prefabs.Bullets))
+                .Set("effectPoolGroup", Group<EffectPoolGroup, EffectPool, EffectController>(pools.transform, "Effects", Prefabs.Effects));
+            Prefabs.ArmWeapons();
             Kit.Share(Kit.Add<EquipableItemManager>("EquipableItemManager", Managers));
             GameObject prefab = Engine.Prefab("EquipableItem", go =>
             {
