@@ -22,13 +22,13 @@ public abstract class BaseOnOffControl : MonoBehaviour
     {
         get
         {
-            // The PlayerPrefs key is the hash of saveKey, not saveKey itself; a missing key reads
+            // The PlayerPrefs key is saveKey itself, the same in every process; a missing key reads
             // as on (default 1).
-            return PlayerPrefs.GetInt(saveKey.GetHashCode().ToString(), 1) == 1;
+            return PlayerPrefs.GetInt(saveKey, 1) == 1;
         }
         set
         {
-            PlayerPrefs.SetInt(saveKey.GetHashCode().ToString(), value ? 1 : 0);
+            PlayerPrefs.SetInt(saveKey, value ? 1 : 0);
         }
     }
 

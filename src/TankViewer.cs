@@ -54,9 +54,14 @@ public class TankViewer : MonoBehaviour
 
         foreach (ObtainSlotData slotData in currentTankData.slotDatas)
         {
-            if (slotData.itemData == null) continue;
-
             TankSlot slot = currentTankSlotGroup.GetTankSlotByIndex(slotData.slotIndex);
+            // An empty slot shows empty: the previous profile's item goes back to its pool.
+            if (slotData.itemData == null)
+            {
+                if (slot != null && slot.item != null) slot.UnEquipItem();
+                continue;
+            }
+
             // A missing slot or type mismatch ends the whole coroutine; later slots are left as
             // they were and ShowTankAttack is not called.
             if (slot == null) yield break;

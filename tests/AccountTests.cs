@@ -61,6 +61,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RewardDiasFromTheServerAreAddedAtTheNextLoadOnce()
+        {
+            Harness.FreshStart();
+            TankManager.Instance.Dia = 10;
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            GameServer.AddRewardDia(Init.LocalUserId, 50);
+            Harness.Restart();
+            Harness.Run(1f);
+            Assert.Equal(60, TankManager.Instance.Dia);
+            Assert.True(AlertManager.Instance.IsAnyAlertOn);
+            Harness.Restart();
+            Harness.Run(1f);
+            Assert.Equal(60, TankManager.Instance.Dia);
+        }
+
+        [Fact]
         public void LanguageChosenInSettingsIsSavedOnTheServerAndReloads()
         {
             Planet planet = Harness.FreshStart();

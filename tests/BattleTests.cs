@@ -103,12 +103,12 @@ namespace Game.Tests
             Assert.Equal(14f, planet.MainCamera.orthographicSize);
             Assert.NotNull(Body.GetComponent<Rigidbody2D>());
             Assert.False(Inspector.Get<StartInGameAnimation>(planet.Hud, "startAnim").gameObject.activeSelf);
+            Assert.Equal("0 / 100", Inspector.Get<Text>(planet.Hud, "clearCountText").text);
             Harness.Run(2f);
             Assert.True(planet.InGameCanvas.GetComponent<Canvas>().enabled);
             Assert.False(planet.MainCanvas.GetComponent<Canvas>().enabled);
             Assert.NotEmpty(planet.Spawner.ingameEnemies);
             Assert.Equal("WAVE : 1", Inspector.Get<Text>(Inspector.Get<WaveView>(planet.Hud, "waveView"), "animWaveViewText").text);
-            Assert.Equal("0 / 100", Inspector.Get<Text>(planet.Hud, "clearCountText").text);
             Assert.Equal(1f, Inspector.Get<Image>(planet.Hud, "hpGageImg").fillAmount);
             NoNewExceptions(before);
         }

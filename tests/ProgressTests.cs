@@ -205,6 +205,8 @@ namespace Game.Tests
             PlayerDataSaveManager.Instance.Save();
             Harness.Run(1f);
             int before = Harness.Exceptions().Count;
+            // The rivals are drawn at random: a fixed draw gives the rankers the checks below need.
+            UnityEngine.Random.InitState(3);
             Harness.Click(p.RankingBtn);
             Assert.True(Harness.RunUntil(() => RankingManager.Instance != null && RankingManager.Instance.IsLoadAll, 10f));
             Harness.Run(0.5f);
@@ -224,6 +226,12 @@ namespace Game.Tests
             Assert.Equal(Slots(rankers[k], tank), Shown(r, tank));
             Assert.Equal("tank" + tank + "_" + rankers[k].tankDatas[tank].currentPromotionLevel, Inspector.Get<SpriteRenderer>(r.ProfileTank, "tankSr").sprite.name);
 
+            Harness.Click(r.RankingBackBtn);
+            // After a ranker on the first tank with a weapon where the player has none, the own profile shows that slot empty.
+            int m = System.Array.FindIndex(rankers, d => d.currentUsedTankIndex == 0 && (d.slotDatas[0].weaponIndex[0] != -1 || d.slotDatas[0].weaponIndex[2] != -1));
+            Assert.True(m >= 0);
+            Harness.Click(rows[m].GetComponent<Button>());
+            Harness.Run(1f);
             Harness.Click(r.RankingBackBtn);
             Assert.Equal(0, r.RankingViews.CurrentIndex);
             Harness.Click(Inspector.Get<RankingView>(r.RankingList, "myRankList").GetComponent<Button>());

@@ -75,6 +75,9 @@ namespace Game.Tests
             Assert.True(JoyStickControl.IsFix);
             Assert.False(DamageUiManager.Instance.IsNeedToShowDamageNumber);
             Assert.True(DamageUiManager.Instance.IsNeedToShowDamageEffect);
+            // Kept under its own key, the same in every process (a string's hash code is not), so a new start of the program finds it.
+            Assert.Equal(0, PlayerPrefs.GetInt("ShowDmgUI", 1));
+            Assert.False(PlayerPrefs.HasKey("ShowDmgUI".GetHashCode().ToString()));
 
             Harness.Restart();
             Assert.True(TapToStart().mute);

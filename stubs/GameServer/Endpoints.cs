@@ -145,6 +145,8 @@ namespace GameBackend
             if (user.PendingRewardDia > 0)
             {
                 save["reward_dia"] = (save.Value<int?>("reward_dia") ?? 0) + user.PendingRewardDia;
+                // The server adds the reward to the save's dias, once; the client only shows it.
+                save["dia"] = (save.Value<int?>("dia") ?? 0) + user.PendingRewardDia;
                 user.PendingRewardDia = 0;
                 Persist();
             }
