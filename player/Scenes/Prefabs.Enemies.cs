@@ -172,7 +172,7 @@ namespace Player
             made.move_speed = made.firstMoveSpeed = speed;
             made.isThroughable = through;
             made.isLookAtTargetAutomatically = speed > 0f;
-            return made.Set("lifeTime", lifeTime).Set("sr", go.AddComponent<SpriteRenderer>()).Set("colliderItsef", Trigger(go, size, size));
+            return made.Set("lifeTime", lifeTime).Set("sr", go.AddComponent<SpriteRenderer>()).Set("colliderItsef", Trigger(go, size, size)).Set("transform", go.transform);
         }
     }
 }
