@@ -83,6 +83,7 @@ namespace Game.Tests
             Planet planet = Harness.FreshStart();
             Assert.Equal("Korean", User.language);
             Assert.True(planet.MainCanvas.Find("KoreanOnly").gameObject.activeSelf);
+            Assert.Equal("설정", SettingManager.Instance.transform.Find("SettingsTitle").GetComponent<Text>().text);
 
             Harness.Click(Btn("LanguageEnglish"));
             Assert.True(ReloadedFrom(planet));
@@ -92,6 +93,17 @@ namespace Game.Tests
             Assert.Equal(2, Loads("AlsaVoLogo"));
             Assert.False(Scenes.CurrentPlanet.MainCanvas.Find("KoreanOnly").gameObject.activeSelf);
             Assert.Equal("Settings", SettingManager.Instance.transform.Find("SettingsTitle").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void AJapanesePhoneBootsInJapaneseAndAsksAName()
+        {
+            Harness.FreshStart(SystemLanguage.Japanese);
+            Assert.Equal("Japanese", User.language);
+            Assert.Empty(Harness.Exceptions());
+            Assert.Equal("設定", SettingManager.Instance.transform.Find("SettingsTitle").GetComponent<Text>().text);
+            EnterName("Tanker", "callBackBtn");
+            Assert.Equal("Tanker", PlayerDataSaveManager.Instance.PlayerData.nickName);
         }
 
         [Fact]
@@ -144,9 +156,9 @@ namespace Game.Tests
             PlayerPrefs.SetInt("USER_GPGS_LOGIN_AGREE", 0);
             Harness.Restart();
             EnterName("taken", "callBackBtn");
-            Assert.Contains("This name is already taken.", NameAlertMessage());
+            Assert.Contains(Language.Instance.Get("changeName", "usedName"), NameAlertMessage());
             EnterName("   ", "callBackBtn");
-            Assert.Contains("This name cannot be used.", NameAlertMessage());
+            Assert.Contains(Language.Instance.Get("changeName", "invalidName"), NameAlertMessage());
             EnterName("Rookie", "callBackBtn");
             Assert.Equal("Rookie", PlayerDataSaveManager.Instance.PlayerData.nickName);
 
@@ -200,7 +212,7 @@ namespace Game.Tests
             PlayerDataSaveManager.Instance.NewSaveRoulette(5, false, 0, 0);
             Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "Reload", 3f));
             Harness.Run(0.1f);
-            Assert.Equal("Please restart the game.", Inspector.Get<Text>(UnityEngine.Object.FindObjectOfType<ReloadText>(), "guideText").text);
+            Assert.Equal(Language.Instance.Get("ConstValue", "reloadPlease"), Inspector.Get<Text>(UnityEngine.Object.FindObjectOfType<ReloadText>(), "guideText").text);
 
             GameServer.ForceReload = false;
             Harness.Click(Btn("ReloadButton"));

@@ -20,12 +20,13 @@ namespace Game.Tests
     {
         private static readonly List<KeyValuePair<FieldInfo, object>> statics = Snapshot();
 
-        /// <summary>A new device and a new server, then the boot up to the loaded lobby.</summary>
-        public static Planet FreshStart()
+        /// <summary>A new device (in the given language) and a new server, then the boot up to the loaded lobby.</summary>
+        public static Planet FreshStart(SystemLanguage language = SystemLanguage.Korean)
         {
             Reset();
             string device = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             HostSettings.Reset();
+            HostSettings.systemLanguage = language;
             HostSettings.persistentDataPath = Path.Combine(device, "persistent");
             GameServer.DataPath = Path.Combine(device, "server");
             GameServer.ResetState();

@@ -271,8 +271,8 @@ namespace Game.Tests
             Harness.Click(p.AutoSetButton);
             Harness.Run(0.2f);
             Assert.Equal(3, p.Tutorial.TutorialIndex);
-            Assert.Equal("Cannon", Mounted(0));
-            Assert.Equal("Machine Gun", Mounted(1));
+            Assert.Equal(Cannon.itemName, Mounted(0));
+            Assert.Equal(MachineGun.itemName, Mounted(1));
             Assert.True(p.TutoObjs[3].activeInHierarchy);
             Assert.False(p.TutoObjs[2].activeSelf);
 
@@ -365,8 +365,8 @@ namespace Game.Tests
             Assert.Null(Mounted(0));
             Drag(p, Cannon, Slot(0).transform.position);
             Drag(p, MachineGun, Slot(1).transform.position);
-            Assert.Equal("Cannon", Mounted(0));
-            Assert.Equal("Machine Gun", Mounted(1));
+            Assert.Equal(Cannon.itemName, Mounted(0));
+            Assert.Equal(MachineGun.itemName, Mounted(1));
             Assert.Equal(new[] { 0, 0, -1 }, Saved());
             Assert.False(back.enabled);
             Assert.False(Btn(p, Cannon).IsDraggable);
@@ -380,7 +380,7 @@ namespace Game.Tests
             Assert.True(Btn(p, MachineGun).IsDraggable);
             Harness.Restart();
             Harness.Run(1f);
-            Assert.Equal("Cannon", Mounted(0));
+            Assert.Equal(Cannon.itemName, Mounted(0));
             Assert.Null(Mounted(1));
             Assert.Equal(1, Cannon.UsingAmount);
         }
@@ -412,7 +412,7 @@ namespace Game.Tests
             Assert.Equal(Save.mainGunItems[1].itemName, Mounted(0));
 
             Harness.Click(p.AutoSetButton);
-            Assert.Equal("Machine Gun", Mounted(1));
+            Assert.Equal(MachineGun.itemName, Mounted(1));
             Assert.Equal(Save.mainGunItems[1].itemName, Mounted(0));
             Harness.Click(p.Buttons.trashBtn.btn);
             Assert.True(TankManager.Instance.TankSlotList.All(s => s.item == null));
@@ -430,7 +430,7 @@ namespace Game.Tests
             ClickWeapon(p, Cannon);
             Viewer v = p.PopUp.popUpView;
             Assert.True(p.PopUp.IsPopupOn());
-            Assert.Equal("Cannon", v.titleViewer.text);
+            Assert.Equal(Cannon.itemName, v.titleViewer.text);
             Assert.Equal(string.Format(ConstValue.levelFormat, 0, 20), v.levelViewer.text);
             Assert.StartsWith("100", v.btnPriceText.text);
             Assert.Equal("0", v.ticketViewer.text);

@@ -90,7 +90,7 @@ namespace Game.Tests
             Assert.Contains("BtnUp", p.GameOver.GetComponent<Animator>().Triggers);
             Assert.StartsWith("600", Text(p.GameOver, "scoreText"));
             Assert.StartsWith("600", Text(p.GameOver, "prevBestText"));
-            Assert.Equal("6 zombies and 1 bosses killed", Text(p.GameOver, "topRateText"));
+            Assert.Equal(string.Format(ConstValue.normalAndBossZombieKillCountFormat, 6, 1), Text(p.GameOver, "topRateText"));
             double coins = CoinCalculator.Instance.GetCoinFromThisGame();
             Assert.True(coins >= 500);
             Assert.Equal(coins.ToStringInt(), Text(p.GameOver, "coinFromThisGameText"));
