@@ -311,37 +311,29 @@ namespace Game.Tests
             Assert.Equal("Test user", Language.Instance.Get("words", "testUser"));
         }
 
-        /// <summary>A joystick on an overlay canvas (background 200 wide at screen point 300,300) driving both example players.</summary>
+        /// <summary>The player's joystick example scene: the joystick of the kind (background 200 wide at screen point 300,300) and the players it drives.</summary>
         private static T JoystickWithPlayers<T>(out Player2DExample player2D, out Player3DExample player3D) where T : Joystick
         {
-            T joystick = null;
-            Player2DExample p2 = null;
-            Player3DExample p3 = null;
-            Engine.Build(() =>
-            {
-                GameObject canvas = new GameObject("Canvas");
-                canvas.AddComponent<Canvas>();
-                joystick = new GameObject("Joystick").AddComponent<T>();
-                joystick.transform.SetParent(canvas.transform, false);
-                joystick.background = new GameObject("Background").AddComponent<RectTransform>();
-                joystick.background.SetParent(joystick.transform, false);
-                joystick.background.sizeDelta = new Vector2(200f, 200f);
-                joystick.background.position = new Vector3(300f, 300f, 0f);
-                joystick.handle = new GameObject("Handle").AddComponent<RectTransform>();
-                joystick.handle.SetParent(joystick.background, false);
-                p2 = new GameObject("Player2D").AddComponent<Player2DExample>();
-                p2.joystick = joystick;
-                p3 = new GameObject("Player3D").AddComponent<Player3DExample>();
-                p3.joystick = joystick;
-            });
-            player2D = p2;
-            player3D = p3;
-            return joystick;
+            SceneManager.LoadSceneNow(Scenes.JoystickExample);
+            int i = System.Array.FindIndex(Scenes.Joysticks, j => j is T);
+            player2D = Scenes.Players2D[i];
+            player3D = Scenes.Players3D[i];
+            return (T)Scenes.Joysticks[i];
         }
 
         private static UnityEngine.EventSystems.PointerEventData Pointer(float x, float y)
         {
             return new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(x, y) };
+        }
+
+        [Fact]
+        public void ThePlayerStartsWithTheDemoTheBundleDownloaderOrTheJoystickExample()
+        {
+            Harness.FreshStart();
+            Assert.Equal(0, Scenes.RunExample(Scenes.JoystickExample));
+            Assert.Equal(0, Scenes.RunExample(Scenes.AssetBundle));
+            Assert.Equal(0, Scenes.RunExample("AlsaVoDemo"));
+            Assert.Equal(1, Scenes.RunExample("NoSuchScene"));
         }
 
         [Fact]

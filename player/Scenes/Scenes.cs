@@ -25,6 +25,7 @@ namespace Player
             { "Play", BuildPlay },
             { "AlsaVoDemo", BuildDemo },
             { "Ranking", BuildRanking },
+            { JoystickExample, BuildJoystickExample },
         };
         private static bool installed;
 
