@@ -219,6 +219,13 @@ namespace Game.Tests
             int k = System.Array.FindIndex(rankers, d => d != rankers[0] && Slots(d, d.currentUsedTankIndex) != Slots(rankers[0], d.currentUsedTankIndex)
                 && d.tankDatas[d.currentUsedTankIndex].currentPromotionLevel != d.tankDatas[0].currentPromotionLevel);
             Assert.True(k > 0);
+            // Each ranker's tank fires its weapons from the scene's pools for a while.
+            foreach (RankingView row in rows)
+            {
+                Harness.Click(row.GetComponent<Button>());
+                Harness.Run(2f);
+                Harness.Click(r.RankingBackBtn);
+            }
             Harness.Click(rows[k].GetComponent<Button>());
             Harness.Run(1f);
             Assert.Equal(1, r.RankingViews.CurrentIndex);
@@ -239,7 +246,6 @@ namespace Game.Tests
             Assert.Equal(1, r.RankingViews.CurrentIndex);
             Assert.Equal("-1,0,-1", Shown(r, 0));
             Assert.Equal("3", Text(r.Profile.GetComponentsInChildren<TrophyList>()[1], "amountText"));
-            // The profile tank fires from the scene's bullet pools.
             BattleTests.NoNewExceptions(before);
             Harness.Click(r.RankingBackBtn);
             Harness.Click(r.RankingBackBtn);

@@ -120,6 +120,7 @@ namespace Player
             NewObjectPoolManager pools = Kit.Share(Kit.Add<NewObjectPoolManager>("NewObjectPoolManager", Managers));
             pools.Set("bulletPoolGroup", Group<BulletPoolGroup, BulletPool, BaseBullet>(pools.transform, "Bullets", Prefabs.Bullets))
                 .Set("effectPoolGroup", Group<EffectPoolGroup, EffectPool, EffectController>(pools.transform, "Effects", Prefabs.Effects));
+            Kit.Share(Kit.Add<DamageUiManager>("DamageUiManager", Managers));
             Prefabs.ArmWeapons();
             Kit.Share(Kit.Add<EquipableItemManager>("EquipableItemManager", Managers));
             GameObject prefab = Engine.Prefab("EquipableItem", go =>
