@@ -231,7 +231,7 @@ namespace UnityEngine
                         if (time > from && time <= to)
                         {
                             Engine.AnimationEvent(gameObject, method);
-                            // An event that changed the state, or turned the object off, ends this clip's step.
+                            // An event that changed the state, or turned the object off, ends the animator's step for this frame.
                             if (isDestroyed || !isActiveAndEnabled || !layers.TryGetValue(clip.layer, out Playing now) || now != playing)
                             {
                                 return;
