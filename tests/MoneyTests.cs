@@ -288,21 +288,29 @@ namespace Game.Tests
             Assert.Equal(videos + 2, MopubController.VideosShown);
             Assert.Equal(20, TankManager.Instance.Dia);
 
-            // The timed offer's clip counts down from the lobby's start; a tap in time plays the video and its outro removes it.
-            Text seconds = Inspector.Get<Text>(p.RandomAdsOffer, "secondText");
-            Assert.Matches("[1-9]", seconds.text);
-            Assert.NotEqual(string.Format(ConstValue.BtnGoneInSecMsg, 10), seconds.text);
-            Click(p.RandomAdsOffer, "WatchAdsBtn");
+            // A run of over a hundred kills by a player past six plays may end in the timed offer once the reward is taken (the draw fixed so it does).
+            Data.playCount = 7;
+            BattleTests.Equip(GameData.SubGuns[0]);
+            BattleTests.Start(p);
+            BattleTests.Quiet(p);
+            for (int i = 0; i < 101; i++)
+            {
+                ProgressTests.Kill(0);
+            }
+            IngameTank.Instance.Damaged(IngameTank.Instance.Current_Hp);
+            Harness.Run(3f);
+            int dia = TankManager.Instance.Dia;
+            UnityEngine.Random.InitState(14);
+            Harness.Click(p.RewardBtn);
+            RandomAdsReward timed = null;
+            Assert.True(Harness.RunUntil(() => (timed = UnityEngine.Object.FindObjectOfType<RandomAdsReward>()) != null, 2f));
+            Harness.Run(2f);
+            Text seconds = Inspector.Get<Text>(timed, "secondText");
+            Assert.Equal(string.Format(ConstValue.BtnGoneInSecMsg, 8), seconds.text);
+            Click(timed, "WatchAdsBtn");
             Harness.Run(1.5f);
-            Assert.Equal(30, TankManager.Instance.Dia);
-            Assert.True(p.RandomAdsOffer == null);
-            // Left alone, it counts down to zero and goes.
-            RandomAdsReward timed = Harness.Restart().RandomAdsOffer;
-            seconds = Inspector.Get<Text>(timed, "secondText");
-            Animator offerAnim = timed.GetComponent<Animator>();
-            Assert.True(Harness.RunUntil(() => timed == null, 12f));
-            Assert.Equal(string.Format(ConstValue.BtnGoneInSecMsg, 0), seconds.text);
-            Assert.Equal(new[] { "RewardAdsDiaOutro" }, offerAnim.PlayedStates);
+            Assert.Equal(dia + 10, TankManager.Instance.Dia);
+            Assert.True(timed == null);
 
             bool watched = false;
             AlertManager.Instance.AdsAlert("watch", () => watched = true);

@@ -48,7 +48,7 @@ namespace Game.Tests
         }
 
         /// <summary>An enemy killed by a hit: it posts its death and pays its coins.</summary>
-        private static void Kill(double coins)
+        internal static void Kill(double coins)
         {
             IngameEnemy zombie = new GameObject("Zombie").AddComponent<IngameEnemy>();
             zombie.Set("rewardCoin", coins);

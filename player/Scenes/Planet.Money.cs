@@ -15,7 +15,6 @@ namespace Player
         public LotteryManager Lottery;
         public SlotMachineManager Roulette;
         public GetDiaWithAds DiaAdsOffer;
-        public RandomAdsReward RandomAdsOffer;
 
         partial void BuildMoney()
         {
@@ -28,9 +27,6 @@ namespace Player
             DiaAdsOffer = Kit.Add<GetDiaWithAds>("GetDiaWithAds", MainCanvas);
             DiaAdsOffer.Set("canvas", DiaAdsOffer.gameObject.AddComponent<Canvas>());
             ClickTo(DiaAdsOffer.transform, "GetDiaBtn", DiaAdsOffer.OnClickGetDia);
-            RandomAdsOffer = Kit.Add<RandomAdsReward>("RandomAdsReward", MainCanvas);
-            RandomAdsOffer.Set("anim", SceneKit.Animate(RandomAdsOffer.gameObject, Prefabs.RandomAdsClips));
-            ClickTo(RandomAdsOffer.transform, "WatchAdsBtn", RandomAdsOffer.OnClickWatchAds);
             BuildMoneyAlerts();
             BuildLottery();
             BuildRoulette();

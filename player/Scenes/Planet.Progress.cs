@@ -44,7 +44,18 @@ namespace Player
             RewardBtn.onClick.AddListener(GameOver.OnClickNormalRewardBtn);
             PlayAgainBtn = Kit.Add<Button>("PlayBtn", panel);
             PlayAgainBtn.onClick.AddListener(GameOver.OnClickPlayBtn);
-            GameObject rewardPanel = Engine.Prefab("RewardDiaPanel", go => Kit.Add<RandomAdsReward>(go).Set("anim", SceneKit.Animate(go, Prefabs.RandomAdsClips)));
+            // The timed ad offer: its watch and quit buttons are onClick entries saved in the prefab.
+            GameObject rewardPanel = Engine.Prefab("RewardDiaPanel", go =>
+            {
+                RandomAdsReward offer = Kit.Add<RandomAdsReward>(go).Set("anim", SceneKit.Animate(go, Prefabs.RandomAdsClips));
+                foreach (string handler in new[] { nameof(RandomAdsReward.OnClickWatchAds), nameof(RandomAdsReward.OnClickQuit) })
+                {
+                    SavedClick click = SceneKit.Obj(handler.Substring("OnClick".Length) + "Btn", go.transform).AddComponent<SavedClick>();
+                    click.button = click.gameObject.AddComponent<Button>();
+                    click.target = offer;
+                    click.method = handler;
+                }
+            });
             RuntimeAnimatorController gameOverClips = new RuntimeAnimatorController().State("Idle", 1f, true)
                 .State("GameOverIntro", 1f, false, (0.2f, "PlayPopUpAs"), (0.5f, "PlayFallAs"), (1f, "UpdateNewBestScore"))
                 .State("BtnUp", 0.5f, false, (0.5f, "SetAnimActiveFalse")).Transition("BtnUp", true, "BtnUp");
