@@ -264,7 +264,9 @@ namespace Game.Tests
             string served = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.StaticDataRoot, "6", "Config", "1.json"));
             Assert.Equal(served, demo.textConfig.text);
             Assert.Equal(4000f, demo.config.monsters[1].hpByLevel[2]);
-            Assert.Equal(Language.Instance.Get("words", "testUser"), demo.textIsTestUser.LinkedText.text);
+            // Not a tester: the line shows no tester wording, and the scene logs no error.
+            Assert.Equal(Language.Instance.Get("words", "normalUser"), demo.textIsTestUser.LinkedText.text);
+            Assert.DoesNotContain(Debug.Entries, e => e.type == LogType.Error);
             Assert.Equal("duo_user_id : " + User.duoUserId + " / " + User.data.nickname, demo.textDuoUserId.text);
             Assert.Equal(User.data.google_play_game_uid != null, demo.toggleSyncGooglePlayGame.isOn);
             if (demo.toggleSyncGooglePlayGame.isOn)

@@ -21,7 +21,7 @@ namespace Player
             demo.textIsTestUser.selectedTagIndex = 0;
             demo.textIsTestUser.selectedIdIndex = 0;
             demo.textIsTestUser.selectedTagKey = "words";
-            demo.textIsTestUser.selectedIdKey = "testUser";
+            demo.textIsTestUser.selectedIdKey = "normalUser";
             demo.dropdownLanguage = kit.Add<Dropdown>("Language", demo.transform);
             demo.dropdownLanguage.captionText = kit.Add<Text>("Caption", demo.dropdownLanguage.transform);
             demo.dropdownLanguage.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("English"), new Dropdown.OptionData("Korean") };
