@@ -419,6 +419,14 @@ namespace Game.Tests
             Assert.Equal(new[] { -1, -1, -1 }, Saved());
             Harness.Click(p.AutoSetButton);
             Assert.Equal(new[] { 1, 0, -1 }, Saved());
+            // With the other tank saved, a restart shows only that tank's slot group.
+            Drag(p, Save.tankAsItems[1], TankManager.Instance.transform.position);
+            Save.Save();
+            Harness.Run(1f);
+            Harness.Restart();
+            Harness.Run(1f);
+            PelranoScripts.Tank.TankSlotGroup[] groups = Inspector.Get<PelranoScripts.Tank.TankSlotGroup[]>(TankManager.Instance, "slotGroups");
+            Assert.Equal(new[] { 1 }, Enumerable.Range(0, groups.Length).Where(i => groups[i].gameObject.activeSelf));
         }
 
         // ---- job 11: item popup ----

@@ -38,7 +38,7 @@ namespace Player
             TankSlotGroup[] groups = new TankSlotGroup[GameData.Tanks.Count];
             for (int t = 0; t < groups.Length; t++)
             {
-                groups[t] = SlotGroup(GameData.Tanks[t], controlling.transform, t == 0);
+                groups[t] = SlotGroup(GameData.Tanks[t], controlling.transform, false);
             }
             TankBodySlot bodySlot = Kit.Add<TankBodySlot>("BodySlot", controlling.transform);
             Guide(bodySlot, 1f);
