@@ -227,10 +227,11 @@ namespace Game.Tests
             Assert.Equal(5 * Stage(0).base_hp, box.Current_Hp);
             Harness.Run(1.2f);
             box.Damaged(1e6);
-            Assert.Contains(Object.FindObjectsOfType<IngameItem>(), item => item.transform.position == box.transform.position);
+            IngameItem dropped = Assert.Single(Object.FindObjectsOfType<IngameItem>(), item => item.transform.position == box.transform.position);
 
             DataIngameItem power = GameData.IngameItems[0];
-            Pools.GetIngameItemByIndex(0).Init(Tank.transform.position);
+            IngameItem taken = Pools.GetIngameItemByIndex(0);
+            taken.Init(Tank.transform.position);
             Harness.Run(0.1f);
             Assert.Equal(1f + power.value * 0.01f, Tank.PowerUpRate, 3);
             BuffList icon = Assert.Single(BuffView.Instance.GetComponentsInChildren<BuffList>());
@@ -240,6 +241,9 @@ namespace Game.Tests
             Harness.Run(1f);
             Assert.Equal(1f, Tank.PowerUpRate);
             Assert.Empty(BuffView.Instance.GetComponentsInChildren<BuffList>());
+            // The taken pickup and the one left to expire are back in their pools.
+            Assert.False(taken.gameObject.activeSelf);
+            Assert.False(dropped.gameObject.activeSelf);
             // The bomb kills every enemy, the heal gives back a share of the tank's HP, the dia adds to the reward.
             IngameEnemy doomed = Enemy(0, new Vector3(-3f, 6f, 0f));
             Body.Damaged(100);

@@ -50,9 +50,9 @@ namespace Player
             return Make("Pickup" + index, (go, kit) =>
             {
                 Trigger(go, 0.6f, 0.6f);
-                // Picking it up plays the triggered clip, which ends by showing what the pickup gave.
+                // Picking it up plays the triggered clip, which ends by showing what the pickup gave; it and the expiry clip end by returning it to its pool.
                 kit.Add<T>(go).Set("anim", SceneKit.Animate(go, new RuntimeAnimatorController().State("IngameItemIdle", 1f, true)
-                    .State("Destory", 0.5f, false).State("Triggered", 0.5f, false, (0.5f, "OnEffect")))).data = GameData.IngameItems[index];
+                    .State("Destory", 0.5f, false, (0.5f, "Push")).State("Triggered", 0.5f, false, (0.5f, "OnEffect"), (0.5f, "Push")))).data = GameData.IngameItems[index];
             }).GetComponent<IngameItem>();
         }
 
