@@ -152,10 +152,14 @@ namespace Game.Tests
             NoNewExceptions(before);
         }
 
-        /// <summary>Stops the spawner and the weapons, so only what a test places is in play.</summary>
+        /// <summary>Stops the spawner and the weapons and clears the enemies already out (as a run's end does), so only what a test places is in play.</summary>
         internal static void Quiet(Planet planet)
         {
             planet.Spawner.StopWave();
+            foreach (IngameEnemy enemy in Object.FindObjectsOfType<IngameEnemy>())
+            {
+                enemy.GameEnd();
+            }
             foreach (EquipableItem item in Tank.GetComponentsInChildren<EquipableItem>())
             {
                 item.StopAttack();
