@@ -180,7 +180,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb && !mb.isDestroyed)
                 {
-                    // A method whose one parameter is a float gets the event's float, 0 unless the clip sets one.
+                    // A method whose one parameter is a float gets the event's float, which these clips leave at 0, as Unity does.
                     bool takesFloat = args.Length == 0 && FindMethod(mb.GetType(), method, 0) == null
                         && FindMethod(mb.GetType(), method, 1)?.GetParameters()[0].ParameterType == typeof(float);
                     SendMessage(mb, method, takesFloat ? new object[] { 0f } : args);
