@@ -93,10 +93,7 @@ namespace Player
         private T PriceButton<T>(GoodsBtnInShop owner, string name) where T : BtnPriceView
         {
             T view = Kit.Add<T>(name, owner.transform);
-            SavedClick click = view.gameObject.AddComponent<SavedClick>();
-            click.button = view.gameObject.AddComponent<Button>();
-            click.target = owner;
-            click.method = nameof(ItemBtnInShop.OnClickBtnInShop);
+            SavedClick.Join(view.gameObject, owner, nameof(ItemBtnInShop.OnClickBtnInShop));
             return view;
         }
 
@@ -203,6 +200,15 @@ namespace Player
         public Button button;
         public MonoBehaviour target;
         public string method;
+
+        /// <summary>Makes the object a button whose saved entry runs the target's method.</summary>
+        public static void Join(GameObject go, MonoBehaviour target, string method)
+        {
+            SavedClick click = go.AddComponent<SavedClick>();
+            click.button = go.AddComponent<Button>();
+            click.target = target;
+            click.method = method;
+        }
 
         private void Awake()
         {

@@ -50,10 +50,7 @@ namespace Player
                 RandomAdsReward offer = Kit.Add<RandomAdsReward>(go).Set("anim", SceneKit.Animate(go, Prefabs.RandomAdsClips));
                 foreach (string handler in new[] { nameof(RandomAdsReward.OnClickWatchAds), nameof(RandomAdsReward.OnClickQuit) })
                 {
-                    SavedClick click = SceneKit.Obj(handler.Substring("OnClick".Length) + "Btn", go.transform).AddComponent<SavedClick>();
-                    click.button = click.gameObject.AddComponent<Button>();
-                    click.target = offer;
-                    click.method = handler;
+                    SavedClick.Join(SceneKit.Obj(handler.Substring("OnClick".Length) + "Btn", go.transform), offer, handler);
                 }
             });
             RuntimeAnimatorController gameOverClips = new RuntimeAnimatorController().State("Idle", 1f, true)

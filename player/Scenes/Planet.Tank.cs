@@ -38,7 +38,7 @@ namespace Player
             TankSlotGroup[] groups = new TankSlotGroup[GameData.Tanks.Count];
             for (int t = 0; t < groups.Length; t++)
             {
-                groups[t] = SlotGroup(GameData.Tanks[t], controlling.transform, false);
+                groups[t] = SlotGroup(GameData.Tanks[t], controlling.transform);
             }
             TankBodySlot bodySlot = Kit.Add<TankBodySlot>("BodySlot", controlling.transform);
             Guide(bodySlot, 1f);
@@ -71,10 +71,10 @@ namespace Player
             return tires;
         }
 
-        /// <summary>One tank's slots: a drone slot for a drone, a weapon slot otherwise.</summary>
-        private TankSlotGroup SlotGroup(DataTankAsItem data, Transform parent, bool active)
+        /// <summary>One tank's slots (hidden until the tank is shown): a drone slot for a drone, a weapon slot otherwise.</summary>
+        private TankSlotGroup SlotGroup(DataTankAsItem data, Transform parent)
         {
-            TankSlotGroup group = Kit.Add<TankSlotGroup>("SlotGroup" + data.itemIndex, parent, active);
+            TankSlotGroup group = Kit.Add<TankSlotGroup>("SlotGroup" + data.itemIndex, parent, false);
             group.tankSlots = new List<TankSlot>();
             for (int i = 0; i < data.slotDatas.Length; i++)
             {

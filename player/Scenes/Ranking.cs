@@ -64,10 +64,7 @@ namespace Player
             // Each row, and the player's own, is a button that opens that ranker's profile.
             GameObject row = Engine.Prefab("RankingView", go =>
             {
-                SavedClick click = go.AddComponent<SavedClick>();
-                click.button = go.AddComponent<Button>();
-                click.target = Kit.Add<RankingView>(go).Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", go.transform));
-                click.method = nameof(RankingView.OnClickRankList);
+                SavedClick.Join(go, Kit.Add<RankingView>(go).Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", go.transform)), nameof(RankingView.OnClickRankList));
             });
             RankingView mine = Kit.Add<RankingView>("MyRankingView", first.transform);
             mine.Set("nickNamePanel", Kit.Add<NickNamePanel>("NickName", mine.transform));
@@ -104,7 +101,7 @@ namespace Player
             TankSlotGroup[] groups = new TankSlotGroup[GameData.Tanks.Count];
             for (int t = 0; t < groups.Length; t++)
             {
-                groups[t] = SlotGroup(GameData.Tanks[t], tank.transform, false);
+                groups[t] = SlotGroup(GameData.Tanks[t], tank.transform);
             }
             TireAnimationController tires = Kit.Add<TireAnimationController>("Tires", tank.transform);
             tires.Set("tireSrs", new SpriteRenderer[0]).Set("skidMarkMakers", new SkidMarkMaker[0]);
