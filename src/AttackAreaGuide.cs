@@ -20,7 +20,8 @@ public class AttackAreaGuide : MonoBehaviour, IPoolableObj
     {
         if (setTargetCor != null)
         {
-            StopCoroutine(setTargetCor);
+            // Also stops the push delay that the earlier target coroutine started and waits on.
+            StopAllCoroutines();
         }
 
         if (!gameObject.activeInHierarchy)

@@ -186,6 +186,8 @@ public class IngameEnemy : BaseUnit
     }
     protected override void DestroySelf()
     {
+        // Going back to the pool ends a running slow, so a reused enemy can be slowed again.
+        slowCor = null;
         ShowDieEffect();
         AudioManager.Instance.PlaySfxByIndex(8);
         EventManager.Instance.EventPost(ConstValue.EventEnemyPushed, this);

@@ -156,14 +156,14 @@ public class LastBoss0 : LastIngameBoss
       // target at half speed, so it returns into view.
       if (TankManager.Instance.CheckVisiable(transform.position))
       {
-        transform.Translate(transform.up * madSpeedRate * move_speed * 6f * Time.deltaTime);
+        transform.Translate(transform.up * madSpeedRate * move_speed * 6f * Time.deltaTime, Space.World);
         WalkDistance += move_speed * madSpeedRate * 6f * Time.deltaTime;
       }
       else
       {
         Vector3 lookDir = targetTrs.position - transform.position;
         transform.up = Vector3.Lerp(transform.up, lookDir, Time.deltaTime * rotaionSpeed * 5);
-        transform.Translate(transform.up * move_speed * 0.5f * Time.deltaTime);
+        transform.Translate(transform.up * move_speed * 0.5f * Time.deltaTime, Space.World);
         WalkDistance += move_speed * 0.5f * Time.deltaTime;
       }
 

@@ -40,7 +40,7 @@ public class LightningShockBullet : BaseBullet
     protected override void InitWhenDie()
     {
         base.InitWhenDie();
-        CurrentTargetDic.Clear();
+        CurrentTargetDic.Remove(this.GetInstanceID());
         CurrentLinkedItemDic.Clear();
     }
     private void Awake()
@@ -55,7 +55,7 @@ public class LightningShockBullet : BaseBullet
             CurrentLinkedItemDic.Clear();
         }
         // Registers this bullet with no target yet; Add throws if the same instance id is
-        // registered twice without InitWhenDie clearing it.
+        // registered twice without InitWhenDie removing it.
         CurrentTargetDic.Add(this.GetInstanceID(), null);
         // The range grows with level: level 4 gives 4 * 0.5 + 2 = 4.
         this.GetComponent<CircleCollider2D>().radius = linkedItem.GetItemData().promotionLevelCheckSimulation * 0.5f + 2;

@@ -78,6 +78,7 @@ public class MortBullet : BaseBullet
 
     IEnumerator IeShootByDistance()
     {
+        lastPos = transform.position;
         while (true)
         {
             MoveDistance += (transform.position - lastPos).magnitude;

@@ -255,14 +255,22 @@ public class TankManager : MonoBehaviour
     #region 아이템 교체 코드
 
     Coroutine updateItemCor;
+    // The slot that the running swap has emptied for its one-frame wait, and the item it puts back.
+    TankSlot swappingSlot;
+    DataWeaponItem swappingItem;
 
     public void UpdateEquipedItem(DataWeaponItem updateItem, bool isSave = false)
     {
-        // Stopping the running swap here can leave a slot unequipped if the swap was stopped
-        // during its one-frame wait.
+        // A swap stopped during its one-frame wait puts its item back first, so no slot stays
+        // unequipped.
         if (updateItemCor != null)
         {
             StopCoroutine(updateItemCor);
+            if (swappingSlot != null)
+            {
+                swappingSlot.EquipItem(swappingItem);
+                swappingSlot = null;
+            }
         }
 
         updateItemCor = StartCoroutine(IeUpdateEquipItem(updateItem, isSave));
@@ -287,7 +295,10 @@ public class TankManager : MonoBehaviour
                 if (tmp.itemIndex == updateItem.itemIndex && tmp.itemType.Equals(updateItem.itemType))
                 {
                     nowSlots[i].UnEquipItem();
+                    swappingSlot = nowSlots[i];
+                    swappingItem = updateItem;
                     yield return null;
+                    swappingSlot = null;
                     nowSlots[i].EquipItem(updateItem);
                 }
             }

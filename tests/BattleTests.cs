@@ -450,6 +450,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMortarFiresNoShellAtItsSpawnAndALightningOutlivesItsItemsOtherOne()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            EquipableItem gun = Tank.TankSlotList[1].item;
+            int shells = Pools.GetComponentsInChildren<BaseBullet>().Count(b => b.GetBulletData().bulletIndex == 1);
+            BaseBullet mortar = Pools.GetBulletByIndex(14);
+            mortar.linkedItem = gun;
+            mortar.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
+            Assert.Equal(shells, Pools.GetComponentsInChildren<BaseBullet>().Count(b => b.GetBulletData().bulletIndex == 1));
+
+            // Two lightnings of one item: the first holds the enemy; once it ends, the second strikes it.
+            IngameEnemy enemy = Enemy(0, new Vector3(0f, 6f, 0f));
+            enemy.isSemiBoss = true;
+            enemy.Init(0);
+            BaseBullet first = Pools.GetBulletByIndex(9);
+            first.linkedItem = gun;
+            first.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
+            Harness.Run(0.3f);
+            BaseBullet second = Pools.GetBulletByIndex(9);
+            second.linkedItem = gun;
+            second.ShootTo(Vector2.up, new Vector2(0f, 4.5f));
+            Assert.True(Harness.RunUntil(() => !first.gameObject.activeSelf, 1f));
+            double hp = enemy.Current_Hp;
+            Harness.Run(0.2f);
+            Assert.True(second.gameObject.activeSelf);
+            Assert.True(enemy.Current_Hp < hp);
+            NoNewExceptions(before);
+        }
+
+        [Fact]
         public void EveryEnemyKindAndAttackReachesAndHurtsTheTank()
         {
             Planet planet = Lobby(null, GameData.SubGuns[0]);
@@ -505,6 +537,67 @@ namespace Game.Tests
             Assert.True(gun.IsStopAttackForWhile);
             Harness.Run(5.1f);
             Assert.False(gun.IsStopAttackForWhile);
+
+            // An enemy killed while slowed comes back from its pool and can be slowed again.
+            enemy.Slow(0.5f, 5f);
+            enemy.Damaged(1e6);
+            Harness.Run(0.2f);
+            IngameEnemy reused = Enemy(6, new Vector3(3f, 8f, 0f));
+            Assert.Same(enemy, reused);
+            reused.Slow(0.5f, 1f);
+            Harness.Run(0.1f);
+            Assert.True(reused.move_speed < reused.firstMoveSpeed);
+        }
+
+        [Fact]
+        public void TheFirstLastBossChargesAlongItsAimAndAGuideSetAgainKeepsItsNewDelay()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            int before = Start(planet);
+            Quiet(planet);
+            MonsterSpawnManager spawner = planet.Spawner;
+            spawner.CurrentStageIndex = GameData.Planets[0].LastStage;
+            spawner.CurrentDestroyNumber = 100;
+            Assert.True(Harness.RunUntil(() => spawner.CurrentBoss != null, 2f));
+            Assert.True(Harness.RunUntil(() => !spawner.lastBossAnimationParentObj.activeSelf, 3f));
+            IngameBoss boss = spawner.CurrentBoss;
+            boss.transform.position = Tank.transform.position + new Vector3(6f, 4f, 0f);
+            // Mad at once: it winds up, aims and charges every half second.
+            boss.Set("timeToBecomeMad", 0f);
+            int charging = 0;
+            for (int frame = 0; frame < 240; frame++)
+            {
+                Body.SetFullHp();
+                Vector3 from = boss.transform.position;
+                Harness.Run(1f / 60f);
+                Vector3 step = boss.transform.position - from;
+                if (step.magnitude > boss.move_speed * 3f / 60f)
+                {
+                    charging++;
+                    Assert.True(Vector3.Dot(step.normalized, boss.transform.up) > 0.999f, "the charge left its aim: " + step + " facing " + boss.transform.up);
+                }
+            }
+            Assert.True(charging > 0);
+
+            // A guide set again while it waits to go back to its pool keeps the new delay.
+            AttackAreaGuide guide = Pools.attackArea;
+            guide.Init(Vector3.zero, Vector3.up * 3f, 0.2f);
+            Harness.Run(0.5f);
+            guide.Init(Vector3.zero, Vector3.up * 3f, 2f);
+            Harness.Run(1f);
+            Assert.True(guide.gameObject.activeSelf);
+            NoNewExceptions(before);
+        }
+
+        [Fact]
+        public void AnEquippedItemUpdatedTwiceInOneFrameStaysOnItsSlot()
+        {
+            Lobby(null, GameData.SubGuns[0]);
+            Tank.UpdateEquipedItem(GameData.SubGuns[0], true);
+            Tank.UpdateEquipedItem(GameData.SubGuns[0], true);
+            Harness.Run(0.2f);
+            Assert.Same(GameData.SubGuns[0], Tank.TankSlotList[1].item.GetItemData());
+            Assert.Equal(GameData.SubGuns[0].itemIndex, PlayerDataSaveManager.Instance.PlayerData.slotDatas[Tank.currentUsedTankIndex].weaponIndex[1]);
         }
 
         [Fact]
