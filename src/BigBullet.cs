@@ -40,7 +40,7 @@ public class BigBullet : ShotGunSpreadBullet {
             bullet.SetBulletScale(this.scaleOfExplosion);
         }
 
-        isAlreadyExploed = false;
+        isAlreadyExploed = true;
     }
 
     /// <summary>

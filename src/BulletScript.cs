@@ -173,11 +173,13 @@ public class BaseBullet : MonoBehaviour, IPoolableObj
         if (moveTo != null)
         {
             StopCoroutine(moveByVectorCor);
+            if (moveByTrsCor != null) StopCoroutine(moveByTrsCor);
             moveByTrsCor = StartCoroutine(IeMoveTo(moveTo));
         }
         else
         {
-            StopCoroutine(moveByTrsCor);
+            if (moveByTrsCor != null) StopCoroutine(moveByTrsCor);
+            StopCoroutine(moveByVectorCor);
             moveByVectorCor = StartCoroutine(IeMoveTo(transform.up));
         }
     }
