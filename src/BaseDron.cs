@@ -238,6 +238,7 @@ public class BaseDron : MonoBehaviour
                 {
                     yield return null;
                 }
+                if (!IsOnGame) break;
 
                 var rndIndex = Random.Range(0, MonsterSpawnManager.Instance.ingameEnemies.Count);
                 followerTrs = MonsterSpawnManager.Instance.ingameEnemies[rndIndex].transform;

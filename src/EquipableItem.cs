@@ -86,6 +86,7 @@ public class EquipableItem : Item, IPoolableObj {
         EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(this.gameObject,
         (poster) => {
             StopAllCoroutines();
+            stopAttckCor = null;
             StartAttack();
             StartCoroutine(IeStartRotation());
             SetSrSortingLayerId(0);
@@ -95,6 +96,7 @@ public class EquipableItem : Item, IPoolableObj {
         EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(this.gameObject,
         (poster) => {
             StopAllCoroutines();
+            stopAttckCor = null;
            
             ResetRotation();
             PushChildeEffect();
@@ -103,6 +105,7 @@ public class EquipableItem : Item, IPoolableObj {
         EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(this.gameObject,
        (poster) => {
            StopAllCoroutines();
+           stopAttckCor = null;
            ResetRotation();
            PushChildeEffect();
        }));
@@ -241,6 +244,7 @@ public class EquipableItem : Item, IPoolableObj {
         // Drag starts before unequipping because StartDrag still needs linkedSlot, which
         // UnequipItem clears.
         StopAllCoroutines();
+        stopAttckCor = null;
         StartDrag();
         UnequipItem();
     }

@@ -39,13 +39,16 @@ public class GuidedBullet : BaseBullet
     {
         if (IsSimulation)
         {
-            // The simulation enemy list is cached on first use. With no SimulationEnemy in the
-            // scene, Range(0,0) gives 0 and indexing the empty array throws.
-            if (enemies == null)
+            // The simulation enemy list is cached once it is found; with no SimulationEnemy in the
+            // scene the bullet flies on without a target.
+            if (enemies == null || enemies.Length == 0)
             {
                 enemies = FindObjectsOfType<SimulationEnemy>();
             }
-            DetectedTargetTrs = enemies[Random.Range(0, enemies.Length)].transform;
+            if (enemies.Length > 0)
+            {
+                DetectedTargetTrs = enemies[Random.Range(0, enemies.Length)].transform;
+            }
         }
 
         //적 감지 & 타겟 들어온 거 확인하기

@@ -149,9 +149,8 @@ public class LastIngameBoss : IngameBoss
         }
         else 
         { 
-            // Assigning the same state is ignored by the setter, so after poison ends the green
-            // tint stays until the lifetime check moves the boss to a different state.
-            BossState = BossState; 
+            // The current state's color comes back when poison ends.
+            ExcuteState();
         }
     }
 

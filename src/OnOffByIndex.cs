@@ -12,7 +12,7 @@ public class OnOffByIndex : MonoBehaviour {
     public void SetIndex(int index) {
         this.index = index;
         // An index of trails.Length or more, or a negative index, leaves every trail unchanged.
-        if(trails != null && trails.Length > index) {
+        if(trails != null && index >= 0 && trails.Length > index) {
             for(int i = 0; i < trails.Length; i++) {
                 trails[i].gameObject.SetActive(i == index);
                 if(i == index) {

@@ -45,12 +45,12 @@ public class SkidMarkMaker : GenericObjectPool<SkidMark>
     }
 
     /// <summary>
-    /// The first frame after starting adds the distance from lastPos: Vector3.zero at first, later
-    /// the position where the last loop stopped.
+    /// Starts at the maker's position when the loop starts, so only movement from there counts.
     /// </summary>
     Vector3 lastPos = Vector3.zero;
     IEnumerator IeMakeSkidMark()
     {
+        lastPos = transform.position;
         while (true)
         {
             MoveDistance += (transform.position - lastPos).magnitude;

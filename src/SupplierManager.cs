@@ -105,11 +105,12 @@ public class SupplierManager : MonoBehaviour
         Transform t = boxes[0].transform;
         for (int i = 1; i < boxes.Count; i++)
         {
-            // If the current pick is inactive it is swapped for the next box without a distance
-            // check, keeping the old nearest distance.
+            // If the current pick is inactive it is swapped for the next box, whose distance becomes
+            // the nearest one.
             if(!t.gameObject.activeInHierarchy)
             {
                 t = boxes[i].transform;
+                near = Vector3.Distance(boxes[i].transform.position, from.position);
             }
             else
             {

@@ -25,7 +25,7 @@ namespace PelranoScripts.Tank
             }
             // Arrays are only filled when null or empty, so values assigned in the inspector are
             // kept.
-            if (tireSrs == null)
+            if (tireSrs == null || tireSrs.Length == 0)
             {
                 tireSrs = GetComponentsInChildren<SpriteRenderer>();
             }

@@ -95,13 +95,17 @@ namespace PelranoScripts.UI
             }
         }
         /// <summary>
-        /// Fixed-position variant: no follow coroutine is started, and the timer watches the arrow
-        /// itself.
+        /// Fixed-position variant: an earlier follow coroutine is stopped and none is started, and the
+        /// timer watches the arrow itself.
         /// </summary>
         public void InitWarning(Vector2 targetPos, Vector2 dir, float duration, Color color)
         {
             AudioManager.Instance.PlaySfxByIndex(14);
 
+            if (followCor != null)
+            {
+                StopCoroutine(followCor);
+            }
             SetPos(targetPos, Vector2.zero);
             SetDir(dir);
             SetColor(color);
