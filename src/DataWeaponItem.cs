@@ -456,7 +456,8 @@ public class DataWeaponItem : DataItem {
     }
 
     public bool CanUpgrade() {
-        return TankManager.Instance.Coin >= needCoinForUpgrade;
+        // At max level the cost reads 0, so the level cap is checked here as well.
+        return !IsMaxLevel && TankManager.Instance.Coin >= needCoinForUpgrade;
     }
 
     /// <summary>

@@ -472,6 +472,9 @@ namespace Game.Tests
             Harness.Click(p.PopUp.buyBtn);
             Assert.Equal(Cannon.itemMaxLevel, Cannon.itemLevel);
             Assert.Equal(900, TankManager.Instance.Coin);
+            // Nor does the upgrade itself take the level past the max, though the cost reads 0 there.
+            Assert.False(Cannon.UpgradeProcess());
+            Assert.Equal(Cannon.itemMaxLevel, Cannon.itemLevel);
 
             // Back closes the popup and the preview; the level went with the save.
             Back();
