@@ -266,8 +266,8 @@ public class GameOverUIManager : MonoBehaviour
     [SerializeField] GameObject rewardDiaPanelObj;
 
     /// <summary>
-    /// The reward lock is set only after the fade callback runs, about 0.5s after the ad ends. A
-    /// tap during that window is not blocked by this check.
+    /// The reward lock is set as soon as the ad ends, so a tap during the 0.5s fade before the
+    /// payout is blocked by this check.
     /// </summary>
     public void OnClickAdsBtn()
     {
@@ -278,6 +278,7 @@ public class GameOverUIManager : MonoBehaviour
 
         AlsavoMopubManager.Instance.RvShow(delegate
         {
+            isAlreadyTakeReward = true;
             OnClickHomeBtn(delegate
             {
                 // More than 100 kills allow a chance at the extra reward panel.
@@ -293,7 +294,6 @@ public class GameOverUIManager : MonoBehaviour
                 {
                     AlsaVo.User.FirebaseLogEvent(AlsaVo.User.EVENT_TYPE.SHOW_ADS_DOUBLE_REWARD);
                 }
-                isAlreadyTakeReward = true;
             }, .5f);
         });
 
@@ -331,6 +331,7 @@ public class GameOverUIManager : MonoBehaviour
             return;
         }
 
+        isAlreadyTakeReward = true;
         OnClickHomeBtn(delegate
         {
             if (ScoreCalculator.Instance.CurrentZombieKillCount > 100)
@@ -341,7 +342,6 @@ public class GameOverUIManager : MonoBehaviour
 
             TankManager.Instance.AddCoin(CoinCalculator.Instance.RewardCoinFromGame);
             PlayerDataSaveManager.Instance.SaveStageClear(CoinCalculator.Instance.RewardCoinFromGame, CoinCalculator.Instance.RewardDia, PlayerDataSaveManager.Instance.PlayerData.BestScore, PlayerDataSaveManager.Instance.PlayerData.BestStageIndex, ScoreCalculator.Instance.CurrentZombieKillCount, 1);
-            isAlreadyTakeReward = true;
         }, .5f);
     }
 

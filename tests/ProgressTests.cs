@@ -339,6 +339,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATapOnTheNormalRewardWhileTheAdRewardFadesInIsIgnored()
+        {
+            Planet p = Veteran();
+            StartRun(p);
+            Kill(100);
+            EndRun(p);
+            double lucky = CoinCalculator.Instance.GetLuckCoin();
+            Assert.NotEqual(lucky, CoinCalculator.Instance.RewardCoinFromGame);
+
+            Harness.Click(p.LuckyRewardBtn);
+            Harness.Run(0.1f);
+            Harness.Click(p.RewardBtn);
+            Harness.Run(2f);
+            Assert.Equal(lucky, TankManager.Instance.Coin, 3);
+            Assert.Equal(lucky, GameServer.FindLocalUser(Init.LocalUserId).Stage.RewardCoin, 3);
+        }
+
+        [Fact]
         public void BestScoreAndStageKeepTheHighestKillsReachAchievementsAndTheReviewIsAskedOnce()
         {
             Planet p = Veteran();
