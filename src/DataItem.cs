@@ -217,7 +217,7 @@ public class DataItem : ScriptableObject
                 // The gem price is checked before the coin price when a lottery has both.
                 if (IsPayWithDiaAndLottery)
                 {
-                    return TankManager.Instance.Dia >= needValue;
+                    return TankManager.Instance.Dia >= needDiaForBuy;
                 }
                 if (IsPayWithCoinAndLottery)
                 {
@@ -258,7 +258,7 @@ public class DataItem : ScriptableObject
                 case BuyType.Lottery:
                     if(IsPayWithDiaAndLottery)
                     {
-                        TankManager.Instance.SpendDia((int)needValue);
+                        TankManager.Instance.SpendDia(needDiaForBuy);
                         RewardProcess();
                     }
                     else if(IsPayWithCoinAndLottery)

@@ -444,7 +444,7 @@ public class DataWeaponItem : DataItem {
                 return TankManager.Instance.Dia >= needDiaForBuy;
             case BuyType.Lottery: //lottery는 코인으로 뽑냐 다이아로 뽑냐에 따라서...
                 if (IsPayWithDiaAndLottery) {
-                    return TankManager.Instance.Dia >= needValue;
+                    return TankManager.Instance.Dia >= needDiaForBuy;
                 }
                 else if (IsPayWithCoinAndLottery) {
                     return TankManager.Instance.Coin >= needValue;
@@ -692,7 +692,7 @@ public class DataWeaponItem : DataItem {
     /// </summary>
     public override int Compare(DataItem item) {
         if (buyType == BuyType.Ads) {
-            return -1;
+            return item.buyType == BuyType.Ads ? 0 : -1;
         }
         else if (item.buyType == BuyType.Ads) {
             return 1;

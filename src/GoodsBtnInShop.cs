@@ -46,6 +46,12 @@ public class GoodsBtnInShop : ItemBtnInShop
 
         switch (buyTypeToUse)
         {
+            case BuyType.Coin:
+                adsBtnObj.gameObject.SetActive(false);
+                diaBuyObj.gameObject.SetActive(false);
+                coinBuyObj.gameObject.SetActive(true);
+                coinBuyObj.UpdatePriceView(itemData.needValue);
+                break;
             case BuyType.Ads:
                 adsBtnObj.gameObject.SetActive(true);
                 coinBuyObj.gameObject.SetActive(false);

@@ -230,13 +230,16 @@ public partial class ShopManager : MonoBehaviour
         itemBtnRootRect.anchoredPosition = posTo;
     }
     /// <summary>
-    /// Each call closes one layer, so the loop ends once the shop canvas is disabled.
+    /// One back closes the innermost layer, then the shop closes at once. Alerts and the category
+    /// grid close through their clips on later frames, so a back repeated in this frame would find
+    /// them still open.
     /// </summary>
     public void ExitShopRightNow()
     {
-        while(IsShopActive == true)
+        if(IsShopActive == true)
         {
             OnClickBackButton();
+            IsShopActive = false;
         }
     }
 

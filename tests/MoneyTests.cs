@@ -182,6 +182,85 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GoodsPricedInCoinShowTheCoinPriceAndTheyAreBoughtWithCoins()
+        {
+            Planet p = Lobby(1000, 0);
+            OpenShopTab(p, ItemType.Treasure);
+            DataItem pack = GameData.CoinInShop[0];
+            GoodsBtnInShop button = ShopButton<GoodsBtnInShop>(p, pack);
+            BtnPriceView coinBuy = Inspector.Get<BtnPriceView>(button, "coinBuyObj");
+            BuyType type = pack.buyType;
+            double[] prices = pack.needCoinForBuyArray;
+            pack.buyType = BuyType.Coin;
+            pack.needCoinForBuyArray = new double[] { 300 };
+            try
+            {
+                button.UpdateUI();
+                Assert.True(coinBuy.gameObject.activeSelf);
+                Assert.False(Inspector.Get<BtnPriceView>(button, "diaBuyObj").gameObject.activeSelf);
+                Assert.StartsWith("300", Inspector.Get<Text>(coinBuy, "priceText").text);
+                Click(button, "CoinBuy");
+                Harness.Run(0.3f);
+                Click(Alert(AlertManager.EAlertType.Goods), "BuyBtn");
+            }
+            finally
+            {
+                pack.buyType = type;
+                pack.needCoinForBuyArray = prices;
+            }
+            Assert.Equal(700 + pack.addGoodValue, TankManager.Instance.Coin);
+        }
+
+        [Fact]
+        public void ALotteryPricedInCoinsAndDiasChargesItsDiaPriceInDias()
+        {
+            Lobby(1000, 2000);
+            DataItem pack = GameData.CoinInShop[0];
+            DataWeaponItem gun = GameData.MainGuns[5];
+            BuyType type = pack.buyType;
+            double[] prices = pack.needCoinForBuyArray;
+            double[] gunPrices = gun.needCoinForBuyArray;
+            pack.buyType = BuyType.Lottery;
+            pack.needCoinForBuyArray = new double[] { 10 };
+            gun.needCoinForBuyArray = new double[] { 100 };
+            try
+            {
+                Assert.True(pack.BuyProcess());
+                Assert.Equal(2000 - pack.needDiaForBuy, TankManager.Instance.Dia);
+                Assert.Equal(1000 + pack.addGoodValue, TankManager.Instance.Coin);
+                Assert.True(gun.BuyProcess());
+                Assert.Equal(2000 - pack.needDiaForBuy - 1500, TankManager.Instance.Dia);
+                Assert.Equal(1, gun.currentObtainCount);
+            }
+            finally
+            {
+                pack.buyType = type;
+                pack.needCoinForBuyArray = prices;
+                gun.needCoinForBuyArray = gunPrices;
+            }
+        }
+
+        [Fact]
+        public void ExitingTheShopAtOnceClosesItWithTheCategoryGridOrAnAlertOpen()
+        {
+            Planet p = Lobby(0, 0);
+            OpenShopTab(p, ItemType.Treasure);
+            p.Shop.ExitShopRightNow();
+            Assert.False(p.Shop.IsShopActive);
+            Harness.Run(0.1f);
+            Assert.Equal(0f, p.Shop.transform.Find("ShopBtns").GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(0f, p.Shop.transform.Find("MenuBtns").GetComponent<CanvasGroup>().alpha);
+
+            OpenShopTab(p, ItemType.Treasure);
+            Click(ShopButton<GoodsBtnInShop>(p, GameData.CoinInShop[0]), "DiaBuy");
+            Harness.Run(0.3f);
+            p.Shop.ExitShopRightNow();
+            Assert.False(p.Shop.IsShopActive);
+            Harness.Run(1f);
+            Assert.False(AlertManager.Instance.IsAnyAlertOn);
+        }
+
+        [Fact]
         public void DiaPackIsAnsweredUnpaidAndNothingIsGrantedUnlessTheTestPays()
         {
             Planet p = Lobby(0, 0);
