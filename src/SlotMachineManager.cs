@@ -522,9 +522,8 @@ public class SlotMachineManager : MonoBehaviour
         IsRollingNow = true;
         IsEmpty = false;
         UnSelectLastSlot();
-        // The start index is drawn from 0..rewardSlotAmount-1, so the spin always starts in one of
-        // the first three roulette slots.
-        CurrentRouletteIndex = Random.Range(0, rewardSlotAmount);
+        // The start index is drawn from every roulette slot, so any item can be won.
+        CurrentRouletteIndex = Random.Range(0, rouletteSlotAmount);
         testRewardIndex = CurrentRouletteIndex;
         currentChangeCount = 0;
         SetCurrentRewardSlotAndNextSlot();

@@ -563,7 +563,7 @@ namespace Game.Tests
             Assert.Equal(1f, chance.alpha);
             Assert.Equal(string.Format(ConstValue.leftHourFormat, 11, 59), Inspector.Get<Text>(p.Roulette, "getChanceRightText").text);
 
-            DataItem byAd = Spin(p.Roulette, 2, "newAdsRoulette");
+            DataItem byAd = Spin(p.Roulette, 1, "newAdsRoulette");
             Assert.Equal(videos + 1, MopubController.VideosShown);
             Assert.InRange((Data.NextRouletteAdsTime - DateTime.Now).TotalMinutes, 59, 60);
             Assert.InRange((Data.NextRouletteTime - DateTime.Now).TotalHours, 11.9, 12);
@@ -590,13 +590,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RouletteSpinsCanStopOnMoreThanThreeOfItsItems()
+        {
+            Planet p = Lobby(0, 0);
+            Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
+            DataItem[] won = new[] { 1, 3, 7, 8 }.Select(seed =>
+            {
+                Data.NextRouletteTime = DateTime.Now.AddSeconds(-1);
+                return Spin(p.Roulette, seed, "newRoulette");
+            }).ToArray();
+            Assert.Equal(4, won.Distinct().Count());
+        }
+
+        [Fact]
         public void RouletteOfflineStillSpinsAndThePageCanBeLeft()
         {
             Planet p = Lobby(0, 0);
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
             HostSettings.internetReachability = NetworkReachability.NotReachable;
             LocalUser server = GameServer.FindLocalUser(Init.LocalUserId);
-            UnityEngine.Random.InitState(1);
+            UnityEngine.Random.InitState(3);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Engine.Run(7f, 0.05f);
             Assert.Equal(1, Data.RouletteTryCount);
@@ -608,7 +621,7 @@ namespace Game.Tests
             // A coin reward's save fails offline: the error's confirm reloads the game into
             // offline play, where the roulette gives the connection message.
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
-            UnityEngine.Random.InitState(5);
+            UnityEngine.Random.InitState(7);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Assert.True(Harness.RunUntil(() => CommonError.IsErrorShow, 20f));
             CommonError.Instance.OnClickConfirm();
