@@ -19,16 +19,16 @@ public class CashList : MonoBehaviour
     {
         boundaryImg.color = mainColor;
 
-        // Fills image slots in order. The first slot beyond the item's sprites is hidden and the
-        // loop stops, so any later slots keep their current state.
+        // Fills image slots in order and shows them; slots beyond the item's sprites are hidden.
         for (int i = 0; i < itemImgs.Length; i++)
         {
             if (i >= itemData.ItemSprites.Length)
             {
                 itemImgs[i].gameObject.SetActive(false);
-                break;
+                continue;
             }
 
+            itemImgs[i].gameObject.SetActive(true);
             itemImgs[i].sprite = itemData.ItemSprites[i];
         }
 

@@ -14,7 +14,7 @@ public class CoinView : MonoBehaviour
     [SerializeField] private RectTransform parentRectTrs;
 
     public float ViewSize { get { return coinText.rectTransform.localScale.x; } set { parentRectTrs.localScale = Vector3.one * value; } }
-    private float nowValue = 0f;
+    private double nowValue = 0f;
 
     private void SetGoodsText(string goodsStr) {
         coinText.text = goodsStr;
@@ -29,8 +29,8 @@ public class CoinView : MonoBehaviour
     private IEnumerator IeCoinSetter(double goalValue, int changeSoundIndex)
     {
         int dividedCnt;
-        // The value is split into a mantissa and a count of suffix steps, so the animation works
-        // on small floats.
+        // The goal is split into a mantissa and a count of suffix steps for the final text; the
+        // shown value counts in whole amounts, so each frame takes its own suffix step.
         float intGoalValue = StringNumber.ToFloat(goalValue, out dividedCnt);
 
         float nowTime = 0f;
@@ -48,9 +48,9 @@ public class CoinView : MonoBehaviour
         {
             // Scaled time is used here, unlike the canvas fade.
             nowTime += Time.deltaTime;
-            nowValue = Mathf.Lerp(nowValue, intGoalValue, nowTime / maxTime);
+            nowValue += (goalValue - nowValue) * Mathf.Clamp01(nowTime / maxTime);
 
-            SetGoodsText(StringNumber.StringNumberFormat(nowValue, dividedCnt));
+            SetGoodsText(StringNumber.ToStringInt(nowValue));
 
             nowScale = Mathf.Lerp(nowScale, lastScale, nowTime / maxTime);
             ViewSize = nowScale;

@@ -327,8 +327,8 @@ public class DataItem : ScriptableObject
     {
         if (buyType == BuyType.Ads)
         {
-            // When both items are Ads this still returns -1, so their order is not stable.
-            return -1; // -1 is lowest grade
+            // Two Ads items compare equal.
+            return item.buyType == BuyType.Ads ? 0 : -1; // -1 is lowest grade
         }
         if (item.buyType == BuyType.Ads)
         {

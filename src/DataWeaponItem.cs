@@ -646,7 +646,7 @@ public class DataWeaponItem : DataItem {
                     break;
                 case BuyType.Lottery:
                     if (IsPayWithDiaAndLottery) {
-                        TankManager.Instance.SpendDia((int)needValue, false, false);
+                        TankManager.Instance.SpendDia(needDiaForBuy, false, false);
                     }
                     else if (IsPayWithCoinAndLottery) {
                         TankManager.Instance.SpendCoin(needValue, false, false);

@@ -6,7 +6,7 @@ using UnityEngine;
 public static class StringNumber
 {
     private static readonly string[] numTailsEng = new string[]{"", "k", "m", "b", "t", "p", "e", "z",
-            "a", "c", "d", "e", "f", "g", "h"};
+            "a", "c", "d", "f", "g", "h", "i"};
     private static readonly string[] numTailsKor = new string[]{
         "", "만", "억", "조", "경", "해", "자", "양",
         "구", "간", "정"};
@@ -93,6 +93,9 @@ public static class StringNumber
         // Values beyond the last suffix reuse the last suffix.
         dividedCount = Mathf.Min(dividedCount, numTails.Length - 1);
 
+        // Rounded to the three shown decimals first, so a fraction of .9995 or more carries into the
+        // whole part instead of showing as "1" after it.
+        number = needFloat ? Mathf.Round(number * 1000f) / 1000f : number;
         int iNum = Mathf.FloorToInt(number);
         float fNum = number - iNum;
 

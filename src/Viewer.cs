@@ -350,8 +350,8 @@ public class Viewer : MonoBehaviour
         float maxTime = 0.5f;
 
         int dividedCntForCurrent = 0;
-        // ToFloat returns a float plus a divided count. Frames use the start value's count; the
-        // final text uses the goal's.
+        // ToFloat returns a float plus a divided count. Each frame's value is split again, so it
+        // shows with its own count; the final text uses the goal's.
         float floatCurrentValue = StringNumber.ToFloat(currentValue, out dividedCntForCurrent);
 
         int dividedCntForGoal = 0;
@@ -361,7 +361,8 @@ public class Viewer : MonoBehaviour
         {
             // Each frame lerps from the last frame's value, not the start, so the number closes in
             // faster than linear. At t = 0.5, half the remaining gap goes in one frame.
-            floatCurrentValue = Mathf.Lerp(floatCurrentValue, floatGoalValue, nowTime / maxTime);
+            currentValue += (goalValue - currentValue) * Mathf.Clamp01(nowTime / maxTime);
+            floatCurrentValue = StringNumber.ToFloat(currentValue, out dividedCntForCurrent);
             btnPriceText.text = StringNumber.StringNumberFormat(floatCurrentValue, dividedCntForCurrent, true);
             nowTime += Time.deltaTime;
             yield return null;
