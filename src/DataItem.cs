@@ -217,7 +217,7 @@ public class DataItem : ScriptableObject
                 // The gem price is checked before the coin price when a lottery has both.
                 if (IsPayWithDiaAndLottery)
                 {
-                    return TankManager.Instance.Dia >= needValue;
+                    return TankManager.Instance.Dia >= needDiaForBuy;
                 }
                 if (IsPayWithCoinAndLottery)
                 {
@@ -258,7 +258,7 @@ public class DataItem : ScriptableObject
                 case BuyType.Lottery:
                     if(IsPayWithDiaAndLottery)
                     {
-                        TankManager.Instance.SpendDia((int)needValue);
+                        TankManager.Instance.SpendDia(needDiaForBuy);
                         RewardProcess();
                     }
                     else if(IsPayWithCoinAndLottery)
@@ -327,8 +327,8 @@ public class DataItem : ScriptableObject
     {
         if (buyType == BuyType.Ads)
         {
-            // When both items are Ads this still returns -1, so their order is not stable.
-            return -1; // -1 is lowest grade
+            // Two Ads items compare equal.
+            return item.buyType == BuyType.Ads ? 0 : -1; // -1 is lowest grade
         }
         if (item.buyType == BuyType.Ads)
         {

@@ -444,7 +444,7 @@ public class DataWeaponItem : DataItem {
                 return TankManager.Instance.Dia >= needDiaForBuy;
             case BuyType.Lottery: //lottery는 코인으로 뽑냐 다이아로 뽑냐에 따라서...
                 if (IsPayWithDiaAndLottery) {
-                    return TankManager.Instance.Dia >= needValue;
+                    return TankManager.Instance.Dia >= needDiaForBuy;
                 }
                 else if (IsPayWithCoinAndLottery) {
                     return TankManager.Instance.Coin >= needValue;
@@ -456,7 +456,8 @@ public class DataWeaponItem : DataItem {
     }
 
     public bool CanUpgrade() {
-        return TankManager.Instance.Coin >= needCoinForUpgrade;
+        // At max level the cost reads 0, so the level cap is checked here as well.
+        return !IsMaxLevel && TankManager.Instance.Coin >= needCoinForUpgrade;
     }
 
     /// <summary>
@@ -645,7 +646,7 @@ public class DataWeaponItem : DataItem {
                     break;
                 case BuyType.Lottery:
                     if (IsPayWithDiaAndLottery) {
-                        TankManager.Instance.SpendDia((int)needValue, false, false);
+                        TankManager.Instance.SpendDia(needDiaForBuy, false, false);
                     }
                     else if (IsPayWithCoinAndLottery) {
                         TankManager.Instance.SpendCoin(needValue, false, false);
@@ -691,7 +692,7 @@ public class DataWeaponItem : DataItem {
     /// </summary>
     public override int Compare(DataItem item) {
         if (buyType == BuyType.Ads) {
-            return -1;
+            return item.buyType == BuyType.Ads ? 0 : -1;
         }
         else if (item.buyType == BuyType.Ads) {
             return 1;

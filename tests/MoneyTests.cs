@@ -182,6 +182,85 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GoodsPricedInCoinShowTheCoinPriceAndTheyAreBoughtWithCoins()
+        {
+            Planet p = Lobby(1000, 0);
+            OpenShopTab(p, ItemType.Treasure);
+            DataItem pack = GameData.CoinInShop[0];
+            GoodsBtnInShop button = ShopButton<GoodsBtnInShop>(p, pack);
+            BtnPriceView coinBuy = Inspector.Get<BtnPriceView>(button, "coinBuyObj");
+            BuyType type = pack.buyType;
+            double[] prices = pack.needCoinForBuyArray;
+            pack.buyType = BuyType.Coin;
+            pack.needCoinForBuyArray = new double[] { 300 };
+            try
+            {
+                button.UpdateUI();
+                Assert.True(coinBuy.gameObject.activeSelf);
+                Assert.False(Inspector.Get<BtnPriceView>(button, "diaBuyObj").gameObject.activeSelf);
+                Assert.StartsWith("300", Inspector.Get<Text>(coinBuy, "priceText").text);
+                Click(button, "CoinBuy");
+                Harness.Run(0.3f);
+                Click(Alert(AlertManager.EAlertType.Goods), "BuyBtn");
+            }
+            finally
+            {
+                pack.buyType = type;
+                pack.needCoinForBuyArray = prices;
+            }
+            Assert.Equal(700 + pack.addGoodValue, TankManager.Instance.Coin);
+        }
+
+        [Fact]
+        public void ALotteryPricedInCoinsAndDiasChargesItsDiaPriceInDias()
+        {
+            Lobby(1000, 2000);
+            DataItem pack = GameData.CoinInShop[0];
+            DataWeaponItem gun = GameData.MainGuns[5];
+            BuyType type = pack.buyType;
+            double[] prices = pack.needCoinForBuyArray;
+            double[] gunPrices = gun.needCoinForBuyArray;
+            pack.buyType = BuyType.Lottery;
+            pack.needCoinForBuyArray = new double[] { 10 };
+            gun.needCoinForBuyArray = new double[] { 100 };
+            try
+            {
+                Assert.True(pack.BuyProcess());
+                Assert.Equal(2000 - pack.needDiaForBuy, TankManager.Instance.Dia);
+                Assert.Equal(1000 + pack.addGoodValue, TankManager.Instance.Coin);
+                Assert.True(gun.BuyProcess());
+                Assert.Equal(2000 - pack.needDiaForBuy - 1500, TankManager.Instance.Dia);
+                Assert.Equal(1, gun.currentObtainCount);
+            }
+            finally
+            {
+                pack.buyType = type;
+                pack.needCoinForBuyArray = prices;
+                gun.needCoinForBuyArray = gunPrices;
+            }
+        }
+
+        [Fact]
+        public void ExitingTheShopAtOnceClosesItWithTheCategoryGridOrAnAlertOpen()
+        {
+            Planet p = Lobby(0, 0);
+            OpenShopTab(p, ItemType.Treasure);
+            p.Shop.ExitShopRightNow();
+            Assert.False(p.Shop.IsShopActive);
+            Harness.Run(0.1f);
+            Assert.Equal(0f, p.Shop.transform.Find("ShopBtns").GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(0f, p.Shop.transform.Find("MenuBtns").GetComponent<CanvasGroup>().alpha);
+
+            OpenShopTab(p, ItemType.Treasure);
+            Click(ShopButton<GoodsBtnInShop>(p, GameData.CoinInShop[0]), "DiaBuy");
+            Harness.Run(0.3f);
+            p.Shop.ExitShopRightNow();
+            Assert.False(p.Shop.IsShopActive);
+            Harness.Run(1f);
+            Assert.False(AlertManager.Instance.IsAnyAlertOn);
+        }
+
+        [Fact]
         public void DiaPackIsAnsweredUnpaidAndNothingIsGrantedUnlessTheTestPays()
         {
             Planet p = Lobby(0, 0);
@@ -484,7 +563,7 @@ namespace Game.Tests
             Assert.Equal(1f, chance.alpha);
             Assert.Equal(string.Format(ConstValue.leftHourFormat, 11, 59), Inspector.Get<Text>(p.Roulette, "getChanceRightText").text);
 
-            DataItem byAd = Spin(p.Roulette, 2, "newAdsRoulette");
+            DataItem byAd = Spin(p.Roulette, 1, "newAdsRoulette");
             Assert.Equal(videos + 1, MopubController.VideosShown);
             Assert.InRange((Data.NextRouletteAdsTime - DateTime.Now).TotalMinutes, 59, 60);
             Assert.InRange((Data.NextRouletteTime - DateTime.Now).TotalHours, 11.9, 12);
@@ -511,13 +590,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RouletteSpinsCanStopOnMoreThanThreeOfItsItems()
+        {
+            Planet p = Lobby(0, 0);
+            Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
+            DataItem[] won = new[] { 1, 3, 7, 8 }.Select(seed =>
+            {
+                Data.NextRouletteTime = DateTime.Now.AddSeconds(-1);
+                return Spin(p.Roulette, seed, "newRoulette");
+            }).ToArray();
+            Assert.Equal(4, won.Distinct().Count());
+        }
+
+        [Fact]
         public void RouletteOfflineStillSpinsAndThePageCanBeLeft()
         {
             Planet p = Lobby(0, 0);
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
             HostSettings.internetReachability = NetworkReachability.NotReachable;
             LocalUser server = GameServer.FindLocalUser(Init.LocalUserId);
-            UnityEngine.Random.InitState(1);
+            UnityEngine.Random.InitState(3);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Engine.Run(7f, 0.05f);
             Assert.Equal(1, Data.RouletteTryCount);
@@ -529,7 +621,7 @@ namespace Game.Tests
             // A coin reward's save fails offline: the error's confirm reloads the game into
             // offline play, where the roulette gives the connection message.
             Harness.Click(p.Buttons.rulletBtn.GetComponent<Button>());
-            UnityEngine.Random.InitState(5);
+            UnityEngine.Random.InitState(7);
             Harness.Click(Inspector.Get<Button>(p.Roulette, "getSlotChanceBtn"));
             Assert.True(Harness.RunUntil(() => CommonError.IsErrorShow, 20f));
             CommonError.Instance.OnClickConfirm();
