@@ -14,8 +14,8 @@ public class Mail : MonoBehaviour
 
     private Canvas canvas;
 
-    private Mail instance;
-    public Mail Instance => instance;
+    private static Mail instance;
+    public static Mail Instance => instance;
 
     public void Open()
     {
@@ -57,8 +57,9 @@ public class Mail : MonoBehaviour
             // a UTC stamp instead of treating it as local.
             DateTime date = DateTime.Parse(data.list[i].create_time, null, System.Globalization.DateTimeStyles.RoundtripKind);
 
-            // Rows are reused by position, so mail beyond the pooled rows (one original plus
-            // nineteen copies, twenty in all) has no row to fill.
+            // Rows are reused by position; mail beyond the pooled rows (one original plus
+            // nineteen copies, twenty at first) gets a new row in the pool.
+            if (i >= list.Count) list.Add(Instantiate(ori, listParent));
             list[i].Init(data.list[i].mail_id, data.list[i].json.title, data.list[i].json.message, date.ToLocalTime().ToString("yyyy-MM-dd"), data.list[i].json.count, spriteExample);
         }
         // Rows left over from a longer earlier list are hidden, so a reopen with fewer mails shows

@@ -148,6 +148,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MoreMailsThanThePooledRowsAreAllListed()
+        {
+            Planet planet = Harness.FreshStart();
+            for (int i = 0; i < 21; i++)
+            {
+                GameServer.AddMail(User.duoUserId, "Gift" + i, "Dias", 1);
+            }
+            Harness.Click(planet.MailButton);
+            Harness.Run(0.5f);
+            Assert.Equal(21, planet.Mail.GetComponentsInChildren<MailList>().Length);
+            Assert.Equal("Gift20", planet.Mail.GetComponentsInChildren<MailList>()[20].textTitle.text);
+            Assert.Empty(Harness.Exceptions());
+        }
+
+        [Fact]
         public void ANameInUseOrInvalidIsAskedAgainAndARenameNeedsTheDias()
         {
             Harness.FreshStart();
