@@ -23,6 +23,9 @@ public class CallbackAlert: BaseAlert
     /// and an empty button name hides that button.
     /// </summary>
     public virtual void InitAlert(string message, string callbackBtnName, UnityAction callback, bool needAutoCloseWhenClick = true, int price = -1) {
+        // The close button of an earlier two-button use is hidden; the two-button version shows
+        // it again after this setup.
+        closeBtn.gameObject.SetActive(false);
         SetMessagePanel(false);
 
         messagePanel.SetMessage(message);
@@ -46,18 +49,17 @@ public class CallbackAlert: BaseAlert
         else btnToSetText.gameObject.SetActive(false);
     }
     /// <summary>
-    /// Two-button version. It sets up the close button and then the single-action setup for the
-    /// message and action button.
+    /// Two-button version. It does the single-action setup for the message and action button, then
+    /// sets up the close button; an empty close name hides it.
     /// </summary>
     public virtual void InitAlert(string message, string callbackBtnName, UnityAction callback, string clostBtnName, UnityAction callbackForCloseBtn, bool needAutoCloseWhenClick = true, int price = -1, bool isNeedBackBtn = false) {
         backBtn.gameObject.SetActive(isNeedBackBtn);
         priceBtn.gameObject.SetActive(false);
 
+        InitAlert(message, callbackBtnName, callback, needAutoCloseWhenClick, price);
         if (!string.IsNullOrEmpty(clostBtnName))
         {
             closeBtn.gameObject.SetActive(true);
-            // The message and action button are set only when a close name is given.
-            InitAlert(message, callbackBtnName, callback, needAutoCloseWhenClick, price);
 
             closeBtnText.text = clostBtnName;
             closeBtn.onClick.RemoveAllListeners();
@@ -67,7 +69,7 @@ public class CallbackAlert: BaseAlert
                 if (needAutoCloseWhenClick) CloseAlert();
             });
         }
-        else closeBtnText.gameObject.SetActive(false);
+        else closeBtn.gameObject.SetActive(false);
     }
 
     /// <summary>
