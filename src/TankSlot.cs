@@ -203,6 +203,9 @@ public class TankSlot : MonoBehaviour
             }
         }
 
+        // An item equipped in another slot only passed over this one, which keeps its own item.
+        if (draggingItem.IsAlreadyInSlot && draggingItem.currentSlot != this) return;
+
         draggingItem.GetBackItem();
         UnEquipItem();
 
