@@ -121,8 +121,8 @@ public class JoystickController : MonoBehaviour
                     }
                 }
 
-                // On touch end
-                if (touch.phase == TouchPhase.Ended && fingerId == touch.fingerId)
+                // On touch end, or a touch the system canceled
+                if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && fingerId == touch.fingerId)
                 {
                     JoyStickAlpha       = 0.0f;
                     fingerId            = -1;
@@ -131,6 +131,12 @@ public class JoystickController : MonoBehaviour
                     return;
                 }
             }
+        }
+        else
+        {
+            // No touch left: a finger lifted while the game was paused or the canvas hidden frees
+            // the stick too.
+            fingerId = -1;
         }
     }
 }

@@ -152,6 +152,37 @@ namespace Game.Tests
             NoNewExceptions(before);
         }
 
+        [Fact]
+        public void ATouchTheSystemCancelsOrOneLiftedDuringThePauseFreesTheStick()
+        {
+            Planet planet = Lobby(null, GameData.SubGuns[0]);
+            Start(planet);
+            Input.SetTouch(0, new Vector2(540f, 400f), TouchPhase.Began);
+            Harness.Run(1f / 60f);
+            Input.SetTouch(0, new Vector2(540f, 700f), TouchPhase.Moved);
+            Harness.Run(0.2f);
+            Input.SetTouch(0, new Vector2(540f, 700f), TouchPhase.Canceled);
+            Harness.Run(0.2f);
+            Assert.Equal(Vector2.zero, JoystickController.vector);
+            Input.ClearTouches();
+            Input.SetTouch(1, new Vector2(540f, 400f), TouchPhase.Began);
+            Harness.Run(1f / 60f);
+            Input.SetTouch(1, new Vector2(900f, 400f), TouchPhase.Moved);
+            Harness.Run(0.2f);
+            Assert.Equal(Vector2.right, JoystickController.vector);
+
+            // The finger comes off while the pause panel is up; after the resume a new touch takes the stick.
+            Harness.Click(planet.PauseButton);
+            Input.ClearTouches();
+            Harness.Click(planet.ResumeButton);
+            Harness.Run(0.2f);
+            Input.SetTouch(2, new Vector2(540f, 400f), TouchPhase.Began);
+            Harness.Run(1f / 60f);
+            Input.SetTouch(2, new Vector2(540f, 700f), TouchPhase.Moved);
+            Harness.Run(0.2f);
+            Assert.Equal(Vector2.up, JoystickController.vector);
+        }
+
         /// <summary>Stops the spawner and the weapons and clears the enemies already out (as a run's end does), so only what a test places is in play.</summary>
         internal static void Quiet(Planet planet)
         {
