@@ -28,9 +28,12 @@ public class InfoBtn : MonoBehaviour
     #region 초기화
     protected virtual void Start()
     {
-        // The inspector text is always replaced by the localized entry on start; InitMessage after
-        // Start can override it again.
-        infoString = AlsaVo.Language.Instance.Get(localTag, localKey);
+        // With a localize flag on, the inspector text is replaced by the localized entry on start;
+        // InitMessage after Start can override it again.
+        if (isNeedLocalizeInit)
+        {
+            infoString = AlsaVo.Language.Instance.Get(localTag, localKey);
+        }
         if (isInvalidLocalize)
         {
             infoString = AlsaVo.Language.Instance.Get(localTag, localKey);
