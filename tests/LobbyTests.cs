@@ -243,6 +243,43 @@ namespace Game.Tests
             Assert.False(AlertManager.Instance.IsAnyAlertOn);
         }
 
+        [Fact]
+        public void ACallbackAlertWithNoCloseNameShowsItsOwnMessageAndActionAndNoCloseButton()
+        {
+            Lobby();
+            CallbackAlert alert = Alert(AlertManager.EAlertType.Callback);
+            Button close = Inspector.Get<Button>(alert, "closeBtn");
+            int first = 0, second = 0;
+            AlertManager.Instance.CallbackAlert("first", "yes", () => first++, "no");
+            Harness.Run(0.5f);
+            Harness.Click(close);
+            AlertManager.Instance.CallbackAlert("second", "ok", () => second++, "");
+            Harness.Run(0.5f);
+            Assert.Equal("second", Inspector.Get<Text>(Inspector.Get<MessagePanelWrap>(alert, "messagePanel"), "messageText").text);
+            Assert.False(close.gameObject.activeSelf);
+            Harness.Click(Inspector.Get<Button>(alert, "callBackBtn"));
+            Assert.Equal(new[] { 0, 1 }, new[] { first, second });
+            // The next two-button use shows its close name; a one-button use shows no close button.
+            AlertManager.Instance.CallbackAlert("third", "ok", null, "no");
+            Harness.Run(0.5f);
+            Assert.True(Inspector.Get<Text>(alert, "closeBtnText").gameObject.activeInHierarchy);
+            Harness.Click(close);
+            AlertManager.Instance.CallbackAlert("fourth", "ok", null);
+            Harness.Run(0.5f);
+            Assert.False(close.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnInfoButtonLocalizesItsTextOnlyWhenItsFlagIsOn()
+        {
+            Harness.FreshStart();
+            InfoBtn own = new GameObject("InfoBtn").AddComponent<InfoBtn>();
+            InfoBtn localized = new GameObject("ShopInfoBtn").AddComponent<InfoBtn>().Set("isNeedLocalizeInit", true).Set("localKey", "shop");
+            Harness.Run(0.1f);
+            Assert.Equal("정보 창입니다", Inspector.Get<string>(own, "infoString"));
+            Assert.Equal(AlsaVo.Language.Instance.Get("infoGuide", "shop"), Inspector.Get<string>(localized, "infoString"));
+        }
+
         // ---- job 9: tutorial ----
 
         [Fact]
@@ -427,6 +464,24 @@ namespace Game.Tests
             Harness.Run(1f);
             PelranoScripts.Tank.TankSlotGroup[] groups = Inspector.Get<PelranoScripts.Tank.TankSlotGroup[]>(TankManager.Instance, "slotGroups");
             Assert.Equal(new[] { 1 }, Enumerable.Range(0, groups.Length).Where(i => groups[i].gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void AWeaponInOneSlotPassingOverTheNextSlotOfItsTypeLeavesThatSlotsWeapon()
+        {
+            Planet p = Lobby();
+            Save.PlayerData.subGunDatas[1].currentObtainCount = 1;
+            Save.PlayerData.tankDatas[2].currentObtainCount = 1;
+            p.Garage.CreateWeaponBtn(Save.subGunItems[1]);
+            p.Garage.CreateWeaponBtn(Save.tankAsItems[2]);
+            Harness.Run(0.5f);
+            // The third tank has two sub gun slots side by side (1 and 2).
+            Drag(p, Save.tankAsItems[2], TankManager.Instance.transform.position);
+            Drag(p, MachineGun, Slot(2).transform.position);
+            Vector3 between = (Slot(1).transform.position + Slot(2).transform.position) / 2f;
+            Drag(p, Save.subGunItems[1], Slot(1).transform.position, between, Slot(1).transform.position);
+            Assert.Equal(Save.subGunItems[1].itemName, Mounted(1));
+            Assert.Equal(MachineGun.itemName, Mounted(2));
         }
 
         // ---- job 11: item popup ----
