@@ -50,7 +50,7 @@ public class TankViewer : MonoBehaviour
         tankShadowSr.sprite = tankSr.sprite = currentTankData.GetItemSpriteByPromotionLevel(currentPlayerData.tankDatas[currentTankData.itemIndex].currentPromotionLevel)[0];
         tireAnimationController.SetCurrentTireByTankData(currentTankData);
 
-        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentPlayerData.currentUsedTankIndex]));
+        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentTankData.linkedSlotGroupIndex]));
 
         foreach (ObtainSlotData slotData in currentTankData.slotDatas)
         {
@@ -78,7 +78,7 @@ public class TankViewer : MonoBehaviour
 
     public void ShowTankAttack()
     {
-        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentPlayerData.currentUsedTankIndex]));
+        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentTankData.linkedSlotGroupIndex]));
 
         for (int i = 0; i < currentTankSlotGroup.tankSlots.Count; i++)
         {
@@ -90,7 +90,7 @@ public class TankViewer : MonoBehaviour
 
     public void StopTankAttack()
     {
-        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentPlayerData.currentUsedTankIndex]));
+        TankSlotGroup currentTankSlotGroup = ((slotGroups[currentTankData.linkedSlotGroupIndex]));
 
         for (int i = 0; i < currentTankSlotGroup.tankSlots.Count; i++)
         {
