@@ -5,7 +5,8 @@ public class FixedJoystick : Joystick
 {
 
     Vector2 joystickPosition = Vector2.zero;
-    Camera cam = new Camera();
+    // No camera: on a screen-space overlay canvas a position is already in screen pixels.
+    Camera cam = null;
 
     void Start()
     {
