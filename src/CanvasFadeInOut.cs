@@ -33,7 +33,7 @@ public class CanvasFadeInOut : MonoBehaviour
     }
 
     private IEnumerator IeFadeIn(float delay = 0) {
-        if (waitForFadeInOut == null) waitForFadeInOut = new WaitForSecondsRealtime(delay);
+        waitForFadeInOut = new WaitForSecondsRealtime(delay);
         yield return waitForFadeInOut;
         StartCoroutine(IeFadeInOut(true));
     }
@@ -70,7 +70,7 @@ public class CanvasFadeInOut : MonoBehaviour
         while (nowTime < fadeInOutTime)
         {
             nowTime += Time.unscaledDeltaTime;
-            local_nowAlpa = Mathf.Lerp(local_nowAlpa, finishAlpa, nowTime / fadeInTime);
+            local_nowAlpa = Mathf.Lerp(local_nowAlpa, finishAlpa, nowTime / fadeInOutTime);
 
             allCanvasManager.SetCanvasGroupsAlpa(local_nowAlpa);
 

@@ -86,8 +86,8 @@ public class GageView : MonoBehaviour
                 yield return null;
             }
             targetImg.fillAmount = lastFillAmount;
-            // This clears followGageCor even when targetImg is gageImg.
-            followGageCor = null;
+            // Only the trailing fill's own end clears followGageCor.
+            if (targetImg.Equals(lerpImg)) followGageCor = null;
         }
     }
 

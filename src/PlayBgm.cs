@@ -22,6 +22,10 @@ public class PlayBgm : MonoBehaviour
         }
         set
         {
+            if (muteKey.Equals(string.Empty))
+            {
+                muteKey = GetInstanceID().ToString();
+            }
             PlayerPrefs.SetInt(muteKey, value ? 1 : 0);
         }
     }

@@ -173,12 +173,11 @@ namespace PelranoScripts.UI
         {
             for (int i = 0; i < weaponImgs.Count; i++)
             {
-                // Images beyond the item's sprite count are hidden; only the first extra one is
-                // hidden before the loop stops.
+                // Images beyond the item's sprite count are hidden, every one of them.
                 if (i >= itemData.ItemSprites.Length)
                 {
                     weaponImgs[i].gameObject.SetActive(false);
-                    break;
+                    continue;
                 }
                 weaponImgs[i].sprite = itemData.ItemSprites[i];
             }
