@@ -1,6 +1,7 @@
 // The account jobs (backend account and requests, save and sync, language, nickname, mail, ban and
 // notices), each run from its start in the player's scenes, then the rules they rest on.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -241,6 +242,27 @@ namespace Game.Tests
             Assert.Equal(Application.version, form["client_version"]);
             string input = string.Concat(form.Where(f => f.Key != "hmac").Select(f => f.Key + f.Value));
             Assert.Equal(Request.SHA256Hash(input + "YOUR_REQUEST_SALT"), form["hmac"]);
+        }
+
+        [Fact]
+        public void ARequestWithoutACallbackLetsTheNextOneRun()
+        {
+            Harness.FreshStart();
+            bool checkedIn = false;
+            Request.Instance.Post("https://game-server.example/game/user/getMailList",
+                new Dictionary<string, string> { { "duo_user_id", User.duoUserId.ToString() }, { "duo_token", User.duoToken } });
+            User.Check(res => checkedIn = true);
+            Assert.True(Harness.RunUntil(() => checkedIn, 2f));
+        }
+
+        [Fact]
+        public void AStaticDataFileTheServerLacksStillAnswersWithAnError()
+        {
+            Harness.FreshStart();
+            Response answer = null;
+            Request.Instance.GetS3("NoSuchData", 1, res => answer = res);
+            Assert.True(Harness.RunUntil(() => answer != null, 2f));
+            Assert.Equal(Error.Type.HttpError, answer.error.type);
         }
 
         [Fact]

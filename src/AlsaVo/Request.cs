@@ -301,7 +301,7 @@ namespace AlsaVo
 
                 var response = new Response(www);
                 // Runs once per attempt, so a retried request calls its callback again.
-                requestModel.callback.Invoke(response);
+                requestModel.callback?.Invoke(response);
 
 
                 if (response.error != null)

@@ -31,7 +31,14 @@ namespace AlsaVo
             // body without that field counts as an error.
             if (isJsonBase)
             {
-                json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                try
+                {
+                    json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                }
+                catch (ArgumentException)
+                {
+                    json = null;
+                }
                 if (json != null && !json.isError)
                 {
                     resultText = www.downloadHandler.text;
@@ -86,7 +93,14 @@ namespace AlsaVo
                 type = Type.HttpError;
                 message = www.error;
 
-                var json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                JsonBase json = null;
+                try
+                {
+                    json = JsonUtility.FromJson<JsonBase>(www.downloadHandler.text);
+                }
+                catch (ArgumentException)
+                {
+                }
                 if (json != null)
                 {
                     type = Type.ServerError;
