@@ -393,6 +393,14 @@ public class FileIOManager : MonoBehaviour
                         callback(LoadPrefabOrFile());
                     }
                 }
+                else
+                {
+                    callback(LoadPrefabOrFile());
+                }
+            }
+            else
+            {
+                callback(LoadPrefabOrFile());
             }
         });
     }
@@ -434,6 +442,7 @@ public class FileIOManager : MonoBehaviour
                 Debug.LogError(e);
                 CommonError.Instance.Show("LOAD ERROR", "Data loading failed. Please contact the development team.");
                 Kinesis.PutLog(new Kinesis.LogBase(3417086, "LOAD_ERROR", e.ToString(), Kinesis.LogType.error));
+                return null;
             }
         }
         else
@@ -443,7 +452,7 @@ public class FileIOManager : MonoBehaviour
 
         PlayerSaveData result = JsonUtility.FromJson<PlayerSaveData>(json);
 
-        if (!string.IsNullOrEmpty(result.clientVersion) && Application.version.Equals(result.clientVersion))
+        if (result != null)
         {
             using (HMACSHA256 hmac = new HMACSHA256(Project.ProjectSecretCodeByte))
             {

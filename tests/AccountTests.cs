@@ -358,6 +358,57 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASaveWithItsVersionClearedIsStillChecked()
+        {
+            Harness.FreshStart();
+            TankManager.Instance.Coin = 30;
+            PlayerDataSaveManager.Instance.Save(true);
+            string json = PlayerPrefs.GetString("userData").Replace("\"clientVersion\":\"" + Application.version + "\"", "\"clientVersion\":\"\"");
+            PlayerPrefs.SetString("userData", json.Replace("\"coin\":30", "\"coin\":99999"));
+            HostSettings.internetReachability = NetworkReachability.NotReachable;
+            PlayerDataSaveManager.Instance.LoadCurrentScene();
+            Harness.Run(1f);
+            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+        }
+
+        [Fact]
+        public void ASaveFileWithoutItsHashFileShowsALoadErrorAndStartsAfresh()
+        {
+            Harness.FreshStart();
+            TankManager.Instance.Coin = 30;
+            PlayerDataSaveManager.Instance.Save(true);
+            // An older install kept the save in a file beside its hash file; the hash file is gone.
+            File.WriteAllText(FileIOManager.UserDataPath, PlayerPrefs.GetString("userData"));
+            PlayerPrefs.DeleteKey("userData");
+            HostSettings.internetReachability = NetworkReachability.NotReachable;
+            PlayerDataSaveManager.Instance.LoadCurrentScene();
+            Harness.Run(1f);
+            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+        }
+
+        [Fact]
+        public void ALoadTheServerCannotAnswerFallsBackToTheLocalSave()
+        {
+            Planet planet = Harness.FreshStart();
+            TankManager.Instance.Coin = 40;
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            WebServers.Unregister(GameServer.GameHost);
+            try
+            {
+                PlayerDataSaveManager.Instance.LoadCurrentScene();
+                Assert.True(ReloadedFrom(planet));
+                Assert.Equal(40, TankManager.Instance.Coin);
+            }
+            finally
+            {
+                GameServer.Start();
+            }
+        }
+
+        [Fact]
         public void OverwriteChoiceKeepsThisDevicesDataOrLoadsTheServers()
         {
             Harness.FreshStart();

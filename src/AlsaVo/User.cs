@@ -485,6 +485,10 @@ namespace AlsaVo
                                               callback(res, _loadData.local_user_id);
                                           }
                                       }
+                                      else
+                                      {
+                                          callback(res, -1);
+                                      }
                                   });
         }
 
