@@ -354,11 +354,15 @@ public class PlayerDataSaveManager : MonoBehaviour
 
         // The pending reward is shown once and then cleared and saved, so it is not granted again
         // on the next load. The alert uses the first treasure item whose addGoodValue does not
-        // exceed the reward; Find gives null when none fits.
+        // exceed the reward; Find gives null when none fits. The flying gems start from the tank
+        // manager, so a scene without one (the ranking) shows only the alert.
         if (PlayerData.reward_dia > 0)
         {
-            AlsaVo.GoodsEffectManager.Instance.StartEffect(TankManager.Instance.GoodsEffectPos,
-                    1, PlayerData.reward_dia);
+            if (TankManager.Instance)
+            {
+                AlsaVo.GoodsEffectManager.Instance.StartEffect(TankManager.Instance.GoodsEffectPos,
+                        1, PlayerData.reward_dia);
+            }
             var item = treasureItems.Find(obj => obj.addGoodValue <= PlayerData.reward_dia);
             AlertManager.Instance.RewardAlert(string.Format(ConstValue.RewardDiaGivenMsg, PlayerData.reward_dia), item);
             AudioManager.Instance.PlaySfxByIndex(16);

@@ -79,6 +79,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARewardPendingWhenTheRankingOpensIsShownThereAndCleared()
+        {
+            Planet planet = Harness.FreshStart();
+            TankManager.Instance.Dia = 10;
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            GameServer.AddRewardDia(Init.LocalUserId, 50);
+            Harness.Click(planet.RankingBtn);
+            Assert.True(Harness.RunUntil(() => RankingManager.Instance != null && RankingManager.Instance.IsLoadAll, 10f));
+            Harness.Run(1f);
+            Assert.True(AlertManager.Instance.IsAnyAlertOn);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.reward_dia);
+            Assert.Equal(60, JsonUtility.FromJson<PlayerSaveData>(GameServer.FindLocalUser(Init.LocalUserId).SaveData).Dia);
+        }
+
+        [Fact]
         public void LanguageChosenInSettingsIsSavedOnTheServerAndReloads()
         {
             Planet planet = Harness.FreshStart();

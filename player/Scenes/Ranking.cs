@@ -41,6 +41,7 @@ namespace Player
             MainCanvas = SceneKit.Obj("RankingCanvas").transform;
             MainCanvas.gameObject.AddComponent<Canvas>();
             BuildAlerts();
+            BuildMoneyAlerts();
             SaveManager = Kit.Share(Kit.Add<PlayerDataSaveManager>("PlayerDataSaveManager", Managers));
             Kit.Share(Kit.Add<FileIOManager>("FileIOManager", Managers));
             DataEditor editor = Kit.Share(Kit.Add<DataEditor>("DataEditor", Managers));
