@@ -138,6 +138,8 @@ public class DataEditor : MonoBehaviour
                 hashbuilder.Append(HashProcess(dataPromotionTickets, hmac));                
                 hashbuilder.Append(HashProcess(dataStage, hmac));
                 hashbuilder.Append(HashProcess(dataIngameItems, hmac));
+                hashbuilder.Append(HashProcess(rankBattleTickets, hmac));
+                hashbuilder.Append(HashProcess(rankBattleStage, hmac));
                 return hashbuilder.ToString();
             }
         }
@@ -149,14 +151,14 @@ public class DataEditor : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the last item's hash survives the loop, so earlier items do not affect the result; an
-    /// empty array leaves hashvalue null and Convert throws.
+    /// Each item's hash is mixed with the previous result before hashing, so every item affects the
+    /// result; an empty array leaves hashvalue null and Convert throws.
     /// </summary>
     private string HashProcess(DataItem[] t, HMACSHA256 hmac)
     {
         byte[] hashvalue = null;
         foreach (DataItem item in t)
-            hashvalue = hmac.ComputeHash(BitConverter.GetBytes(item.GetHashCode()));
+            hashvalue = hmac.ComputeHash(BitConverter.GetBytes(item.GetHashCode() ^ (hashvalue == null ? 0 : BitConverter.ToInt32(hashvalue, 0))));
 
         return Convert.ToBase64String(hashvalue);
     }
@@ -171,7 +173,7 @@ public class DataEditor : MonoBehaviour
     {
         byte[] hashvalue = null;
         foreach (DataIngameItem item in t)
-            hashvalue = hmac.ComputeHash(BitConverter.GetBytes(item.GetHashCode()));
+            hashvalue = hmac.ComputeHash(BitConverter.GetBytes(item.GetHashCode() ^ (hashvalue == null ? 0 : BitConverter.ToInt32(hashvalue, 0))));
 
         return Convert.ToBase64String(hashvalue);
     }

@@ -517,6 +517,35 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AChangedItemBeforeTheLastOfItsTableFailsTheDataCheck()
+        {
+            Harness.FreshStart();
+            DataItem pack = DataEditor.Instance.dataCash[0];
+            DataIngameItem pickup = DataEditor.Instance.dataIngameItems[0];
+            Assert.True(DataEditor.Instance.dataCash.Length > 1 && DataEditor.Instance.dataIngameItems.Length > 1);
+            int packValue = pack.addGoodValue;
+            int pickupValue = pickup.value;
+            try
+            {
+                DataEditor.Instance.ValidCheck();
+                Assert.False(CanvasOn(CommonError.Instance));
+                pack.addGoodValue = packValue + 1000;
+                DataEditor.Instance.ValidCheck();
+                Assert.True(CanvasOn(CommonError.Instance));
+                CommonError.Instance.Close();
+                pack.addGoodValue = packValue;
+                pickup.value = pickupValue + 10;
+                DataEditor.Instance.ValidCheck();
+                Assert.True(CanvasOn(CommonError.Instance));
+            }
+            finally
+            {
+                pack.addGoodValue = packValue;
+                pickup.value = pickupValue;
+            }
+        }
+
         // ---- helpers ----
 
         /// <summary>A minute of game time in long frames (the lobby has nothing that needs short fixed steps).</summary>
