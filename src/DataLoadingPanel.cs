@@ -26,8 +26,9 @@ public class DataLoadingPanel : MonoBehaviour
     {
         SetActiveTapToStartBtn(false);
         SetActiveRateObj(true);
-        // Clears any coroutine left over from the previous time the panel was shown.
+        // Clears any coroutine and rate left over from the previous time the panel was shown.
         StopAllCoroutines();
+        currentRate = 0f;
         UpdateRate(firstRate);
     }
 

@@ -22,7 +22,7 @@ public class EventManager : MonoBehaviour
 
     void Awake()
     {
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             DestroyImmediate(this);
             return;

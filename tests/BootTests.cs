@@ -2,8 +2,10 @@
 using AlsaVo;
 using GameBackend;
 using Player;
+using Player.Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -28,6 +30,36 @@ namespace Game.Tests
             Harness.Restart();
             Assert.Equal(id, Init.LocalUserId);
             Assert.Equal(1234, TankManager.Instance.Coin);
+        }
+
+        [Fact]
+        public void TheLoadingPanelShownAgainStartsItsBarOver()
+        {
+            Harness.FreshStart();
+            DataLoadingPanel panel = Object.FindObjectOfType<DataLoadingPanel>();
+            Harness.Click(Inspector.Get<GameObject>(panel, "tapToStartObj").GetComponent<Button>());
+            Harness.Run(0.5f);
+            Assert.False(panel.gameObject.activeSelf);
+            panel.gameObject.SetActive(true);
+            Harness.Run(0.5f);
+            Assert.InRange(Inspector.Get<Image>(panel, "rateImg").transform.localScale.x, 0.4f, 0.9f);
+        }
+
+        [Fact]
+        public void AnEventManagerAskedForBeforeItWakesStaysTheManager()
+        {
+            Harness.FreshStart();
+            SceneManager.LoadSceneNow(Scenes.JoystickExample);
+            EventManager events = null;
+            Engine.Build(() =>
+            {
+                // The finger guide wakes first and asks for the manager in its OnEnable.
+                new GameObject("FingerGuide").AddComponent<FingerGuide>();
+                events = new GameObject("EventManager").AddComponent<EventManager>();
+            });
+            Harness.Run(0.1f);
+            Assert.True(events);
+            Assert.Same(events, EventManager.Instance);
         }
     }
 }
