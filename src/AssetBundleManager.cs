@@ -70,6 +70,11 @@ public class AssetBundleManager : MonoBehaviour
             //번들번호
             int temp = i;
 
+            if (!bundleDic.ContainsKey(bundleNames[temp]))
+            {
+                continue;
+            }
+
             foreach (String assetName in bundleDic[bundleNames[temp]].GetAllAssetNames()) {
                 //Where: 번들 자체의 이름
                 //What: 리소스이름
@@ -136,6 +141,8 @@ public class AssetBundleManager : MonoBehaviour
                 bundleDic.Add(bundleName, bundle);
             }
         }
+
+        request.Dispose();
     }
 
     /// <summary>

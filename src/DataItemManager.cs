@@ -96,6 +96,10 @@ public class DataItemManager : MonoBehaviour
 			DataItem item = treasureItems[i];
 			AddTreasureDataItemIntoDic(item);
 		}
+		for (int i = 0; i < rouletteRewardItems.Count; i++) {
+			DataItem item = rouletteRewardItems[i];
+			AddRouletteDataItemIntoDic(item);
+		}
 	}
 
 	private void AddDataItemIntoDic1(DataWeaponItem dataItem) {

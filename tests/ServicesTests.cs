@@ -226,6 +226,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABundleThatFailsToDownloadIsLeftOutAndPlayStillLoads()
+        {
+            Harness.FreshStart();
+            AssetBundleManager loader = Scenes.BundleLoader();
+            // The server has no "sounds" bundle, so its download fails.
+            loader.bundleNames = new[] { "text", "prefabs", "sounds" };
+            Assert.True(Harness.RunUntil(() => SceneManager.GetActiveScene().name == "Play" && DataManager.Instance != null, 5f));
+            Assert.Equal(new[] { "text", "prefabs" }, loader.bundleDatas.Select(b => b.bundleName));
+            Assert.Equal(5, DataManager.Instance.GetStageCount());
+        }
+
+        [Fact]
+        public void DataItemManagerSortsTheRouletteItemsByType()
+        {
+            Harness.FreshStart();
+            DataItemManager manager = null;
+            Engine.Build(() =>
+            {
+                manager = new GameObject("DataItemManager").AddComponent<DataItemManager>();
+                manager.rouletteRewardItems = new List<DataItem>(GameData.Roulette);
+            });
+            Assert.NotEmpty(GameData.Roulette);
+            Assert.All(GameData.Roulette, item => Assert.Contains(item, manager.rouletteItemDic[item.itemType]));
+        }
+
+        [Fact]
+        public void CanvasScaleBlendsTheWidthAndHeightScalesByMatch()
+        {
+            Vector2 reference = new Vector2(720f, 1280f);
+            Assert.Equal(2f, Helper.GetCanvasScale(1440, 1920, reference, 0f), 3);
+            Assert.Equal(1.5f, Helper.GetCanvasScale(1440, 1920, reference, 1f), 3);
+        }
+
+        [Fact]
         public void WithoutBundlesTheStageTableComesFromResourcesAndPassesItsCheck()
         {
             Harness.FreshStart();

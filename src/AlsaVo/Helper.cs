@@ -11,7 +11,7 @@ namespace AlsaVo
         /// </summary>
         public static float GetCanvasScale(int width, int height, Vector2 scalerReferenceResolution, float scalerMatchWidthOrHeight)
         {
-            return Mathf.Pow(height / scalerReferenceResolution.y, scalerMatchWidthOrHeight) / Mathf.Pow(width / scalerReferenceResolution.x, 1 - scalerMatchWidthOrHeight);
+            return Mathf.Pow(height / scalerReferenceResolution.y, scalerMatchWidthOrHeight) * Mathf.Pow(width / scalerReferenceResolution.x, 1 - scalerMatchWidthOrHeight);
         }
 
         /// <summary>
