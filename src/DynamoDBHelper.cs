@@ -39,6 +39,12 @@ public class DynamoDBHelper : MonoBehaviour
 
         table.GetItemAsync(SystemInfo.deviceUniqueIdentifier, (documentResult) =>
         {
+            if (documentResult.Exception != null)
+            {
+                Debug.LogError(documentResult.Exception);
+                return;
+            }
+
             T data = null;
 
             if (documentResult.Result != null)

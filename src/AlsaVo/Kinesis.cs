@@ -158,10 +158,11 @@ namespace AlsaVo
                 var client = Client;
 
                 // Every record uses the same partition key, so all records from this client land
-                // on the same shard. A failure is only logged, with no retry.
+                // on the same shard. A failure is only logged, with no retry. The request gets a
+                // copy of the bytes, as the using blocks dispose mStream before the send ends.
                 client.PutRecordAsync(new PutRecordRequest
                 {
-                    Data = mStream,
+                    Data = new MemoryStream(mStream.ToArray()),
                     PartitionKey = Project.projectSecretCode,
                     StreamName = streamName,
                 }, (responseObject) =>
@@ -193,9 +194,10 @@ namespace AlsaVo
 
                 var client = Client;
 
+                // A copy of the bytes, as the using blocks dispose mStream before the send ends.
                 client.PutRecordAsync(new PutRecordRequest
                 {
-                    Data = mStream,
+                    Data = new MemoryStream(mStream.ToArray()),
                     PartitionKey = Project.projectSecretCode,
                     StreamName = streamName,
                 }, (responseObject) =>
