@@ -42,7 +42,7 @@ namespace AlsaVo
                 }
             }
 
-            rows = (chlidCount) / cols + 1;
+            rows = (chlidCount - 1) / cols + 1;
 
             int index = 0;
             // Inactive children are skipped and don't advance index, so they leave no gap in the
