@@ -200,7 +200,7 @@ namespace AlsaVo
             // The loop stops within 2 units, then the position is set exactly to the target below.
             while (Mathf.Abs(target - v.x) > 2f)
             {
-                if (isMiddleNotify == false && Mathf.Abs(target - v.x) <= middle)
+                if (isMiddleNotify == false && Mathf.Abs(target - v.x) >= middle)
                 {
                     ChangedSelected();
                     isMiddleNotify = true;
