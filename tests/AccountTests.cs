@@ -1,6 +1,7 @@
 // The account jobs (backend account and requests, save and sync, language, nickname, mail, ban and
 // notices), each run from its start in the player's scenes, then the rules they rest on.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -75,6 +76,22 @@ namespace Game.Tests
             Harness.Restart();
             Harness.Run(1f);
             Assert.Equal(60, TankManager.Instance.Dia);
+        }
+
+        [Fact]
+        public void ARewardPendingWhenTheRankingOpensIsShownThereAndCleared()
+        {
+            Planet planet = Harness.FreshStart();
+            TankManager.Instance.Dia = 10;
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            GameServer.AddRewardDia(Init.LocalUserId, 50);
+            Harness.Click(planet.RankingBtn);
+            Assert.True(Harness.RunUntil(() => RankingManager.Instance != null && RankingManager.Instance.IsLoadAll, 10f));
+            Harness.Run(1f);
+            Assert.True(AlertManager.Instance.IsAnyAlertOn);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.reward_dia);
+            Assert.Equal(60, JsonUtility.FromJson<PlayerSaveData>(GameServer.FindLocalUser(Init.LocalUserId).SaveData).Dia);
         }
 
         [Fact]
@@ -259,6 +276,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARequestWithoutACallbackLetsTheNextOneRun()
+        {
+            Harness.FreshStart();
+            bool checkedIn = false;
+            Request.Instance.Post("https://game-server.example/game/user/getMailList",
+                new Dictionary<string, string> { { "duo_user_id", User.duoUserId.ToString() }, { "duo_token", User.duoToken } });
+            User.Check(res => checkedIn = true);
+            Assert.True(Harness.RunUntil(() => checkedIn, 2f));
+        }
+
+        [Fact]
+        public void AStaticDataFileTheServerLacksStillAnswersWithAnError()
+        {
+            Harness.FreshStart();
+            Response answer = null;
+            Request.Instance.GetS3("NoSuchData", 1, res => answer = res);
+            Assert.True(Harness.RunUntil(() => answer != null, 2f));
+            Assert.Equal(Error.Type.HttpError, answer.error.type);
+        }
+
+        [Fact]
         public void NetworkFailureShowsANoticeRetriesAndTheErrorConfirmReloads()
         {
             Planet planet = Harness.FreshStart();
@@ -351,6 +389,57 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASaveWithItsVersionClearedIsStillChecked()
+        {
+            Harness.FreshStart();
+            TankManager.Instance.Coin = 30;
+            PlayerDataSaveManager.Instance.Save(true);
+            string json = PlayerPrefs.GetString("userData").Replace("\"clientVersion\":\"" + Application.version + "\"", "\"clientVersion\":\"\"");
+            PlayerPrefs.SetString("userData", json.Replace("\"coin\":30", "\"coin\":99999"));
+            HostSettings.internetReachability = NetworkReachability.NotReachable;
+            PlayerDataSaveManager.Instance.LoadCurrentScene();
+            Harness.Run(1f);
+            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+        }
+
+        [Fact]
+        public void ASaveFileWithoutItsHashFileShowsALoadErrorAndStartsAfresh()
+        {
+            Harness.FreshStart();
+            TankManager.Instance.Coin = 30;
+            PlayerDataSaveManager.Instance.Save(true);
+            // An older install kept the save in a file beside its hash file; the hash file is gone.
+            File.WriteAllText(FileIOManager.UserDataPath, PlayerPrefs.GetString("userData"));
+            PlayerPrefs.DeleteKey("userData");
+            HostSettings.internetReachability = NetworkReachability.NotReachable;
+            PlayerDataSaveManager.Instance.LoadCurrentScene();
+            Harness.Run(1f);
+            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
+            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+        }
+
+        [Fact]
+        public void ALoadTheServerCannotAnswerFallsBackToTheLocalSave()
+        {
+            Planet planet = Harness.FreshStart();
+            TankManager.Instance.Coin = 40;
+            PlayerDataSaveManager.Instance.Save();
+            Harness.Run(1f);
+            WebServers.Unregister(GameServer.GameHost);
+            try
+            {
+                PlayerDataSaveManager.Instance.LoadCurrentScene();
+                Assert.True(ReloadedFrom(planet));
+                Assert.Equal(40, TankManager.Instance.Coin);
+            }
+            finally
+            {
+                GameServer.Start();
+            }
+        }
+
+        [Fact]
         public void OverwriteChoiceKeepsThisDevicesDataOrLoadsTheServers()
         {
             Harness.FreshStart();
@@ -440,6 +529,35 @@ namespace Game.Tests
             finally
             {
                 row.base_hp = hp;
+            }
+        }
+
+        [Fact]
+        public void AChangedItemBeforeTheLastOfItsTableFailsTheDataCheck()
+        {
+            Harness.FreshStart();
+            DataItem pack = DataEditor.Instance.dataCash[0];
+            DataIngameItem pickup = DataEditor.Instance.dataIngameItems[0];
+            Assert.True(DataEditor.Instance.dataCash.Length > 1 && DataEditor.Instance.dataIngameItems.Length > 1);
+            int packValue = pack.addGoodValue;
+            int pickupValue = pickup.value;
+            try
+            {
+                DataEditor.Instance.ValidCheck();
+                Assert.False(CanvasOn(CommonError.Instance));
+                pack.addGoodValue = packValue + 1000;
+                DataEditor.Instance.ValidCheck();
+                Assert.True(CanvasOn(CommonError.Instance));
+                CommonError.Instance.Close();
+                pack.addGoodValue = packValue;
+                pickup.value = pickupValue + 10;
+                DataEditor.Instance.ValidCheck();
+                Assert.True(CanvasOn(CommonError.Instance));
+            }
+            finally
+            {
+                pack.addGoodValue = packValue;
+                pickup.value = pickupValue;
             }
         }
 
