@@ -381,11 +381,7 @@ namespace Game.Tests
             TankManager.Instance.Coin = 30;
             save.Save(true);
             PlayerPrefs.SetString("userData", PlayerPrefs.GetString("userData").Replace("\"coin\":30", "\"coin\":99999"));
-            HostSettings.internetReachability = NetworkReachability.NotReachable;
-            save.LoadCurrentScene();
-            Harness.Run(1f);
-            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
-            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+            LoadsOfflineWithALoadError();
         }
 
         [Fact]
@@ -396,11 +392,7 @@ namespace Game.Tests
             PlayerDataSaveManager.Instance.Save(true);
             string json = PlayerPrefs.GetString("userData").Replace("\"clientVersion\":\"" + Application.version + "\"", "\"clientVersion\":\"\"");
             PlayerPrefs.SetString("userData", json.Replace("\"coin\":30", "\"coin\":99999"));
-            HostSettings.internetReachability = NetworkReachability.NotReachable;
-            PlayerDataSaveManager.Instance.LoadCurrentScene();
-            Harness.Run(1f);
-            Assert.Equal("LOAD ERROR", Inspector.Get<Text>(CommonError.Instance, "textTitle").text);
-            Assert.Equal(0, PlayerDataSaveManager.Instance.PlayerData.Coin);
+            LoadsOfflineWithALoadError();
         }
 
         [Fact]
@@ -412,6 +404,12 @@ namespace Game.Tests
             // An older install kept the save in a file beside its hash file; the hash file is gone.
             File.WriteAllText(FileIOManager.UserDataPath, PlayerPrefs.GetString("userData"));
             PlayerPrefs.DeleteKey("userData");
+            LoadsOfflineWithALoadError();
+        }
+
+        /// <summary>Offline, the current scene loads again, stops at the LOAD ERROR and starts from a fresh save.</summary>
+        private static void LoadsOfflineWithALoadError()
+        {
             HostSettings.internetReachability = NetworkReachability.NotReachable;
             PlayerDataSaveManager.Instance.LoadCurrentScene();
             Harness.Run(1f);
