@@ -77,15 +77,15 @@ namespace AlsaVo
 
             list = GetComponentsInChildren<SwiperList>();
             // The list must hold at least one card. Card 0's width is used for every card.
-            listWidth = ((RectTransform)list[0].GetComponent<RectTransform>()).sizeDelta.x;    //리스트들의 사이즈는 모두 동일해야 한다고 가정
+            listWidth = list[0].GetComponent<RectTransform>().sizeDelta.x;    //리스트들의 사이즈는 모두 동일해야 한다고 가정
             posArray = new float[list.Length];
 
             for (int i = 0; i < list.Length; i++)
             {
-                Vector3 pos = ((RectTransform)list[i].GetComponent<RectTransform>()).anchoredPosition;
+                Vector3 pos = list[i].GetComponent<RectTransform>().anchoredPosition;
                 float x = i * listWidth + i * padding + listWidth * 0.5f;
                 pos.x = x;
-                ((RectTransform)list[i].GetComponent<RectTransform>()).anchoredPosition = pos;
+                list[i].GetComponent<RectTransform>().anchoredPosition = pos;
                 list[i].Init(listNormalSize);
 
                 // Content x that centres card i in the wrapper. With listWidth 200, padding 100
