@@ -114,18 +114,18 @@ namespace AlsaVo
             if (isGoing)
                 return;
 
-            // A positive gap means the finger moved left, which moves toward higher indices.
-            var gap = downX - Input.mousePosition.x;
+            // A positive drag distance means the finger moved left, which moves toward higher indices.
+            var dragDistance = downX - Input.mousePosition.x;
             var time = Time.time - downTime;
             int move = 0;
 
             // Only a release under 0.16 s that travelled more than 10 px counts as a flick.
             // Anything else just snaps to the nearest card.
-            if (time < 0.16f && Mathf.Abs(gap) > 10f)
+            if (time < 0.16f && Mathf.Abs(dragDistance) > 10f)
             {
-                var v = gap / time;
+                var v = dragDistance / time;
                 int plus = 1;
-                if (gap < 0)
+                if (dragDistance < 0)
                     plus = -1;
 
                 // A flick skips extra cards based on its speed. A 300 px drag in 0.1 s gives v =
@@ -158,16 +158,16 @@ namespace AlsaVo
         int GetClosedIndex()
         {
             int index = 0;
-            float gap = float.MaxValue;
+            float nearestDistance = float.MaxValue;
             Vector2 pos = content.anchoredPosition;
 
             for (int i = 0; i < posArray.Length; i++)
             {
-                float n = Mathf.Abs(pos.x - posArray[i]);
-                if (n < gap)
+                float distance = Mathf.Abs(pos.x - posArray[i]);
+                if (distance < nearestDistance)
                 {
                     index = i;
-                    gap = n;
+                    nearestDistance = distance;
                 }
             }
 
