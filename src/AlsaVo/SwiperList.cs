@@ -38,24 +38,24 @@ namespace AlsaVo
             }
         }
 
-        public void SetSelect(bool flag)
+        public void SetSelect(bool isSelected)
         {
             // Cancels any running animation. The new one starts from the current scale.
             StopAllCoroutines();
-            StartCoroutine(Anim(flag));
+            StartCoroutine(Anim(isSelected));
         }
 
-        IEnumerator Anim(bool flag)
+        IEnumerator Anim(bool isSelected)
         {
             float prev = this.transform.localScale.x;
             float next = swiperWrapper.listNormalSize;
-            if (flag)
+            if (isSelected)
             {
                 next = 1f;
             }
             if (swiperWrapper.listNormalAlpha < 1)
             {
-                if (flag)
+                if (isSelected)
                 {
                     canvasGroup.alpha = 1;
                 }
