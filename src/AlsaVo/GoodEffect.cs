@@ -12,7 +12,7 @@ namespace AlsaVo
         public Image image;
 
         private float t;
-        private Vector3 tmp;
+        private Vector3 scatterPoint;
         private Transform target;
         private float r = 200;
         private float delay;
@@ -30,7 +30,7 @@ namespace AlsaVo
             transform.position = startPos;
             transform.localScale = Vector3.one * scale;
             // Scatter point is up to 200 units from the start on each axis.
-            tmp = transform.position + Vector3.up * Random.Range(-r, r) + Vector3.right * Random.Range(-r, r);
+            scatterPoint = transform.position + Vector3.up * Random.Range(-r, r) + Vector3.right * Random.Range(-r, r);
             // The random 0 to 0.4 second delay staggers icons launched together.
             delay = Random.Range(0f, 0.4f);
             image.enabled = false;
@@ -60,9 +60,9 @@ namespace AlsaVo
             }
             else if (state == (int)TMoveState.MoveRandom)
             {
-                transform.position = Vector3.Lerp(transform.position, tmp, Time.unscaledDeltaTime * 5f);
+                transform.position = Vector3.Lerp(transform.position, scatterPoint, Time.unscaledDeltaTime * 5f);
                 // A squared distance under 3 means the icon is within about 1.7 units.
-                if(Vector3.SqrMagnitude(transform.position - tmp) < 3f)
+                if(Vector3.SqrMagnitude(transform.position - scatterPoint) < 3f)
                 {
                     state = (int)TMoveState.MoveToTarget;
                     AudioManager.Instance.PlaySfxByIndex(arriveSoundIndex);
