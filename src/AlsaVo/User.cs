@@ -752,7 +752,7 @@ namespace AlsaVo
         {
             Firebase.Messaging.FirebaseMessaging.TokenReceived += OnTokenReceived;
             Firebase.Messaging.FirebaseMessaging.MessageReceived += OnMessageReceived;
-            Firebase.Messaging.FirebaseMessaging.SubscribeAsync("/topics/project_" + 6.ToString() + "_" + language);
+            Firebase.Messaging.FirebaseMessaging.SubscribeAsync("/topics/project_" + Project.projectId.ToString() + "_" + language);
         }
 
         public static void OnTokenReceived(object sender, Firebase.Messaging.TokenReceivedEventArgs token)
