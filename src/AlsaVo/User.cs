@@ -763,9 +763,9 @@ namespace AlsaVo
             }
         }
 
-        public static void FirebaseLogEvent(EVENT_TYPE tYPE,int param = 0)
+        public static void FirebaseLogEvent(EVENT_TYPE eventType,int param = 0)
         {
-            switch (tYPE)
+            switch (eventType)
             {
                 case EVENT_TYPE.TUTORIAL_COMPLETE:
                     Firebase.Analytics.FirebaseAnalytics.LogEvent("madtank_tutorial_complete");
