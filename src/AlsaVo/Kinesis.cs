@@ -155,12 +155,10 @@ namespace AlsaVo
                 writer.Flush();
                 mStream.Position = 0;
 
-                var client = Client;
-
                 // Every record uses the same partition key, so all records from this client land
                 // on the same shard. A failure is only logged, with no retry. The request gets a
                 // copy of the bytes, as the using blocks dispose mStream before the send ends.
-                client.PutRecordAsync(new PutRecordRequest
+                Client.PutRecordAsync(new PutRecordRequest
                 {
                     Data = new MemoryStream(mStream.ToArray()),
                     PartitionKey = Project.projectSecretCode,
@@ -192,10 +190,8 @@ namespace AlsaVo
                 writer.Flush();
                 mStream.Position = 0;
 
-                var client = Client;
-
                 // A copy of the bytes, as the using blocks dispose mStream before the send ends.
-                client.PutRecordAsync(new PutRecordRequest
+                Client.PutRecordAsync(new PutRecordRequest
                 {
                     Data = new MemoryStream(mStream.ToArray()),
                     PartitionKey = Project.projectSecretCode,
