@@ -52,7 +52,7 @@ public class BtnInMain : MonoBehaviour
                     return 1;
                 case EMainBtnType.LOTTERY:
                     // The lottery badge shows only when the player holds at least 80 Dia.
-                    if (TankManager.Instance.Dia < 80) return 0;
+                    if (TankManager.Instance.Dia < ConstValue.LotteryPrice) return 0;
                     return 1;
                 case EMainBtnType.PLANET:
                     // The planet badge shows only when the current planet is below the best area
