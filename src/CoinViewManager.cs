@@ -42,8 +42,7 @@ public class CoinViewManager : MonoBehaviour
             // inactive object fails.
             if (coinViewers[i].gameObject.activeInHierarchy)
             {
-                // 19 and 17 are passed as the sound index for coin and Dia changes.
-                coinViewers[i].SetCoinView(coin, 19);
+                coinViewers[i].SetCoinView(coin, (int)AudioManager.TSfxSource.ITEM_GET);
             }
 
         }
@@ -57,7 +56,7 @@ public class CoinViewManager : MonoBehaviour
         {
             if (diaViewers[i].gameObject.activeInHierarchy)
             {
-                diaViewers[i].SetCoinView(dia, 17);
+                diaViewers[i].SetCoinView(dia, (int)AudioManager.TSfxSource.GEM_GET);
             }
         }
     }
