@@ -81,7 +81,7 @@ public class CoinCalculator : MonoBehaviour
 
         for (int i = 0; i < TankManager.Instance.TankSlotList.Count; i++)
         {
-            if (TankManager.Instance.TankSlotList[i].currentItem != null && TankManager.Instance.TankSlotList[i].currentItem.GetItemData().itemNameKey.Equals("Piggy bank"))
+            if (TankManager.Instance.TankSlotList[i].currentItem != null && TankManager.Instance.TankSlotList[i].currentItem.GetItemData().itemNameKey.Equals(ConstValue.piggybankKey))
             {
                 // Each equipped Piggy bank adds defaultValue percent. Two with 20 give a factor of
                 // 1.4.
