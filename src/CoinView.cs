@@ -31,7 +31,7 @@ public class CoinView : MonoBehaviour
         int dividedCnt;
         // The goal is split into a mantissa and a count of suffix steps for the final text; the
         // shown value counts in whole amounts, so each frame takes its own suffix step.
-        float intGoalValue = StringNumber.ToFloat(goalValue, out dividedCnt);
+        float goalMantissa = StringNumber.ToFloat(goalValue, out dividedCnt);
 
         float nowTime = 0f;
         float maxTime = 0.5f;
@@ -58,7 +58,7 @@ public class CoinView : MonoBehaviour
             yield return null;
         }
 
-        SetGoodsText(StringNumber.StringNumberFormat(intGoalValue, dividedCnt));
+        SetGoodsText(StringNumber.StringNumberFormat(goalMantissa, dividedCnt));
         ViewSize = nowScale;
     }
 }
