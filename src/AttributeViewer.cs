@@ -37,10 +37,9 @@ public class AttributeViewer : MonoBehaviour
 
     float[] lastRate = new float[2];
 
-    IEnumerator IeBarUpdate(float startRate, float goalRate, Image updateBar, float madeTime = 2)
+    IEnumerator IeBarUpdate(float startRate, float goalRate, Image updateBar, float maxTime = 2)
     {
         float nowTime = 0f;
-        float maxTime = madeTime;
 
         float currentValue = startRate;
 
