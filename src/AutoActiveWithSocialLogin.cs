@@ -23,13 +23,13 @@ public class AutoActiveWithSocialLogin : MonoBehaviour
 
     public void UpdateLoginState()
     {
-        StartCoroutine(IeUpdateLoginStateInNextFrame());
+        StartCoroutine(IeUpdateLoginStateAfterDelay());
     }
     /// <summary>
     /// Waits one real-time second, unaffected by timeScale, before reading the sign-in state, so a
     /// pause or zero timeScale still lets it run.
     /// </summary>
-    IEnumerator IeUpdateLoginStateInNextFrame()
+    IEnumerator IeUpdateLoginStateAfterDelay()
     {
         yield return new WaitForSecondsRealtime(1);
        
