@@ -68,14 +68,14 @@ public class AssetBundleManager : MonoBehaviour
             bundleData.data = new List<String>();
 
             //번들번호
-            int temp = i;
+            int bundleIndex = i;
 
-            if (!bundleDic.ContainsKey(bundleNames[temp]))
+            if (!bundleDic.ContainsKey(bundleNames[bundleIndex]))
             {
                 continue;
             }
 
-            foreach (String assetName in bundleDic[bundleNames[temp]].GetAllAssetNames()) {
+            foreach (String assetName in bundleDic[bundleNames[bundleIndex]].GetAllAssetNames()) {
                 //Where: 번들 자체의 이름
                 //What: 리소스이름
                 //리소스 이름만 추출해서 담자.
