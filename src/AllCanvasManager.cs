@@ -11,7 +11,7 @@ public class AllCanvasManager : MonoBehaviour
     /// <summary>
     /// Toggles the Canvas components, not the CanvasGroups.
     /// </summary>
-    public void SetEnableCanvasGroup(bool isOn)
+    public void SetEnableCanvases(bool isOn)
     {
         foreach(Canvas canvas in controllingCanvas)
         {

@@ -60,7 +60,7 @@ public class CanvasFadeInOut : MonoBehaviour
         // Input is blocked during every fade. Only a finished fade-in turns it back on.
         allCanvasManager.SetBlockRayCast(false);
         // Groups are enabled before a fade-in so they are visible from alpha 0.
-        if (isFadeIn) allCanvasManager.SetEnableCanvasGroup(true);
+        if (isFadeIn) allCanvasManager.SetEnableCanvases(true);
         isFading = true;
 
         allCanvasManager.SetCanvasGroupsAlpa(nowAlpa);
@@ -81,7 +81,7 @@ public class CanvasFadeInOut : MonoBehaviour
         allCanvasManager.SetCanvasGroupsAlpa(finishAlpa);
 
         // After fading out, the groups are disabled so hidden screens take no input.
-        if (!isFadeIn) allCanvasManager.SetEnableCanvasGroup(false);
+        if (!isFadeIn) allCanvasManager.SetEnableCanvases(false);
         else allCanvasManager.SetBlockRayCast(true);
 
         isFading = false;
