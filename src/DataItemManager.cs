@@ -90,7 +90,7 @@ public class DataItemManager : MonoBehaviour
 		// classifying by type
 		for (int i = 0; i < weaponItems.Count; i++) {
 			DataWeaponItem item = weaponItems[i];
-			AddDataItemIntoDic1(item);
+			AddWeaponDataItemIntoDic(item);
 		}
 		for (int i = 0; i < treasureItems.Count; i++) {
 			DataItem item = treasureItems[i];
@@ -102,7 +102,7 @@ public class DataItemManager : MonoBehaviour
 		}
 	}
 
-	private void AddDataItemIntoDic1(DataWeaponItem dataItem) {
+	private void AddWeaponDataItemIntoDic(DataWeaponItem dataItem) {
 		ItemType type = dataItem.itemType;
 		if (!weaponItemDic.ContainsKey(type)) {
 			weaponItemDic.Add(type, new List<DataWeaponItem>());
