@@ -328,7 +328,7 @@ public class FileIOManager : MonoBehaviour
         {
             if (!isLoadedAlready)
             {
-                callback(LoadPrefabOrFile());
+                callback(LoadPrefsOrFile());
                 isLoadedAlready = true;
             }
         }));
@@ -349,7 +349,7 @@ public class FileIOManager : MonoBehaviour
 
             if (result == null)
             {
-                callback(LoadPrefabOrFile());
+                callback(LoadPrefsOrFile());
                 return;
             }
             
@@ -370,12 +370,12 @@ public class FileIOManager : MonoBehaviour
                         
                         if (serverId == -1)
                         {
-                            callback(LoadPrefabOrFile());
+                            callback(LoadPrefsOrFile());
                         }
                         else if (Init.LocalUserId > 0 && serverId != Init.LocalUserId)//현재 저장된 계정과 로그인한 계정이 다른 경우 덮어쓰기 여부 선택
                         {
                             PlayerDataSaveManager.Instance.RequestOverwirte(serverData);
-                            callback(LoadPrefabOrFile());
+                            callback(LoadPrefsOrFile());
                         }
                         else
                         {
@@ -390,17 +390,17 @@ public class FileIOManager : MonoBehaviour
                     catch (Exception e)
                     {
                         Debug.LogError(e);
-                        callback(LoadPrefabOrFile());
+                        callback(LoadPrefsOrFile());
                     }
                 }
                 else
                 {
-                    callback(LoadPrefabOrFile());
+                    callback(LoadPrefsOrFile());
                 }
             }
             else
             {
-                callback(LoadPrefabOrFile());
+                callback(LoadPrefsOrFile());
             }
         });
     }
@@ -419,7 +419,7 @@ public class FileIOManager : MonoBehaviour
         loadCor = null;
     }
 
-    PlayerSaveData LoadPrefabOrFile()
+    PlayerSaveData LoadPrefsOrFile()
     {
         string beforeSaveHash = string.Empty;
         string json = string.Empty;
@@ -485,12 +485,12 @@ public class FileIOManager : MonoBehaviour
             }
             else
             {
-                callback(LoadPrefabOrFile());
+                callback(LoadPrefsOrFile());
             }
         }
         else
         {
-            callback(LoadPrefabOrFile());
+            callback(LoadPrefsOrFile());
         }
     }
 
