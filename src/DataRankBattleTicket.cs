@@ -14,10 +14,10 @@ public class DataRankBattleTicket : DataItem
 	{
 		bool usable = false;
 
-		var m = GetSaveData();
-    if (m.ObtainCount >= needAmount)
+		var savedData = GetSaveData();
+    if (savedData.ObtainCount >= needAmount)
     {
-		  m.ObtainCount -= needAmount;
+		  savedData.ObtainCount -= needAmount;
       usable = true;
     }
 		// The view updates only when both managers exist.
@@ -30,9 +30,9 @@ public class DataRankBattleTicket : DataItem
 
 	public void Add()
 	{
-		var m = GetSaveData();
+		var savedData = GetSaveData();
 		// The balance is capped at 0..999, so any amount added past 999 is dropped.
-		m.ObtainCount = Mathf.Clamp(m.ObtainCount + addGoodValue, 0, 999);
+		savedData.ObtainCount = Mathf.Clamp(savedData.ObtainCount + addGoodValue, 0, 999);
 		if (CoinViewManager.Instance && TankManager.Instance)
 		{
 			AlsaVo.GoodsEffectManager.Instance.StartEffect(TankManager.Instance.GoodsEffectPos, 2, addGoodValue);
