@@ -11,7 +11,7 @@ public class DataPromotionTicket : DataItem
     {
         var savedData = GetSaveData();
         // Adding clamps the count to 0 through 999, so extra kits past 999 are lost.
-        savedData.ObtainCount = Mathf.Clamp(savedData.ObtainCount + addGoodValue, 0, 999);
+        savedData.ObtainCount = Mathf.Clamp(savedData.ObtainCount + addGoodValue, 0, ConstValue.ticketMaxValue);
         SetToDBView(promotionType, savedData.ObtainCount);
     }
 

@@ -32,10 +32,10 @@ public class DataRankBattleTicket : DataItem
 	{
 		var savedData = GetSaveData();
 		// The balance is capped at 0..999, so any amount added past 999 is dropped.
-		savedData.ObtainCount = Mathf.Clamp(savedData.ObtainCount + addGoodValue, 0, 999);
+		savedData.ObtainCount = Mathf.Clamp(savedData.ObtainCount + addGoodValue, 0, ConstValue.ticketMaxValue);
 		if (CoinViewManager.Instance && TankManager.Instance)
 		{
-			AlsaVo.GoodsEffectManager.Instance.StartEffect(TankManager.Instance.GoodsEffectPos, 2, addGoodValue);
+			AlsaVo.GoodsEffectManager.Instance.StartEffect(TankManager.Instance.GoodsEffectPos, (int)AlsaVo.TGoodsType.G_TICKET, addGoodValue);
 			CoinViewManager.Instance.UpdateEventTicketView(1);
 		}
 	}

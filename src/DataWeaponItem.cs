@@ -489,7 +489,7 @@ public class DataWeaponItem : DataItem {
             return LinkedPlayerData.ticketDatas.Find(ticket => ticket.ticketType.Equals(itemType)).ObtainCount;
         }
         set {
-            LinkedPlayerData.ticketDatas.Find(ticket => ticket.ticketType.Equals(itemType)).ObtainCount = Mathf.Clamp(value, 0, 999);
+            LinkedPlayerData.ticketDatas.Find(ticket => ticket.ticketType.Equals(itemType)).ObtainCount = Mathf.Clamp(value, 0, ConstValue.ticketMaxValue);
         }
     }
     public override bool CanPromotion() {
