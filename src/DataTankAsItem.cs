@@ -33,7 +33,7 @@ public class DataTankAsItem : DataWeaponItem
     public double GetTankHpByLevel(int level)
     {
         // HP grows 5% per level. A defaultValue of 100 at level 10 gives about 162.9.
-        return Math.Min((double)(defaultValue * Mathf.Pow(1.05f, level)), double.MaxValue);
+        return Math.Min(defaultValue * Mathf.Pow(ConstValue.tankUpgradeHpAmount, level), double.MaxValue);
     }
 
     public double GetTankHp()

@@ -308,7 +308,7 @@ public class DataWeaponItem : DataItem {
             needCoinForUpgradeArray[i] = upgradeValue;
             // Values at or below zero stay at 0, and growth is capped near the top of the double
             // range so the value never reaches infinity.
-            upgradeValue = (upgradeValue * 1.25 <= 0.0) ? (0.0) : ((upgradeValue * 1.25 > 1.7976931616500308e+307) ? System.Math.Floor(1.7976931616500308e+307) : (System.Math.Floor(upgradeValue * 1.25)));
+            upgradeValue = (upgradeValue * ConstValue.ItemUpgradePriceUpRate <= 0.0) ? (0.0) : ((upgradeValue * ConstValue.ItemUpgradePriceUpRate > ConstValue.GoodsMaxValue) ? System.Math.Floor(ConstValue.GoodsMaxValue) : (System.Math.Floor(upgradeValue * ConstValue.ItemUpgradePriceUpRate)));
         }
     }
 
@@ -424,7 +424,7 @@ public class DataWeaponItem : DataItem {
 
         // Power grows 10% per level: defaultValue 100 at level 2 gives about 121. The exponent is
         // computed as a float.
-        return System.Math.Min(defaultValue * Mathf.Pow(1.1f, level), double.MaxValue);
+        return System.Math.Min(defaultValue * Mathf.Pow(ConstValue.WeaponUpgradePowerRate, level), double.MaxValue);
     }
     /// <summary>
     /// 아이템  다음 레벨 전투력 리턴
@@ -499,7 +499,7 @@ public class DataWeaponItem : DataItem {
     /// The level cap is checked before tickets, so a maxed item fails silently with no message.
     /// </summary>
     public bool PromotionProcess() {
-        if (CurrentPromotionLevel >= 2) {
+        if (CurrentPromotionLevel >= ConstValue.PromotionMaxLevel) {
             return false;
         }
 
