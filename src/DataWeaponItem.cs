@@ -471,9 +471,7 @@ public class DataWeaponItem : DataItem {
             return true;
         }
         else {
-            string msg = string.Empty;
-            msg = ConstValue.notEnoughCoinMsg;
-            MessageManager.Instance.Open(msg, 3.0f);
+            MessageManager.Instance.Open(ConstValue.notEnoughCoinMsg, 3.0f);
         }
 
         return false;
@@ -511,9 +509,7 @@ public class DataWeaponItem : DataItem {
             return true;
         }
         else {
-            string msg = string.Empty;
-            msg = ConstValue.notEnoughPromotionTicketMsg;
-            MessageManager.Instance.Open(msg, 3.0f);
+            MessageManager.Instance.Open(ConstValue.notEnoughPromotionTicketMsg, 3.0f);
         }
         return false;
     }

@@ -10,8 +10,6 @@ public class DeviceCheckForImage : MonoBehaviour
     void Start()
     {
         // Always uses the Android sprite; IosSprite is never read.
-        Sprite targetSprite = null;
-        targetSprite = AosSprite;
-        GetComponent<UnityEngine.UI.Image>().sprite = targetSprite;
+        GetComponent<UnityEngine.UI.Image>().sprite = AosSprite;
     }
 }
