@@ -48,20 +48,18 @@ public class EnemyPatternSpawner : MonoBehaviour
 
     IEnumerator IeMakeLineWave(int AmountOfEnemyLine, int amountOfEnemyEachLine, int dirType)
     {
-        int eType = dirType;
-
         WaitForSeconds waitForNextLine = new WaitForSeconds(delayBtwLine);
 
-        Vector3 startPos = GetRandomEdgePosVectorByIndex(eType);
+        Vector3 startPos = GetRandomEdgePosVectorByIndex(dirType);
         Vector3 firstStartPos = startPos;
         
-        Vector3 moveDir = GetMoveDirecionByIndex(eType);
-        Vector3 gap = GetGapBtwEnemyByIndex(eType);
+        Vector3 moveDir = GetMoveDirecionByIndex(dirType);
+        Vector3 gap = GetGapBtwEnemyByIndex(dirType);
 
-        NewInGameUIManager.Instance.warningBackGroup.ShowWarningBack((WarningBackGroup.EViewDir)eType, 2.5f);
+        NewInGameUIManager.Instance.warningBackGroup.ShowWarningBack((WarningBackGroup.EViewDir)dirType, 2.5f);
 
         Vector3 markDir = Vector3.zero;
-        switch (eType)
+        switch (dirType)
         {
             case 0:
                 markDir = Vector3.up;
