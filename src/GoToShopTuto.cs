@@ -10,7 +10,7 @@ public class GoToShopTuto : FingerGuide
     {
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(IeWaitForTouchingJoystick());
+            StartCoroutine(IeWaitForShopOpen());
         }
     }
 
@@ -18,9 +18,9 @@ public class GoToShopTuto : FingerGuide
     {
     }
 
-    private IEnumerator IeWaitForTouchingJoystick()
+    private IEnumerator IeWaitForShopOpen()
     {
-        // Despite the name, this waits for the shop to open.
+        // Waits for the shop to open.
         yield return new WaitUntil(() => { return ShopManager.Instance.IsShopActive; });
         TutorialManager.Instance.StopAndMoveNextIndex();
     }
