@@ -31,7 +31,7 @@ public class IngameWalkEnemy : IngameEnemy
                 // enemy; otherwise keeps walking straight.
                 if(!targetTrs.transform.Equals(MonsterSpawnManager.Instance.GetNearTargetTrs(this.transform)) && targetTrs.gameObject.activeInHierarchy)
                 {
-                    MoveByPos2(targetTrs.transform.position);
+                    MoveTowardPos(targetTrs.transform.position);
                 }
                 else
                 {
@@ -55,7 +55,7 @@ public class IngameWalkEnemy : IngameEnemy
         this.transform.Translate(this.transform.up * move_speed  * Time.deltaTime, Space.World);
     }
 
-    protected virtual void MoveByPos2(Vector3 moveTo)
+    protected virtual void MoveTowardPos(Vector3 moveTo)
     {
         Vector3 targetVec = moveTo - this.transform.position;
         // Facing is turned toward the target first, so the move goes straight at it.
