@@ -362,7 +362,7 @@ public class IngameEnemy : BaseUnit
     {
         float nowTime = 0;
         float maxTime = duration;
-        float firstMoveSpeed = move_speed;
+        float speedBeforeSlow = move_speed;
         while (nowTime < maxTime && gameObject.activeInHierarchy)
         {
             // The rate is applied every frame, so speed decays geometrically, e.g. 0.9 over 10
@@ -371,7 +371,7 @@ public class IngameEnemy : BaseUnit
             nowTime += Time.deltaTime;
             yield return null;
         }
-        move_speed = firstMoveSpeed;
+        move_speed = speedBeforeSlow;
         slowCor = null;
     }
 
