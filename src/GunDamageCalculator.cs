@@ -50,9 +50,9 @@ public class GunDamageCalculator : MonoBehaviour
     {
         for (int i = 0; i < poolCount; i++)
         {
-            GunDamageList tmp = Instantiate(prefab, rootObj.transform);
-            gunDmgLists.Add(tmp);
-            tmp.SetActive(false);
+            GunDamageList gunDmgList = Instantiate(prefab, rootObj.transform);
+            gunDmgLists.Add(gunDmgList);
+            gunDmgList.SetActive(false);
         }
     }
 
@@ -109,10 +109,10 @@ public class GunDamageCalculator : MonoBehaviour
     private void PushBtnToRoot(int index, DataItem itemData, double damage, bool IsBest)
     {
         // The index must stay below the pool size of 25 at least.
-        GunDamageList tmp = gunDmgLists[index];
-        tmp.SetActive(true);
+        GunDamageList gunDmgList = gunDmgLists[index];
+        gunDmgList.SetActive(true);
         // A share of the total, e.g. 30 of 120 gives 0.25; a total of zero gives NaN.
-        tmp.UpdateUI(itemData, (float)(damage / TotalDamage), IsBest);
+        gunDmgList.UpdateUI(itemData, (float)(damage / TotalDamage), IsBest);
     }
 
     private void SetActiveFalseAllGunDmgList()
