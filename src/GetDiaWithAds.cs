@@ -60,8 +60,8 @@ public class GetDiaWithAds : MonoBehaviour
 
             // Picks the first treasure item whose value is at most the reward, as the alert's
             // icon; it may be null.
-            DataItem temp = PlayerDataSaveManager.Instance.treasureItems.Find((obj) => { return obj.addGoodValue <= RewardDia; });
-            AlertManager.Instance.RewardAlert(string.Format(ConstValue.RewardDiaGivenMsg, RewardDia), temp);
+            DataItem iconItem = PlayerDataSaveManager.Instance.treasureItems.Find((obj) => { return obj.addGoodValue <= RewardDia; });
+            AlertManager.Instance.RewardAlert(string.Format(ConstValue.RewardDiaGivenMsg, RewardDia), iconItem);
 
             TankManager.Instance.AddDia(RewardDia);
             AudioManager.Instance.PlaySfxByIndex((int)SfxList.BuyItem);
