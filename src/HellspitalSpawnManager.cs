@@ -57,8 +57,7 @@ public class HellspitalSpawnManager : MonsterSpawnManager
         lastBoss.SetAsLastBoss(GetCurrentStageData().boss_Index==3 );
         ingameEnemies.Add(lastBoss);
         // Swaps the boss to the front, moving the old first enemy to the end.
-        var temp = ingameEnemies[0];
-        ingameEnemies[ingameEnemies.Count - 1] = temp;
+        ingameEnemies[ingameEnemies.Count - 1] = ingameEnemies[0];
         ingameEnemies[0] = lastBoss;
         CurrentBoss = lastBoss;
 
