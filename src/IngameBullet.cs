@@ -120,9 +120,7 @@ public class IngameBullet : BaseUnit
         {
             // The damage number is drawn midway between bullet and target, or on the target itself
             // when the bullet is parented to it.
-            Vector3 v = (transform.position + unit.transform.position) / 2;
-            Vector3 result = v;
-            result = v;
+            Vector3 result = (transform.position + unit.transform.position) / 2;
             if(linkedBullet.IsNeedSetParent)
             {
                 result = unit.transform.position;
