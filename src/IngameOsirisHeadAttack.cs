@@ -8,8 +8,7 @@ public class IngameOsirisHeadAttack : IngameEnemyAttack
 		// local up away from the target.
 		var dir = targetTrs.position - transform.position;
 		var dist = dir.magnitude;
-		var scale = new Vector3(transform.localScale.x, dist * 0.2f, 1);
-		transform.localScale = scale;
+		transform.localScale = new Vector3(transform.localScale.x, dist * 0.2f, 1);
 		transform.up = -dir;
 	}
 

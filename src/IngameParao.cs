@@ -88,8 +88,7 @@ public class IngameParao : IngameEnemy
 	}
 	Vector3 RandomPosOnArea()
 	{
-		var innerArea = MonsterSpawnManager.Instance.GetRandomPosInArea();
-		return innerArea;
+		return MonsterSpawnManager.Instance.GetRandomPosInArea();
 	}
 
 	protected override void Start()
