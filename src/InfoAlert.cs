@@ -102,9 +102,7 @@ public class InfoAlert : BaseAlert
     /// </summary>
     private void SetPos(InfoAlert.EPosVer verType, InfoAlert.EPosHor horType, RectTransform targetRect, bool IsOverLay)
     {
-        Vector2 targetPosMin = targetRect.position;
-        Vector2 targetPosMax = Vector2.zero;
-        Vector2 targetPosTemp;
+        Vector2 targetViewportPos;
         Vector2 targetAnchorMax = Vector2.zero;
         Vector2 targetAnchorMin = Vector2.zero;
         Vector2 targetAnchorPivot = Vector2.zero;
@@ -112,17 +110,17 @@ public class InfoAlert : BaseAlert
         // through the camera.
         if (IsOverLay)
         {
-            targetPosTemp = ScreeenToView(targetRect.transform.position);
+            targetViewportPos = ScreeenToView(targetRect.transform.position);
         }
         else
         {
-            targetPosTemp = WorldToView(targetRect.transform.position);
+            targetViewportPos = WorldToView(targetRect.transform.position);
         }
-        targetAnchorMax.y = targetPosTemp.y;
-        targetAnchorMin.y = targetPosTemp.y;
+        targetAnchorMax.y = targetViewportPos.y;
+        targetAnchorMin.y = targetViewportPos.y;
         // This overwrites both anchors with the full point, so the two y-only assignments above
         // have no lasting effect.
-        targetAnchorMax = targetAnchorMin = targetPosTemp;
+        targetAnchorMax = targetAnchorMin = targetViewportPos;
 
         switch (verType)
         {
