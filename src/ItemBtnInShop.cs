@@ -99,10 +99,6 @@ public class ItemBtnInShop : MonoBehaviour
     public virtual void UpdateUI()
     {
         ItemType itemType = itemData.itemType;
-        string goodsImgName = string.Empty;
-        string goodsTitleText = string.Empty;
-        Color itemBtnBackGround;
-        itemBtnBackGround = ColorSetting.weaponBackgroundColor;
         if (btnTitleText != null)
         {
             btnTitleText.text = ConstValue.buyStr;
@@ -113,7 +109,7 @@ public class ItemBtnInShop : MonoBehaviour
 
             imageRankIcon.sprite = ColorSetting.GetRankSprite(itemData.grade);
         }
-        UpdateAllUI(itemBtnBackGround);
+        UpdateAllUI(ColorSetting.weaponBackgroundColor);
 
     }
     protected virtual void UpdateAllUI(Color backGroundColor)
