@@ -227,7 +227,7 @@ public class LotteryManager : MonoBehaviour {
         }
 
         HasRewardGet = true;
-        AudioManager.Instance.PlaySfxByIndex (16);
+        AudioManager.Instance.PlaySfxByIndex ((int)SfxClipName.REWARD);
         AlertManager.Instance.RewardAlert (String.Format (ConstValue.rewardGetFormat, rewardItem.itemName), rewardItem);
         if (rewardItem is DataWeaponItem) {
             (rewardItem as DataWeaponItem).PlusLotteryCount ();
