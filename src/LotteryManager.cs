@@ -401,7 +401,7 @@ public class LotteryManager : MonoBehaviour {
         }
 
         otherReward = PlayerDataSaveManager.Instance.dataPromotionTickets[ticketIndex];
-        DataItem middleItem = otherReward;
+        DataItem ticketItem = otherReward;
         DataItem anotherOpendItem = otherReward;
         DataItem useDataOnThisRoll = otherReward;
         var notSoldOutItems = uniqueItems.FindAll((item) => !item.IsOutOfLottery);
@@ -410,7 +410,7 @@ public class LotteryManager : MonoBehaviour {
                 useDataOnThisRoll = notSoldOutItems[UnityEngine.Random.Range (0, notSoldOutItems.Count)];
             }
         } else {
-            useDataOnThisRoll = middleItem;
+            useDataOnThisRoll = ticketItem;
         }
         // The item for this roll goes in first with the full count of 3, and PushRewardItemToDic
         // skips keys already present, so later pushes cannot lower its count.
@@ -420,13 +420,13 @@ public class LotteryManager : MonoBehaviour {
             // the ticket is used, and if it is already present the push does nothing.
             anotherOpendItem = notSoldOutItems.Find ((obj) => !rewardItemsDic.ContainsKey (obj));
             if (anotherOpendItem == null) {
-                anotherOpendItem = middleItem;
+                anotherOpendItem = ticketItem;
             }
             PushRewardItemToDic (anotherOpendItem, lotteryMaxCountToGet - 1);
         }
         // This push only has an effect when the ticket was not added earlier, for example when the
         // roll chose a weapon and at least three other weapons remain unsold.
-        PushRewardItemToDic (middleItem, lotteryMaxCountToGet - 1);
+        PushRewardItemToDic (ticketItem, lotteryMaxCountToGet - 1);
     }
 
     private void PushRewardItemToDic (DataItem key, int value) {
