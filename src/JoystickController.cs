@@ -90,32 +90,32 @@ public class JoystickController : MonoBehaviour
 
                 if (touch.phase == TouchPhase.Moved && fingerId == touch.fingerId)
                 {
-                    Vector2 tempPos = (touch.position - startPos);
-                    Vector2 dir = tempPos.normalized;
+                    Vector2 dragOffset = (touch.position - startPos);
+                    Vector2 dir = dragOffset.normalized;
                     vector = dir;
 
                     // Past the radius (half the width) the knob is clamped; e.g. width 200 gives
                     // radius 100.
-                    if (tempPos.magnitude >= halfSize.x)
+                    if (dragOffset.magnitude >= halfSize.x)
                     {
-                        tempPos = dir * halfSize.x;
+                        dragOffset = dir * halfSize.x;
 
                         // In floating mode the base is dragged along so the finger stays on the
                         // rim.
                         if (JoyStickControl.IsFix == false)
                         {
-                            startPos = touch.position - tempPos;
+                            startPos = touch.position - dragOffset;
                             transform.position = ScreenToWorldPos(startPos);
                             ball.position = ScreenToWorldPos(touch.position);
                         }
                         else
-                            ball.position = ScreenToWorldPos(tempPos + startPos);
+                            ball.position = ScreenToWorldPos(dragOffset + startPos);
                     }
                     else
                     {
                         // Dead zone: within 20% of the radius, e.g. 20 pixels on a width of 200,
                         // direction reads as zero.
-                        if (tempPos.magnitude <= halfSize.x * 0.2f)
+                        if (dragOffset.magnitude <= halfSize.x * 0.2f)
                             vector = Vector2.zero;
                         ball.position = ScreenToWorldPos(touch.position);
                     }
