@@ -138,7 +138,7 @@ public class LightningShockBullet : BaseBullet
         }
         else
         {
-            int target = -1;
+            int targetIndex = -1;
             float lastDistance = 999999f;
             for (int i = 0; i < targetUnitList.Count; i++)
             {
@@ -150,23 +150,23 @@ public class LightningShockBullet : BaseBullet
                     // this bullet's own current target.
                     if (CurrentTargetDic[this.GetInstanceID()] == targetUnitList[i] || !CurrentTargetDic.ContainsValue(targetUnitList[i]))
                     {
-                        if (target == -1 || lastDistance > currentDistance)
+                        if (targetIndex == -1 || lastDistance > currentDistance)
                         {
-                            target = i;
+                            targetIndex = i;
                             lastDistance = (this.transform.position - targetUnitList[i].transform.position).sqrMagnitude;
                         }
                     }
                 }
 
             }
-            if (target == -1)
+            if (targetIndex == -1)
             {
                 return null;
             }
 
-            CurrentTargetDic[this.GetInstanceID()] = targetUnitList[target];
-            CurrentLinkedItemDic[targetUnitList[target]] = linkedItem;
-            return targetUnitList[target];
+            CurrentTargetDic[this.GetInstanceID()] = targetUnitList[targetIndex];
+            CurrentLinkedItemDic[targetUnitList[targetIndex]] = linkedItem;
+            return targetUnitList[targetIndex];
         }
     }
 
