@@ -87,7 +87,7 @@ public class MonsterSpawnManager : MonoBehaviour
         int maxWaveIndex = 0;
         for (int i = firstIndex; i < firstIndex + PerMapStage; i++)
         {
-            if (GetStageDataByIndex(i).boss_Index == 3)
+            if (GetStageDataByIndex(i).boss_Index == ConstValue.LastBossIndex)
             {
                 maxWaveIndex = i;
                 break;

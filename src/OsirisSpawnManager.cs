@@ -66,7 +66,7 @@ public class OsirisSpawnManager : MonsterSpawnManager {
 
         boss.transform.position = dir = GetTopPos();
         boss.Init(CurrentStageIndex);
-        boss.SetAsLastBoss(GetCurrentStageData().boss_Index == 3);
+        boss.SetAsLastBoss(GetCurrentStageData().boss_Index == ConstValue.LastBossIndex);
 
         ingameEnemies.Add(boss);
 
