@@ -62,9 +62,9 @@ public class OsirisSpawnManager : MonsterSpawnManager {
     public override void MakeBoss() {
         var boss = ResourceManager.Instance.GetBossFromPool(CurrentStageIndex) as LastIngameBoss;
 
-        Vector3 dir = Vector3.zero;
+        Vector3 pos = Vector3.zero;
 
-        boss.transform.position = dir = GetTopPos();
+        boss.transform.position = pos = GetTopPos();
         boss.Init(CurrentStageIndex);
         boss.SetAsLastBoss(GetCurrentStageData().boss_Index == ConstValue.LastBossIndex);
 
@@ -78,12 +78,12 @@ public class OsirisSpawnManager : MonsterSpawnManager {
 
         CurrentBoss = boss;
 
-        Vector3 direction = (dir - Vector3.zero).normalized;
+        Vector3 direction = (pos - Vector3.zero).normalized;
 
         NewInGameUIManager.Instance.warningBackGroup.ShowWarningBack(WarningBackGroup.EViewDir.LEFT, 2.5f);
         NewInGameUIManager.Instance.warningBackGroup.ShowWarningBack(WarningBackGroup.EViewDir.TOP, 2.5f);
 
-        ShowWarningMark(dir, direction, Color.red);
+        ShowWarningMark(pos, direction, Color.red);
     }
 
     /// <summary>
