@@ -19,7 +19,7 @@ public static class MD5
 
         MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-        byte[] byBlockKey = md5.ComputeHash(bytes);
+        byte[] hashBytes = md5.ComputeHash(bytes);
 
 
 
@@ -29,12 +29,12 @@ public static class MD5
 
 
 
-        for (int i = 0; i < byBlockKey.Length; i++)
+        for (int i = 0; i < hashBytes.Length; i++)
 
         {
 
             // Each byte becomes two lowercase hex digits, e.g. 10 gives "0a".
-            hashString += System.Convert.ToString(byBlockKey[i], 16).PadLeft(2, '0');
+            hashString += System.Convert.ToString(hashBytes[i], 16).PadLeft(2, '0');
 
         }
 
