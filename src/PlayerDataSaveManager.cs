@@ -129,10 +129,8 @@ public class PlayerDataSaveManager : MonoBehaviour
         DataWeaponItem[] main = mainGunItems.ToArray();
         DataWeaponItem[] sub = subGunItems.ToArray();
         DataWeaponItem[] drone = droneItems.ToArray();
-        DataWeaponItem[] lastIndex;
         DataWeaponItem[] tank = tankAsItems.ToArray();
-        lastIndex = tank;
-        allWeaponDatas = main.Concat(sub).Concat(drone).Concat(lastIndex).ToArray();
+        allWeaponDatas = main.Concat(sub).Concat(drone).Concat(tank).ToArray();
 
         if (isNeedDataLoad)
         {
