@@ -363,7 +363,7 @@ public class PlayerDataSaveManager : MonoBehaviour
             }
             var item = treasureItems.Find(obj => obj.addGoodValue <= PlayerData.reward_dia);
             AlertManager.Instance.RewardAlert(string.Format(ConstValue.RewardDiaGivenMsg, PlayerData.reward_dia), item);
-            AudioManager.Instance.PlaySfxByIndex(16);
+            AudioManager.Instance.PlaySfxByIndex((int)SfxClipName.REWARD);
             PlayerData.reward_dia = 0;
             Save(false);
         }
