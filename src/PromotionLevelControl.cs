@@ -46,16 +46,13 @@ public class PromotionLevelControl : MonoBehaviour
     public void OnClickPrevBtn()
     {
         // The shared simulated tank level moves too, so the popup preview follows this control.
-        int target = --SimultaionTank.Instance.PromotionLevel;
-        focusedLevel = target;
+        focusedLevel = --SimultaionTank.Instance.PromotionLevel;
         UpdateUI();
         PopUpManager.Instance.UpdatePopup();
     }
     public void OnClickNextBtn()
     {
-        int target = ++SimultaionTank.Instance.PromotionLevel;
-        focusedLevel = target
-            ;
+        focusedLevel = ++SimultaionTank.Instance.PromotionLevel;
         UpdateUI();
         PopUpManager.Instance.UpdatePopup();
     }
