@@ -29,7 +29,6 @@ public class RankList : MonoBehaviour
 
     public void UpdateUI()
     {
-        var reward = RankListData.rewardItem;
         goalText.text = StringNumber.ToStringInt(RankListData.needScore);
         rankIconImg.sprite = RankListData.Sprite;
         fillImg.fillAmount = (float)GetCurrentFillAmount(PlayerDataSaveManager.Instance.PlayerData.BestScore, RankListData.needScore, PrevRankListData.needScore);
