@@ -101,7 +101,6 @@ public class PopUpManager : MonoBehaviour
 
         Vector3 worldPos = btn.btnRtrs.transform.position;
 
-        Vector2 uiPos = WorldposToScreenPos(worldPos);
         // The viewport x (0..1) becomes the anchor and pivot x, so the panel lines up horizontally
         // with the button. Example: a button at 25% of the screen width gives an anchor and pivot
         // of 0.25.
