@@ -588,7 +588,7 @@ public class SlotMachineManager : MonoBehaviour
         // The reward is whichever slot was selected last, so if the scroll never moved a full slot
         // height, currentDataItem may be unset.
         DataItem getDataItem = currentDataItem;
-        AudioManager.Instance.PlaySfxByIndex(16);
+        AudioManager.Instance.PlaySfxByIndex((int)SfxClipName.REWARD);
 
         AlertManager.Instance.RewardAlert(string.Format(ConstValue.rewardGetFormat, getDataItem.itemInfoString), getDataItem);
 
