@@ -564,9 +564,9 @@ public class SlotMachineManager : MonoBehaviour
 
     IEnumerator IeRollingRoulette()
     {
-        const float startMoveSpeed = 0;
+        const float startTime = 0;
         const float maxTime = 4;
-        float currentTime = startMoveSpeed;
+        float currentTime = startTime;
 
         // Starts at 600 units/s scaled by rollingSpeed and eases toward 0 over 4 s; the lerp
         // factor grows as time passes, so it slows faster near the end.
