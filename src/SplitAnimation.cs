@@ -22,7 +22,7 @@ public class SplitAnimation : MonoBehaviour
         rigid.AddForce(Random.insideUnitCircle * Random.Range(100f, 200f));
 
         StartCoroutine(IeDestroy(() => {
-            ShowEffect(10, targetTrs, .5f);
+            ShowEffect((int)EEffectType.BombExpload, targetTrs, .5f);
             targetTrs.SetParent(null);
             // The part is disabled and enabled again so its OnEnable runs after it is detached.
             targetTrs.gameObject.SetActive(false);

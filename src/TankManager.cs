@@ -617,7 +617,7 @@ public class TankManager : MonoBehaviour
         {
             anim.Play(deadAnim);
 
-            tank.ShowEffect(10, 0, transform, setDirAsHead: true);
+            tank.ShowEffect((int)EEffectType.BombExpload, 0, transform, setDirAsHead: true);
         }));
     }
 
