@@ -288,11 +288,11 @@ public class TankManager : MonoBehaviour
 
             if (nowSlots[i].item != null && nowSlots[i].item.GetItemData().Equals(updateItem))
             {
-                var tmp = nowSlots[i].item.GetItemData();
+                var equippedData = nowSlots[i].item.GetItemData();
 
                 // Unequip and equip are one frame apart so the slot is fully cleared before the
                 // updated item goes in.
-                if (tmp.itemIndex == updateItem.itemIndex && tmp.itemType.Equals(updateItem.itemType))
+                if (equippedData.itemIndex == updateItem.itemIndex && equippedData.itemType.Equals(updateItem.itemType))
                 {
                     nowSlots[i].UnEquipItem();
                     swappingSlot = nowSlots[i];
