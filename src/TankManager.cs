@@ -509,8 +509,7 @@ public class TankManager : MonoBehaviour
 
     private Vector3 viewToScreenPos(Vector3 viewPos)
     {
-        Vector3 screenPos = MainCamera.ViewportToScreenPoint(viewPos);
-        return screenPos;
+        return MainCamera.ViewportToScreenPoint(viewPos);
     }
 
     /// <summary>
@@ -539,11 +538,7 @@ public class TankManager : MonoBehaviour
         }
         else
         {
-            string msg = string.Empty;
-
-            msg = ConstValue.notEnoughDiaMsg;
-
-            MessageManager.Instance.Open(msg, 3f);
+            MessageManager.Instance.Open(ConstValue.notEnoughDiaMsg, 3f);
             return false;
         }
     }
@@ -571,11 +566,7 @@ public class TankManager : MonoBehaviour
         else
         {
 
-            string msg = string.Empty;
-
-            msg = ConstValue.notEnoughCoinMsg;
-
-            MessageManager.Instance.Open(msg, 3f);
+            MessageManager.Instance.Open(ConstValue.notEnoughCoinMsg, 3f);
             return false;
         }
     }
