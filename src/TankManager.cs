@@ -849,7 +849,7 @@ public class TankManager : MonoBehaviour
 
                 Vector3 dir = (Vector3)hit.point - transform.position;
 
-                Vector3 normal = (Vector3)hit.normal;
+                Vector3 normal = hit.normal;
                 // Reflecting the vector to the hit point about the surface normal gives a heading
                 // that turns away from the wall; the tank only turns in this branch and does not
                 // move.
