@@ -35,13 +35,13 @@ public class SkidMarkMaker : GenericObjectPool<SkidMark>
     {
         // StopAllCoroutines first so repeated starts never run two loops. Marks are made only when
         // IsNeedToShowDamageEffect is true.
-        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines();
+        EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(gameObject, poster => { StopAllCoroutines();
             if (DamageUiManager.Instance.IsNeedToShowDamageEffect)
                 StartCoroutine(IeMakeSkidMark());
 
-        })));
-        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines(); })));
-        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(gameObject, (UnityEngine.Events.UnityAction<Component>)(poster => { StopAllCoroutines(); })));
+        }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameEnd, new EventData(gameObject, poster => { StopAllCoroutines(); }));
+        EventManager.Instance.AddListener(ConstValue.EventInGameForcedEnd, new EventData(gameObject, poster => { StopAllCoroutines(); }));
     }
 
     /// <summary>

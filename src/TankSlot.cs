@@ -43,8 +43,8 @@ public class TankSlot : MonoBehaviour
     {
         // EventListenDragItemOn runs before isDragging is set, so it sees the value from before
         // this pickup.
-        EventManager.Instance.AddListener(ConstValue.EventDragableItemOn, new EventData(gameObject, (UnityAction<Component>)(poster => { EventListenDragItemOn(poster); isDragging = true; })));
-        EventManager.Instance.AddListener(ConstValue.EventDragableItemOff, new EventData(gameObject, (UnityAction<Component>)(poster =>
+        EventManager.Instance.AddListener(ConstValue.EventDragableItemOn, new EventData(gameObject, poster => { EventListenDragItemOn(poster); isDragging = true; }));
+        EventManager.Instance.AddListener(ConstValue.EventDragableItemOff, new EventData(gameObject, poster =>
         {
             DraggingItem dragItem = poster.GetComponent<DraggingItem>();
 
@@ -53,8 +53,8 @@ public class TankSlot : MonoBehaviour
             if (GetGuideSrAlpha() > 0f)
                 SetGuideSrAlpa(0.35f);
             if (item != null) item.SetSrAlpa(1f);
-        })));
-        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(gameObject, (UnityAction<Component>)(poster =>
+        }));
+        EventManager.Instance.AddListener(ConstValue.EventMainDragEnd, new EventData(gameObject, poster =>
         {
             isDragging = false;
             // Clearing pastEquipedItem ends the swap window; a later trigger exit can no longer
@@ -69,7 +69,7 @@ public class TankSlot : MonoBehaviour
             // The guide collider stays on for 0.2 s after the drag ends. A matching pickup in that
             // time cancels the switch-off.
             FunctionInSecond(() => { SetColliderOnOff(false); }, 0.2f);
-        })));
+        }));
         SetGuideSrAlpa(0f);
         if (item != null)
             item.SetSrAlpa();
