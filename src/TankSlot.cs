@@ -76,7 +76,7 @@ public class TankSlot : MonoBehaviour
 
         // Placeholders are out of order: {2} is the sibling index and {1} the slot type. Sibling
         // index 3 gives "TankSlot3_" followed by slotType.
-        name = string.Format("{0}{2}_{1}", tankSlotName, slotType, transform.GetSiblingIndex());
+        name = string.Format(tankSlotNameFormat, tankSlotName, slotType, transform.GetSiblingIndex());
     }
 
     private void OnMouseDown()
