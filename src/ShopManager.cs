@@ -278,17 +278,17 @@ public partial class ShopManager : MonoBehaviour
                 SetActiveNoConnectionMsg(false);
                 for (int i = 0; i < goodsBtns.Count; i++)
                 {
-                    var type2 = goodsBtns[i].GetBtnType();
+                    var btnType = goodsBtns[i].GetBtnType();
                     bool isActive = false;
-                    if (type2.Equals(ItemType.Coin) ||
-                    type2.Equals(ItemType.Dia) ||
-                    type2.Equals(ItemType.Ticket))
+                    if (btnType.Equals(ItemType.Coin) ||
+                    btnType.Equals(ItemType.Dia) ||
+                    btnType.Equals(ItemType.Ticket))
                     {
                         isActive = true;
                     }
                     // Rank battle goods show only while the planet button is active in the
                     // hierarchy.
-                    if(type2.Equals(ItemType.RankBattle))
+                    if(btnType.Equals(ItemType.RankBattle))
                     {
                         isActive = OtherButtonManager.Instance.planetBtn.gameObject.activeInHierarchy;
                     }
@@ -311,9 +311,9 @@ public partial class ShopManager : MonoBehaviour
             }
             for (int i = 0; i < itemBtns.Count; i++)
             {
-                var type2 = itemBtns[i].GetBtnType();
+                var btnType = itemBtns[i].GetBtnType();
                 bool isActive = false;
-                isActive = type2.Equals(type);
+                isActive = btnType.Equals(type);
                 itemBtns[i].gameObject.SetActive(isActive);
                 if (isActive)
                     amount++;
