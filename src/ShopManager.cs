@@ -151,10 +151,8 @@ public partial class ShopManager : MonoBehaviour
 
     void CreateItemBtnInShop()
     {
-        var weaponDatas = PlayerDataSaveManager.Instance.allWeaponDatas;
-        CreateItemBtnFromArray(weaponDatas);
-        var treasures = PlayerDataSaveManager.Instance.treasureItems.ToArray();
-        CreateGoodsItemBtnFromArray(treasures);
+        CreateItemBtnFromArray(PlayerDataSaveManager.Instance.allWeaponDatas);
+        CreateGoodsItemBtnFromArray(PlayerDataSaveManager.Instance.treasureItems.ToArray());
     }
     void CreateItemBtnFromArray(DataItem[] dataItems)
     {
