@@ -84,8 +84,8 @@ public class SplitableTankParts : MonoBehaviour
         if(isSplit) {
             // Puts the split part and its items behind everything while it flies off.
             SetAllSortingOrder(-1);
-            var isPlaying = Instantiate(splitPrefab, transform.position, Quaternion.identity);
-            isPlaying.PlaySplitAnim(this);
+            var splitAnim = Instantiate(splitPrefab, transform.position, Quaternion.identity);
+            splitAnim.PlaySplitAnim(this);
             PushBullet();
         } else {
             transform.SetParent(firstParentTrs);
