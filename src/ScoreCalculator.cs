@@ -11,7 +11,7 @@ public class ScoreCalculator : MonoBehaviour
     }
 
     [SerializeField] RankView[] rankViews;
-    double startValue = 0;
+    double currentScore = 0;
     public int BestStageIndex
     {
         get
@@ -37,12 +37,12 @@ public class ScoreCalculator : MonoBehaviour
     {
         get
         {
-            return startValue;
+            return currentScore;
         }
 
         set
         {
-            startValue = Math.Min(value, double.MaxValue);
+            currentScore = Math.Min(value, double.MaxValue);
         }
     }
 
@@ -76,7 +76,7 @@ public class ScoreCalculator : MonoBehaviour
         EventManager.Instance.AddListener(ConstValue.EventInGameStart, new EventData(this.gameObject, (poster) =>
         {
             // Score and kill counts reset at the start of each game.
-            startValue = 0;
+            currentScore = 0;
             UpdateScorePanel();
             CurrentZombieKillCount = 0;
             CurrentBossKillCount = 0;
@@ -154,7 +154,7 @@ public class ScoreCalculator : MonoBehaviour
     {
         // Score and best are captured before the comparison overwrites the best, so the panel
         // shows the previous best.
-        double tmpScroe = startValue;
+        double tmpScroe = currentScore;
         double tmpBestScore = BestScore;
 
         AchievementManager.Instance.ZombieKillCount += CurrentZombieKillCount;
@@ -175,7 +175,7 @@ public class ScoreCalculator : MonoBehaviour
 
     private void UpdateScorePanel()
     {
-        NewInGameUIManager.Instance.SetScore(startValue);
+        NewInGameUIManager.Instance.SetScore(currentScore);
     }
 
     private bool CompareBestScoreThenChangeBestScore()
