@@ -8,11 +8,11 @@ public class SocialGuide : MonoBehaviour
     public void OnClickSocialGuide()
     {
         // The key text is used as it stands for the guide body.
-        string iosTag = "socialGuideAOS";
+        string guideKey = "socialGuideAOS";
 
         // Shows the guide text and a connect button that starts social login; the cancel button
         // has no callback.
-        AlertManager.Instance.CallbackAlert(AlsaVo.Language.Instance.Get(socialGuideTag, iosTag), AlsaVo.Language.Instance.Get(socialGuideTag, "connectSocial"),
+        AlertManager.Instance.CallbackAlert(AlsaVo.Language.Instance.Get(socialGuideTag, guideKey), AlsaVo.Language.Instance.Get(socialGuideTag, "connectSocial"),
             () =>
             {
                 OtherButtonManager.Instance.OnClickSocialLoginBtn();
