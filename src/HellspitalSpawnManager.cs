@@ -54,7 +54,7 @@ public class HellspitalSpawnManager : MonsterSpawnManager
         lastBoss.transform.position = pos = GetTopPos();
         lastBoss.Init(CurrentStageIndex);
 
-        lastBoss.SetAsLastBoss(GetCurrentStageData().boss_Index==3 );
+        lastBoss.SetAsLastBoss(GetCurrentStageData().boss_Index==ConstValue.LastBossIndex );
         ingameEnemies.Add(lastBoss);
         // Swaps the boss to the front, moving the old first enemy to the end.
         ingameEnemies[ingameEnemies.Count - 1] = ingameEnemies[0];
