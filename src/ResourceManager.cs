@@ -61,7 +61,7 @@ public class ResourceManager : MonoBehaviour
         int bossIndex = MonsterSpawnManager.Instance.GetStageDataByIndex(index).boss_Index;
         // boss_Index 3 is the final boss of a map: its intro object is shown and regular spawning
         // stops.
-        if (bossIndex == 3)
+        if (bossIndex == ConstValue.LastBossIndex)
         {
             MonsterSpawnManager.Instance.lastBossAnimationParentObj.SetActive(true);
             MonsterSpawnManager.Instance.StopWave();
