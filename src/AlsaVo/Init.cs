@@ -108,9 +108,9 @@ namespace AlsaVo
 
         public void Reload()
         {
-            if (SceneManager.GetActiveScene().name != "AlsaVoLogo")
+            if (SceneManager.GetActiveScene().name != Const.sceneAlsaVoLogo)
             {
-                SceneManager.LoadScene("AlsaVoLogo");
+                SceneManager.LoadScene(Const.sceneAlsaVoLogo);
             }
         }
 
